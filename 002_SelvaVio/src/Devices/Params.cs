@@ -1,0 +1,12 @@
+namespace SelvaVio.Devices
+{
+    /// <summary>
+    /// Holds no state or behavior.
+    /// </summary>
+    public class Params
+    {
+        public Params()
+        {
+        }
+    }
+}

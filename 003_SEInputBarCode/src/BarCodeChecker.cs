@@ -1,0 +1,139 @@
+using System;
+using System.Windows.Forms;
+
+namespace SEInput.BarCode
+{
+    public class BarCodeChecker
+    {
+        public bool ParsingDone
+        {
+            get
+            {
+                return _parsingFinished;
+            }
+        }
+
+        public BarCodeChecker()
+        {
+        }
+        public void Reset()
+        {
+            // reset
+            _lastKeyRetrieved = -1;
+            _numOfKeysRetreived = 0;
+            _didCodeCheckInitialized = false;
+            _numOfMarkersArrived = 0;
+            _accumulatedText = "";
+            _parsingFinished = false;
+        }
+        // Checks that the barcode where a value is received…
+        public bool CheckBarCodeForIDAndCheckSum(KeyEventArgs e, ref String[] retVal)
+        {
+            Keys KeyDataRecieved = e.KeyCode;
+            int KeyDataValue = e.KeyValue;
+ 
+            // Characters are collected before and after the prefix is seen and across scans until
+            // Reset, so stray keystrokes end up in the split text.
+            if ((KeyDataValue >= 65 &&
+                    KeyDataValue <= 90) || // letters
+                    (KeyDataValue >= 48 &&
+                    KeyDataValue <= 57) || // Numbers
+                    (KeyDataValue >= 96 &&
+                    KeyDataValue <= 105) || // numpad
+                    (KeyDataValue == 189))
+            {
+
+                // Numpad codes 96 to 105 become the characters 'a' to 'i' here, not digits; 189 is
+                // replaced by a dash.
+                String valChar = Convert.ToChar((int)KeyDataRecieved).ToString();
+                if (KeyDataValue == 189)
+                {
+                    valChar = "-";
+                }
+                _accumulatedText += valChar;
+            }
+            if (_didCodeCheckInitialized == false)
+            {
+                // are we done ???
+                if (_numOfKeysRetreived < _keys.Length)
+                {
+            
+                    // Matching needs one more key after the whole prefix: with a single Shift
+                    // entry, the key after Shift only sets the initialized flag and is not checked
+                    // for dashes or Enter.
+                    if (KeyDataRecieved == _keys[_numOfKeysRetreived])
+                    {
+
+                        _numOfKeysRetreived++;
+
+                    }
+                    else
+                    {
+                        // A mismatch restarts prefix matching from the first key.
+                        _numOfKeysRetreived = 0;
+                    }
+                }
+                else
+                {
+                    _didCodeCheckInitialized = true;
+                }
+ 
+            }
+
+            if (_didCodeCheckInitialized == true)
+            {
+                if (_numOfMarkersArrived < 2
+                        && KeyDataRecieved == Keys.OemMinus)
+                {
+                    _numOfMarkersArrived++;
+                }
+
+                if (_numOfMarkersArrived == 2
+                         && KeyDataRecieved == Keys.Return)
+                {
+                    // Clearing the flag makes this call return false even though parsing just
+                    // finished; callers check ParsingDone.
+                    _didCodeCheckInitialized = false;
+
+                    String rfidStr = _accumulatedText;
+
+                    char[] splitter = { '-' };
+                    String[] dataSplitted = rfidStr.Split(splitter);
+                    int dataSplittedLen = dataSplitted.Length;
+
+                    // Element 0 is whatever was typed before the first dash, so the identifier is
+                    // the text between the first and second dash. A scan with no dash before Enter
+                    // never gets here, because two dashes are required first.
+                    var theID = dataSplitted[1];
+                    var theChecksum = dataSplitted[2];
+                    retVal = new String[]{theID, theChecksum};
+
+                    _parsingFinished = true;
+
+ 
+                }
+            }
+
+            return _didCodeCheckInitialized;
+        }
+
+        private Keys[] _keys =
+        {
+            Keys.ShiftKey
+        };
+        // used for the parsing
+        private int _lastKeyRetrieved = -1;
+        private int _numOfKeysRetreived = 0;
+        private Boolean _didCodeCheckInitialized = false;
+        private int _numOfMarkersArrived = 0;
+        private string _accumulatedText = "";
+ 
+ 
+        private bool _parsingFinished = false;
+
+
+
+
+
+    }
+}

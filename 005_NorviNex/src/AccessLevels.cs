@@ -1,0 +1,4 @@
+namespace NorviNex
+{
+    public enum AccessLevels { MONITORING, TECHNICIAN, CERTIFICATE, ADMIN, COUNT };
+}

@@ -1,0 +1,26 @@
+using System.Windows.Forms;
+
+namespace BRANORA.ThreadSafeAccess
+{
+    /// <summary>
+    /// Adds only UseVisualStylesBackColor; other button properties come from the control wrapper.
+    /// </summary>
+    public class SEButtonThreadSafeAccess : SEControlThreadSafeAccess
+    {
+        public bool UseVisualStylesBackColor
+        {
+            get
+            {
+                return (bool) TSControl.Get("UseVisualStylesBackColor");
+            }
+
+            set
+            {
+                TSControl.Set("UseVisualStylesBackColor", value);
+            }
+        }
+
+        public SEButtonThreadSafeAccess(Button button) : base(button)
+        { }
+    }
+}
