@@ -1,0 +1,14 @@
+#!/usr/bin/env bash
+# The README test command: installs what a clean Debian machine lacks, builds the solution and
+# runs every test under Mono inside Xvfb. The results are also written to tests/bin/TestResults.xml.
+set -u
+cd "$(dirname "$0")/.."
+SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null; then
+    $SUDO apt-get update && DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y mono-complete xvfb xauth || exit 1
+fi
+rm -f tests/bin/TestResults.xml
+dotnet build Solution.sln || exit 1
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+xvfb-run -a mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+    tests/bin/Debug/net48/Tests.dll -xml tests/bin/TestResults.xml "$@"
