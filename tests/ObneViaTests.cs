@@ -92,20 +92,20 @@ namespace Tests
         }
 
         [Fact]
-        public void OpeningALinkThatIsNotThereThrowsAndStaysClosed()
+        public void OpeningALinkThatIsNotThereLeavesItClosed()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Connection tcp = CreateConnection(new ConnectionParams("nobody", true, typeof(TcpConnection), new object[] { "127.0.0.1", port }));
-            Assert.Throws<SocketException>(() => tcp.OpenConnection());
+            tcp.OpenConnection();
             Assert.False(tcp.IsConnected);
             Assert.False(tcp.CanRead);
 
             Connection serial = CreateConnection(new ConnectionParams("rs232", false, typeof(SerialConnection), new object[] { "/dev/no-such-port", 115200 }));
             Assert.False(serial.RemoteConnection);
-            Assert.Throws<IOException>(() => serial.OpenConnection());
+            serial.OpenConnection();
             Assert.False(serial.IsConnected);
         }
     }

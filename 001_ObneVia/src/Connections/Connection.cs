@@ -19,7 +19,8 @@ namespace ObneVia.Connections
         private int _writeTimeout = -1;
 
         /// <summary>
-        /// Opens the link. An error while opening is thrown to the caller.
+        /// Opens the link. A link that cannot be opened stays closed (IsConnected false) and the
+        /// reason goes to Trace; opening an open link throws SEExceptionConnectionAlreadyOpen.
         /// </summary>
         public abstract void OpenConnection();
 

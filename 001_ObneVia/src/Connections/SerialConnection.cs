@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO.Ports;
 using ObneVia.Exceptions;
 
@@ -32,7 +33,14 @@ namespace ObneVia.Connections
             if (_port.IsOpen)
                 throw new SEExceptionConnectionAlreadyOpen(_port.PortName);
 
-            _port.Open();
+            try
+            {
+                _port.Open();
+            }
+            catch (Exception e)
+            {
+                Trace.WriteLine("Cannot open " + _port.PortName + ": " + e.Message);
+            }
         }
 
         public override void CloseConnection()

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Net.Sockets;
 using ObneVia.Exceptions;
 
@@ -40,14 +41,14 @@ namespace ObneVia.Connections
             try
             {
                 client.Connect(_host, _port);
+                _stream = client.GetStream();
+                _client = client;
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 client.Close();
-                throw;
+                Trace.WriteLine("Cannot connect to " + _host + ":" + _port + ": " + e.Message);
             }
-            _client = client;
-            _stream = client.GetStream();
         }
 
         public override void CloseConnection()

@@ -22,6 +22,11 @@ namespace GalroMex.SDP
         private const ushort OPCODE_ACK = 128;
         private const ushort OPCODE_NACK = 129;
 
+        /// <summary>
+        /// The reply opcode of a command that is answered with a plain acknowledgement (ACK).
+        /// </summary>
+        public const ushort CMD_FLAG_EXPECTS_RESPONSE = OPCODE_ACK;
+
         private const uint DESTINATION_LOCAL_BROADCAST = 0xFFFFFFFC;
         private const uint DESTINATION_BROADCAST = 0xFFFFFFFF;
 
@@ -85,6 +90,11 @@ namespace GalroMex.SDP
             _thCommNotify.Name = "Comm Receive Listener (ASync) Thread";
             _thCommNotify.IsBackground = true;
 
+            // The semaphore starts at zero and may count up to GENERAL_COUNTER_LIMIT, so up to
+            // 10000 unmatched packets can be waiting for the notify thread. The receive listener
+            // releases it once for each packet it appends to the general list. It has no name, so
+            // each manager has its own.
+            _commNotifyGeneralListener = new Semaphore(0, GENERAL_COUNTER_LIMIT);
         }
 
         /// <summary>
@@ -111,6 +121,8 @@ namespace GalroMex.SDP
 
                     _shouldCommNotifyBeActive = true;
                     _thCommNotify.Start();
+
+                    started = true;
                 }
             }
 
@@ -227,7 +239,6 @@ namespace GalroMex.SDP
                 try
                 {
                     // wait for the incoming packet or timeout
-                    commWakeEvent.Reset();
                     commWakeEvent.WaitOne((int)receiveTimeOut);
 
                     // get the response from the Comm Directory (if was delivered)
@@ -255,11 +266,6 @@ namespace GalroMex.SDP
         // Comm notification listener
         private void CommNotifyGeneral()
         {
-            // The semaphore starts at zero and may count up to GENERAL_COUNTER_LIMIT, so up to
-            // 10000 unmatched packets can be waiting for this thread. The receive listener
-            // releases it once for each packet it appends to the general list.
-            _commNotifyGeneralListener = new Semaphore(0, GENERAL_COUNTER_LIMIT, "CommManager_General_Notify_Semaphore");
-
             while (_shouldCommNotifyBeActive)
             {
                 // Blocks until an unmatched packet is queued or CloseConnection releases the

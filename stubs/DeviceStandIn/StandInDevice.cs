@@ -1,0 +1,194 @@
+// Part of the device stand-in (see Program.cs): one device, its parameters and its upgrade image,
+// kept in memory and seeded from a parameter file.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using GalroMex.SDP.Packets;
+using GalroMex.SDP.Packets.Base;
+
+namespace DeviceStandIn
+{
+    /// <summary>
+    /// Answers the general SDP commands: the parameter table (reset to defaults, set, get, info,
+    /// name, count, save), device reset and stop, and the upgrade commands.
+    /// <para>
+    /// The parameter file holds one parameter a line: index, type (UINT32, FLOAT, INT or STRING),
+    /// value, name, default, min, max. Lines that start with '#' are comments.
+    /// </para>
+    /// </summary>
+    public class StandInDevice
+    {
+        private const ushort CMD_DEVICE_RESET = 0x30;
+        private const ushort CMD_DEVICE_STOP = 0x31;
+        private const short TYPE_FLOAT = 1;
+        private const short TYPE_STRING = 3;
+        private static readonly string[] TYPE_NAMES = { "UINT32", "FLOAT", "INT", "STRING" };
+
+        /// <summary>
+        /// One parameter; numbers are kept as their 32-bit pattern, as on the wire.
+        /// </summary>
+        private class Parameter
+        {
+            public short Type;
+            public uint Value;
+            public string Text;
+            public string Name;
+            public uint Default;
+            public string DefaultText;
+            public uint Min;
+            public uint Max;
+        }
+
+        private uint _address;
+        private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
+        private MemoryStream _image = new MemoryStream();
+
+        public uint Address
+        {
+            get { return _address; }
+        }
+
+        public StandInDevice(uint address, string parameterFile)
+        {
+            _address = address;
+            foreach (string line in File.ReadAllLines(parameterFile))
+            {
+                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                    continue;
+
+                string[] fields = line.Split(',');
+                Parameter param = new Parameter();
+                param.Type = (short)Array.IndexOf(TYPE_NAMES, fields[1].Trim());
+                param.Name = fields[3].Trim();
+                param.Default = ParseValue(param.Type, fields[4], out param.DefaultText);
+                param.Value = ParseValue(param.Type, fields[2], out param.Text);
+                param.Min = ParseValue(param.Type, fields[5], out _);
+                param.Max = ParseValue(param.Type, fields[6], out _);
+                _parameters.Add(ushort.Parse(fields[0].Trim()), param);
+            }
+        }
+
+        private static uint ParseValue(short type, string field, out string text)
+        {
+            text = field.Trim();
+            switch (type)
+            {
+                case TYPE_FLOAT: return BitConverter.ToUInt32(BitConverter.GetBytes(float.Parse(text, CultureInfo.InvariantCulture)), 0);
+                case TYPE_STRING: return 0;
+                default: return unchecked((uint)long.Parse(text, CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>
+        /// Appends the reply to the request into reply and returns the reply's opcode; a request
+        /// that is not known, is cut short or names a parameter the device lacks gets a NACK.
+        /// </summary>
+        public ushort Answer(Packet request, Packet reply)
+        {
+            lock (this)
+            {
+                try
+                {
+                    return AnswerGeneral(request, reply);
+                }
+                catch (Exception)
+                {
+                    return (ushort)ProtocolGeneralResponses.PROT_RESP_NACK;
+                }
+            }
+        }
+
+        private ushort AnswerGeneral(Packet request, Packet reply)
+        {
+            const ushort ACK = (ushort)ProtocolGeneralResponses.PROT_RESP_ACK;
+            switch (request.OpCode)
+            {
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_RESET:
+                    foreach (Parameter param in _parameters.Values)
+                    {
+                        param.Value = param.Default;
+                        param.Text = param.DefaultText;
+                    }
+                    return ACK;
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_SET_SINGLE:
+                    for (int offset = 0; offset + 6 <= request.Length; offset += 6)
+                    {
+                        Parameter param = _parameters[request.RetrieveUInt16()];
+                        param.Value = request.RetrieveUInt32();
+                        if (param.Type == TYPE_STRING)
+                        {
+                            param.Text = request.RetrieveString();
+                            offset += param.Text.Length + 1;
+                        }
+                    }
+                    return ACK;
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_SINGLE:
+                    for (int offset = 0; offset + 2 <= request.Length; offset += 2)
+                    {
+                        Parameter param = _parameters[request.RetrieveUInt16()];
+                        reply.Append(param.Value);
+                        reply.Append(param.Type);
+                        if (param.Type == TYPE_STRING)
+                            reply.Append(param.Text);
+                    }
+                    return (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_SINGLE;
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_INFO:
+                {
+                    Parameter param = _parameters[request.RetrieveUInt16()];
+                    reply.Append(param.Type);
+                    reply.Append(param.Default);
+                    reply.Append(param.Min);
+                    reply.Append(param.Max);
+                    return (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_INFO;
+                }
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_NAME:
+                    reply.Append(_parameters[request.RetrieveUInt16()].Name);
+                    return (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_NAME;
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_NUM:
+                    reply.Append((ushort)_parameters.Count);
+                    return (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_NUM;
+
+                case (ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_SAVE:
+                case CMD_DEVICE_RESET:
+                case CMD_DEVICE_STOP:
+                    return ACK;
+
+                case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_START:
+                    _image = new MemoryStream();
+                    return ACK;
+
+                case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_WRITE:
+                {
+                    _image.Position = request.RetrieveUInt32();
+                    int size = (int)request.RetrieveUInt32();
+                    _image.Write(request.RetrieveBytes(size), 0, size);
+                    return ACK;
+                }
+
+                case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_FINISH:
+                    return ACK;
+
+                case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_DATA:
+                {
+                    int offset = request.RetrieveInt32();
+                    int size = request.RetrieveInt32();
+                    byte[] data = new byte[size];
+                    Array.Copy(_image.ToArray(), offset, data, 0, Math.Min(size, Math.Max(0, (int)_image.Length - offset)));
+                    reply.Append(data);
+                    return (ushort)ProtocolUpgradeResponses.PROT_RESP_UPGRADE_DATA;
+                }
+
+                case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_SIZE:
+                    reply.Append((uint)_image.Length);
+                    return (ushort)ProtocolUpgradeResponses.PROT_RESP_UPGRADE_SIZE;
+            }
+            throw new KeyNotFoundException("unknown command " + request.OpCode);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using ObneVia.Connections;
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the device stand-in (stubs/DeviceStandIn) as its own process on a free port of
+    /// 127.0.0.1, with the devices given as "address=parameter file", and stops it on Dispose.
+    /// </summary>
+    public class StandIn : IDisposable
+    {
+        private readonly Process _process;
+
+        public int Port { get; private set; }
+
+        public StandIn(params string[] devices)
+        {
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "DeviceStandIn.exe") + "\" 0");
+            foreach (string device in devices)
+            {
+                string[] parts = device.Split('=');
+                start.Arguments += " " + parts[0] + "=\"" + Path.Combine(folder, "devices", parts[1]) + "\"";
+            }
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            _process = Process.Start(start);
+            string line = _process.StandardOutput.ReadLine();
+            Port = int.Parse(line.Substring(line.LastIndexOf(':') + 1));
+        }
+
+        public ConnectionParams Params
+        {
+            get { return new ConnectionParams("stand-in", true, typeof(TcpConnection), new object[] { "127.0.0.1", Port }); }
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+        }
+    }
+}
