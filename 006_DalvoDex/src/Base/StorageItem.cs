@@ -19,6 +19,7 @@ namespace DalvoDex.Base
 
         private const string DEFAULT_FILE_TYPE = "dat";
         private const string DATA_SOURCE_FILE_EXT_CONNECTOR = "|";
+        private const string DATA_SOURCE_FILE_EXT_WILDCARD = "*";
 
 
         private static BindingFlags _memberBindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetField | BindingFlags.GetProperty;
@@ -93,7 +94,7 @@ namespace DalvoDex.Base
 
             _sfd.DefaultExt = STRING_DOT + FileType;
             _sfd.Title = title;
-            _sfd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + FileType;
+            _sfd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
             DialogResult retValue = _sfd.ShowDialog();
             return retValue;
@@ -106,7 +107,7 @@ namespace DalvoDex.Base
 
             _ofd.DefaultExt = STRING_DOT + FileType;
             _ofd.Title = title;
-            _ofd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + FileType;
+            _ofd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
             DialogResult retValue = _ofd.ShowDialog();
             return retValue;
