@@ -9,6 +9,7 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command
 fi
 rm -f tests/bin/TestResults.xml
 dotnet build Solution.sln || exit 1
+# MONO_IOMAP=all lets the Windows paths that the code builds with a backslash (RenbeDor) stand under Mono.
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
-xvfb-run -a mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+MONO_IOMAP=all xvfb-run -a mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/bin/Debug/net48/Tests.dll -xml tests/bin/TestResults.xml "$@"
