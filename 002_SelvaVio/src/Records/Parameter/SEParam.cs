@@ -87,6 +87,7 @@ namespace SelvaVio.Records.Parameter
         public short ParameterType
         {
             get { return _paramType; }
+            protected set { _paramType = value; }
         }
 
         private ushort _index;

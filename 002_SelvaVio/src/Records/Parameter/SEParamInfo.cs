@@ -27,6 +27,7 @@ namespace SelvaVio.Records.Parameter
         public SEParamInfo(ushort index, string paramName, short paramType, object defaultVal, object max, object min)
             : base(index, paramName)
         {
+            ParameterType = paramType;
             _min = min;
             _max = max;
             _defValue = defaultVal;

@@ -1,6 +1,5 @@
 using System;
 using SelvaVio.Records.Jupiter;
-using SelvaVio.Factories;
 
 namespace SelvaVio.Records.Status
 {

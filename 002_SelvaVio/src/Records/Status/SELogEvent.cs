@@ -1,7 +1,3 @@
-using DalvoDex.Storage;
-using GalroMex.SPI.Data;
-using GalroMex.SPI;
-
 namespace SelvaVio.Records.Status
 {
     /// <summary>

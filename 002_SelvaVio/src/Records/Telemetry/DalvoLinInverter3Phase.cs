@@ -58,9 +58,7 @@ namespace SelvaVio.Records.Telemetry
         public DalvoLinInverter3Phase()
             : base()
         {
-            // The type set here is INVERTER_1PHASE even though this class holds three-phase data;
-            // any code that dispatches on Type sees the single-phase value.
-            Type = RecordType.INVERTER_1PHASE;
+            Type = RecordType.INVERTER_3PHASE;
         }
 
         /// <summary>

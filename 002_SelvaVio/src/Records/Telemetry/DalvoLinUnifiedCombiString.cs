@@ -1,5 +1,4 @@
 using System;
-using SelvaVio.Factories;
 
 
 namespace SelvaVio.Records.Telemetry

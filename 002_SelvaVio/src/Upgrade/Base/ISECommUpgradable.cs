@@ -4,11 +4,8 @@ using System.Xml.XPath;
 using System.IO.Ports;
 
 using SelvaVio.Devices;
-using SelvaVio.BootMode.Base;
 using GalroMex;
-using SelvaVio.Records.Configuration;
 using SelvaVio.Upgrade.Data;
-using SelvaVio.Upgrade.FSM;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 
 namespace SelvaVio.Upgrade.Base

@@ -94,12 +94,13 @@ namespace SelvaVio.Upgrade.Data
         }
 
         /// <summary>
-        /// Read-only property that returns whatever _sufVersion holds, which is null by default.
+        /// Version of the .suf format; null when the file has no sufVersion element.
         /// </summary>
         [XmlElement("sufVersion")]
         public uint? SufVersion
         {
             get { return _sufVersion; }
+            set { _sufVersion = value; }
         }
 
         #endregion
