@@ -52,6 +52,52 @@ namespace Tests
             Assert.True(thread.Thread.Join(10000));
         }
 
+        /// <summary>
+        /// Tells whether the worker is paused and blocked.
+        /// </summary>
+        private static bool IsWaiting(SEThread thread)
+        {
+            return thread.Pause && (thread.Thread.ThreadState & System.Threading.ThreadState.WaitSleepJoin) != 0;
+        }
+
+        [Fact]
+        public void SEThreadPausesAndResumesForItsIterations()
+        {
+            int calls = 0;
+            SEThread thread = new SEThread("test", () => Interlocked.Increment(ref calls), 1, SEThread.TICK_TIME_NONE, 3,
+                SEThread.PRIORITY_BACKGROUND, SEThread.RUN_NOW, SEThread.THREAD_PAUSE);
+            Assert.True(WaitFor(() => IsWaiting(thread)));
+            Assert.Equal(0, calls);
+            thread.Pause = false;
+            Assert.True(WaitFor(() => calls == 3 && IsWaiting(thread)));
+            thread.Iterations = 2;
+            thread.Pause = false;
+            Assert.True(WaitFor(() => calls == 5 && IsWaiting(thread)));
+            thread.Dispose();
+        }
+
+        [Fact]
+        public void SEThreadOnDemandWaitsUntilStartedAndAnInterruptPausesIt()
+        {
+            int calls = 0;
+            SEThread thread = null;
+            thread = new SEThread("test", () => { if (Interlocked.Increment(ref calls) == 1) thread.Interrupt(); }, 1,
+                SEThread.TICK_TIME_NONE, SEThread.ITERATION_INFINITE, SEThread.PRIORITY_BACKGROUND, SEThread.RUN_ON_DEMAND);
+            Assert.True((thread.Thread.ThreadState & System.Threading.ThreadState.Unstarted) != 0);
+            thread.Thread.Start();
+            Assert.True(WaitFor(() => calls == 1 && IsWaiting(thread)));
+            thread.Pause = false;
+            Assert.True(WaitFor(() => calls >= 3));
+            thread.Dispose();
+        }
+
+        [Fact]
+        public void UtilsCountsOccurrencesOfTheWholeString()
+        {
+            Assert.Equal(1, Utils.GetNumOfOccurencesInString("aab", "ab"));
+            Assert.Equal(3, Utils.GetNumOfOccurencesInString("abcabab", "ab"));
+        }
+
         [Fact]
         public void UtilsConvertsBitsTimestampsAndIPText()
         {

@@ -70,7 +70,7 @@ namespace BellaZa.Common
         /// When this parameter is passed to the constructor the thread will be NOT started right away and will
         /// have to manually started up.
         /// </summary>
-        public const bool RUN_ON_DEMAND = true;
+        public const bool RUN_ON_DEMAND = false;
 
         /// <summary>
         /// When this parameter is passed to the constructor the thread will be set as a background thread which means its
@@ -491,6 +491,9 @@ namespace BellaZa.Common
                             }
                         }
 
+                        // Put  the thread to sleep for a time while it's running, so that it doesn't run away with all the CPU
+                        System.Threading.Thread.Sleep(_sleepDuration);
+
                         //If the service is requested to pause or the the number of iterations has been exceded, 
                         //  go into a waiting state until the pause flag is dropped.
                         if (Pause || ((Iterations > ITERATION_INFINITE) && (_iterationsDone == ITERATION_INFINITE)))
@@ -530,9 +533,6 @@ namespace BellaZa.Common
                     catch (Exception)        // catch the rest of the exceptions
                     {
                     }
-
-                    // Put  the thread to sleep for a time while it's running, so that it doesn't run away with all the CPU
-                    System.Threading.Thread.Sleep(_sleepDuration);
                 }
                 // when the thread is signaled to stop, just exit it
             }

@@ -326,9 +326,7 @@ namespace BellaZa.Common
                 int len = strToCheckIn.Length;
                 for (int i = 0; i < len; i++)
                 {
-                    // Only the first character of valToCheckFor is counted. For example, "abcab"
-                    // with "ab" gives 2.
-                    if (strToCheckIn[i].Equals(valToCheckFor.ToCharArray()[0]))
+                    if (string.CompareOrdinal(strToCheckIn, i, valToCheckFor, 0, valToCheckFor.Length) == 0)
                     {
                         fRet++;
                     }
