@@ -30,7 +30,7 @@ namespace SEInput.BarCode
         public bool CheckBarCodeForIDAndCheckSum(KeyEventArgs e, ref String[] retVal)
         {
             Keys KeyDataRecieved = e.KeyCode;
-            int KeyDataValue = e.KeyValue;
+            int KeyDataValue = (int)KeyDataRecieved;
  
             // Characters are collected before and after the prefix is seen and across scans until
             // Reset, so stray keystrokes end up in the split text.
@@ -43,9 +43,8 @@ namespace SEInput.BarCode
                     (KeyDataValue == 189))
             {
 
-                // Numpad codes 96 to 105 become the characters 'a' to 'i' here, not digits; 189 is
-                // replaced by a dash.
-                String valChar = Convert.ToChar((int)KeyDataRecieved).ToString();
+                // Numpad codes 96 to 105 become the digits '0' to '9'; 189 is replaced by a dash.
+                String valChar = Convert.ToChar(KeyDataValue >= 96 ? KeyDataValue - 48 : KeyDataValue).ToString();
                 if (KeyDataValue == 189)
                 {
                     valChar = "-";
