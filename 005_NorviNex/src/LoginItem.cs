@@ -157,7 +157,7 @@ namespace NorviNex
         private LoginData QuerryCredentialsAdmin(LoginData loginData)
         {
             LoginData retVal = new LoginData(loginData);
-            bool viaOnline, viaOffline;
+            bool viaOnline, viaOffline = false;
 
             if (loginData == null)
                 return retVal;
@@ -174,7 +174,7 @@ namespace NorviNex
                     retVal.LevelAttained = AccessLevels.ADMIN;
             }
 
-            retVal.Successful = retVal.LevelAttained == AccessLevels.ADMIN;
+            retVal.Successful = viaOnline || viaOffline;
 
             return retVal;
         }
