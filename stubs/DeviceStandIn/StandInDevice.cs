@@ -11,10 +11,15 @@ namespace DeviceStandIn
 {
     /// <summary>
     /// Answers the general SDP commands: the parameter table (reset to defaults, set, get, info,
-    /// name, count, save), device reset and stop, and the upgrade commands.
+    /// name, count, save), device reset and stop, and the upgrade commands; and the device's own
+    /// commands, as its file gives them.
     /// <para>
-    /// The parameter file holds one parameter a line: index, type (UINT32, FLOAT, INT or STRING),
-    /// value, name, default, min, max. Lines that start with '#' are comments.
+    /// The device file holds one parameter a line: index, type (UINT32, FLOAT, INT or STRING),
+    /// value, name, default, min, max. A line "reply, command, reply code, ..." answers a command of
+    /// the device's own with that reply code; after the code may come "store N", which keeps the
+    /// request's first uint in parameter N, and the reply's payload as typed values ("u8 1",
+    /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"). Lines that start with '#' are
+    /// comments.
     /// </para>
     /// </summary>
     public class StandInDevice
@@ -40,7 +45,18 @@ namespace DeviceStandIn
             public uint Max;
         }
 
+        /// <summary>
+        /// The answer to one of the device's own commands.
+        /// </summary>
+        private class Reply
+        {
+            public ushort Code;
+            public int StoreIndex = -1;
+            public MemoryStream Payload = new MemoryStream();
+        }
+
         private uint _address;
+        private Dictionary<ushort, Reply> _replies = new Dictionary<ushort, Reply>();
         private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
         private MemoryStream _image = new MemoryStream();
 
@@ -58,6 +74,12 @@ namespace DeviceStandIn
                     continue;
 
                 string[] fields = line.Split(',');
+                if (fields[0].Trim() == "reply")
+                {
+                    _replies.Add((ushort)Program.ParseUInt(fields[1]), ParseReply(fields));
+                    continue;
+                }
+
                 Parameter param = new Parameter();
                 param.Type = (short)Array.IndexOf(TYPE_NAMES, fields[1].Trim());
                 param.Name = fields[3].Trim();
@@ -67,6 +89,31 @@ namespace DeviceStandIn
                 param.Max = ParseValue(param.Type, fields[6], out _);
                 _parameters.Add(ushort.Parse(fields[0].Trim()), param);
             }
+        }
+
+        private static Reply ParseReply(string[] fields)
+        {
+            Reply reply = new Reply();
+            reply.Code = (ushort)Program.ParseUInt(fields[2]);
+            BinaryWriter writer = new BinaryWriter(reply.Payload);
+            for (int i = 3; i < fields.Length; i++)
+            {
+                string[] value = fields[i].Trim().Split(new char[] { ' ' }, 2);
+                switch (value[0])
+                {
+                    case "store": reply.StoreIndex = int.Parse(value[1]); break;
+                    case "u8": writer.Write(byte.Parse(value[1], CultureInfo.InvariantCulture)); break;
+                    case "u16": writer.Write((ushort)Program.ParseUInt(value[1])); break;
+                    case "u32": writer.Write(Program.ParseUInt(value[1])); break;
+                    case "i16": writer.Write(short.Parse(value[1], CultureInfo.InvariantCulture)); break;
+                    case "i32": writer.Write(int.Parse(value[1], CultureInfo.InvariantCulture)); break;
+                    case "f32": writer.Write(float.Parse(value[1], CultureInfo.InvariantCulture)); break;
+                    case "str": writer.Write(System.Text.Encoding.ASCII.GetBytes(value[1] + "\0")); break;
+                    default: throw new FormatException("unknown value " + fields[i]);
+                }
+            }
+            writer.Flush();
+            return reply;
         }
 
         private static uint ParseValue(short type, string field, out string text)
@@ -90,7 +137,14 @@ namespace DeviceStandIn
             {
                 try
                 {
-                    return AnswerGeneral(request, reply);
+                    Reply own;
+                    if (!_replies.TryGetValue(request.OpCode, out own))
+                        return AnswerGeneral(request, reply);
+
+                    if (own.StoreIndex >= 0)
+                        _parameters[(ushort)own.StoreIndex].Value = request.RetrieveUInt32();
+                    reply.Append(own.Payload.ToArray());
+                    return own.Code;
                 }
                 catch (Exception)
                 {

@@ -1,8 +1,3 @@
-using DalvoDex.Configurations;
-using BellaZa.Misc;
-using DalvoDex.Utils;
-using DalvoDex.Tools;
-
 namespace SelvaVio.Devices
 {
     /// <summary>

@@ -1,8 +1,3 @@
-using DalvoDex.Configurations;
-using DalvoDex.Utils;
-using DalvoDex.Tools;
-using BellaZa.Misc;
-
 namespace SelvaVio.Devices
 {
     /// <summary>

@@ -824,6 +824,8 @@ namespace SelvaVio.Devices {
                 if (!bLastIndex) {//we are not on the last parameter in array, we can continue
                     for (int i = cntList; i < cntAllParams; i++) {//run loop indexes of "realIndices" and fill Packet data with non last indexes
                         bLastIndex = (i == cntAllParams - 1);
+                        // The next page starts after the last index looked at, skipped or sent.
+                        cntList = i + 1;
                         
                         //get index
                         UInt16 realIndex = realIndices[i];
@@ -859,9 +861,6 @@ namespace SelvaVio.Devices {
                 // empty request.
                 if (bLastIndex && size == 0) break; //abort, nothing to get!
 
-                // Skipped indices are not counted here, so cntList can fall behind the real
-                // position; bLastIndex is what ends the scan in that case.
-                cntList += args.Count; //inc loop couner by size od args
                 Packet packet = BuildCommand(18, args);
 
                 Packet response = Transcieve(packet, 144, DeviceDefaultTimeout, DeviceDefaultRetries);
@@ -1006,6 +1005,11 @@ namespace SelvaVio.Devices {
                     //get parameter from paramList
                     
                     SEParam param = paramList[++debug_cnt];
+                    // Null entries (parameters with no known type) are passed over.
+                    if (param == null) {
+                        cntList++;
+                        continue;
+                    }
 
                     //build the "size" variable simulator
                     int length = 0;
@@ -1127,6 +1131,13 @@ namespace SelvaVio.Devices {
                 response = null;
             }
             return response;
+        }
+
+        /// <summary>
+        /// Sends an SDP command packet and wait for response, for a reply opcode given as uint
+        /// </summary>
+        protected Packet Transcieve(Packet command, uint expectedResponse, uint timeout, uint retries) {
+            return Transcieve(command, (ushort)expectedResponse, timeout, retries);
         }
 
         /// <summary>

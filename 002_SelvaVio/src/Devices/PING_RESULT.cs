@@ -1,9 +1,3 @@
-using GalroMex.ProtocolLink;
-using GalroMex.Commands;
-using BellaZa.Misc;
-using BellaZa.Errors;
-using BellaZa.Time;
-
 namespace SelvaVio.Devices
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using DalvoDex.Configurations;
 using SelvaVio;
 
 namespace SelvaVio.Devices

@@ -5,15 +5,12 @@ using System.Threading;
 using System.Diagnostics;
 
 using BellaZa.Common;
-using BellaZa.ThreadSafeContainers;
 using GalroMex.SDP;
-using GalroMex.SDP.Base;
 using GalroMex.SDP.Packets.Base;
 using GalroMex.PLC;
 using SelvaVio.Records.Jupiter;
 using SelvaVio.Records.Status;
 using SelvaVio.Records.Parameter;
-using SelvaVio.Records.Device;
 using SelvaVio.Data;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
@@ -601,7 +598,7 @@ namespace SelvaVio.Devices
                             }
                         }
 
-                        // When no country code was saved, the value sent is the initial 0.
+                        // When no country code was saved, the device's current one is set again.
                         if (found)
                         {
                             Command_Jupiter_SetCountry(countryCode);
@@ -610,7 +607,7 @@ namespace SelvaVio.Devices
                         {
                             SEParam origCountryCode = Command_Params_Get(JupiterParams.INV_COUNTRY_CODE);
                             uint origValue = origCountryCode.ValueUInt32;
-                            Command_Jupiter_SetCountry(countryCode);
+                            Command_Jupiter_SetCountry(origValue);
                         }
                     }
                 }

@@ -8,7 +8,6 @@ namespace SelvaVio.Devices
     using SelvaVio.Upgrade.DeviceVersions.Base;
     using SelvaVio.Upgrade.DeviceVersions.Compatibility;
     using SelvaVio.Upgrade.DeviceVersions.Info;
-    using SelvaVio.Upgrade.DeviceVersions.State;
     using GalroMex.SDP;
     using GalroMex.SDP.Packets;
     using GalroMex.SDP.Packets.Base;

@@ -1,11 +1,8 @@
 using SelvaVio.Records;
-using SelvaVio.Drivers;
 using SelvaVio.Records.Parameter;
 using BellaZa.Common;
 using System.Timers;
-using DalvoDex.DB;
 using System.Data.SqlClient;
-using SelvaVio.Records.Event;
 using SelvaVio.Devices.Base;
 
 namespace SelvaVio.Devices

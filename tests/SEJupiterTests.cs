@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Linq;
+using BellaZa.Common;
+using GalroMex.SDP;
+using SelvaVio.Devices;
+using SelvaVio.Records.Parameter;
+using SelvaVio.Records.Status;
+using SelvaVio.Upgrade.Data;
+using SelvaVio.Upgrade.DeviceVersions.Base;
+using SelvaVio.Upgrade.DeviceVersions.Compatibility;
+using SelvaVio.Upgrade.DeviceVersions.Info;
+using Xunit;
+
+namespace Tests
+{
+    public class SEJupiterTests : IClassFixture<SEJupiterTests.JupiterDevice>, System.IDisposable
+    {
+        public const uint ADDRESS = 0x20;
+
+        public class JupiterDevice : StandIn
+        {
+            public JupiterDevice() : base("0x20=jupiter.txt") { }
+        }
+
+        private readonly CommManager _commManager;
+        private readonly SEJupiter _jupiter;
+
+        public SEJupiterTests(JupiterDevice standIn)
+        {
+            _commManager = new CommManager(standIn.Params);
+            _commManager.StartConnection();
+            _jupiter = new SEJupiter(ADDRESS, _commManager, null, null, null);
+        }
+
+        public void Dispose()
+        {
+            _commManager.CloseConnection();
+        }
+
+        [Fact]
+        public void SEJupiterReadsItsVersions()
+        {
+            Assert.Equal("2.5.110 (0x3F2A)", _jupiter.DeviceSWVersion.ToString());
+            Assert.Equal(1u, _jupiter.DeviceSWVersionPower.Major);
+            Assert.Equal(9u, _jupiter.DeviceSWVersionPower.Minor);
+        }
+
+        [Fact]
+        public void SEJupiterGetsAndSetsParametersByVirtualIndex()
+        {
+            _jupiter.Command_Params_Set(new SEParam((ushort)JupiterParams.VTELEM_TIME, 600u));
+            SEParam telemTime = _jupiter.Command_Params_Get(JupiterParams.VTELEM_TIME);
+            Assert.Equal((ushort)JupiterParams.VTELEM_TIME, telemTime.Index);
+            Assert.Equal(600u, telemTime.ValueUInt32);
+
+            SEParam[] several = _jupiter.Command_Params_Get(new[] { JupiterParams.MIN_VIN, JupiterParams.VTELEM_TIME });
+            Assert.Equal(150.0f, several[0].ValueFloat);
+            Assert.Equal(600u, several[1].ValueUInt32);
+            Assert.Equal("VIN_NIGHT", _jupiter.Command_Params_Get_Name(JupiterParams.VIN_NIGHT));
+            Assert.Equal(14, _jupiter.Command_Params_Get_Count());
+        }
+
+        [Fact]
+        public void AParameterTheFirmwareLacksIsRefused()
+        {
+            SEJupiter older = new SEJupiter(ADDRESS, _commManager, null, new SWVersion(1, 8), new SWVersion(1, 9));
+            Assert.Null(older.Command_Params_Get(JupiterParams.LOW_POWER_MODE_ENABLED));
+            older.Command_Params_Set(new SEParam((ushort)JupiterParams.LOW_POWER_MODE_ENABLED, 1u));
+            Assert.Equal(0u, _jupiter.Command_Params_Get(JupiterParams.LOW_POWER_MODE_ENABLED).ValueUInt32);
+        }
+
+        [Fact]
+        public void PagedGetAsksForEachIndexOnce()
+        {
+            List<JupiterParams> names = new List<JupiterParams> { JupiterParams.SUPERVISE_CONFIG };
+            names.AddRange(Enumerable.Repeat(JupiterParams.VTELEM_TIME, 61));
+            Assert.Equal(61, _jupiter.Command_Params_Get(names.ToArray()).Length);
+        }
+
+        [Fact]
+        public void BatchSetPassesOverNullEntries()
+        {
+            _jupiter.Command_Params_Set(new[] { new SEParam((ushort)JupiterParams.SUPERVISE_ENABLE, 0u), null, new SEParam((ushort)JupiterParams.VIN_NIGHT, 95.5f) });
+            Assert.Equal(0u, _jupiter.Command_Params_Get(JupiterParams.SUPERVISE_ENABLE).ValueUInt32);
+            Assert.Equal(95.5f, _jupiter.Command_Params_Get(JupiterParams.VIN_NIGHT).ValueFloat);
+
+            _jupiter.Command_Params_Reset();
+            Assert.Equal(1u, _jupiter.Command_Params_Get(JupiterParams.SUPERVISE_ENABLE).ValueUInt32);
+            _jupiter.Command_Device_Reset(10);
+        }
+
+        [Fact]
+        public void SEJupiterReadsItsSystemStatus()
+        {
+            DalvoLinSystemStatusJupiter status = _jupiter.Command_Jupiter_GetSysStatus();
+            Assert.Equal(705.5f, status.Vin);
+            Assert.Equal(new[] { 230.1f, 230.2f, 230.3f }, new[] { status.Vout.Phase_1, status.Vout.Phase_2, status.Vout.Phase_3 });
+            Assert.Equal(50.03f, status.Freq.Phase_3);
+            Assert.Equal(86400u, status.Timer);
+            Assert.Equal(7, status.RelayStat);
+        }
+
+        [Fact]
+        public void SEJupiterSetsTheCountryAndKeepsItWhenNoneWasSaved()
+        {
+            _jupiter.Command_Jupiter_SetCountry(5);
+            Assert.Equal(5u, _jupiter.Command_Params_Get(JupiterParams.INV_COUNTRY_CODE).ValueUInt32);
+
+            JupiterVersionInfo version = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 5, BuildVersion = 110, Checksum = 0x3F2A };
+            UpgradeStateData state = new UpgradeStateData();
+            state.JupiterCompatibiltyItem = new JupiterCompatibilityItem { SetCountry = true };
+            state.SavedParameters = new List<ParamaeterPair> { new ParamaeterPair((int)JupiterParams.VTELEM_TIME, "120") };
+            _jupiter.UpgradeState_ConfigureParameters(state, new List<DeviceVersionInfo> { version, version });
+            Assert.Equal(UpgradeState.Finished, state.UpgradeState);
+            Assert.Equal(5u, _jupiter.Command_Params_Get(JupiterParams.INV_COUNTRY_CODE).ValueUInt32);
+            Assert.Equal(120u, _jupiter.Command_Params_Get(JupiterParams.VTELEM_TIME).ValueUInt32);
+        }
+    }
+}
