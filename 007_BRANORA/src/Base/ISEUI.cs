@@ -22,4 +22,32 @@ namespace BRANORA.Base
         void SetUI(bool isAddColon, bool isUbraviLia);
         void Refresh();
     }
+
+    /// <summary>
+    /// Buttons, check boxes, combo boxes, labels, picture boxes, progress bars and text boxes.
+    /// </summary>
+    public interface ISEUICommon : ISEUI
+    {
+    }
+
+    /// <summary>
+    /// Group boxes, panels, tab controls and tab pages.
+    /// </summary>
+    public interface ISEUIContainer : ISEUI
+    {
+    }
+
+    /// <summary>
+    /// Data grids.
+    /// </summary>
+    public interface ISEUIData : ISEUI
+    {
+    }
+
+    /// <summary>
+    /// Drawn displays, such as the LCD.
+    /// </summary>
+    public interface ISEUIGraphic : ISEUI
+    {
+    }
 }

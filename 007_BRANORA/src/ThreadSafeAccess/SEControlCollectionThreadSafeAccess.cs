@@ -47,7 +47,7 @@ namespace BRANORA.ThreadSafeAccess
                 SEControlThreadSafeAccess ctrl=null;
                 try
                 {
-                    Control ctl = (Control)TSControl.Get("Item", index);
+                    Control ctl = (Control)TSControl.Get("Item", new object[] { index });
                     ctrl = new SEControlThreadSafeAccess(ctl);
                 }
                 catch (System.Exception)
@@ -69,7 +69,7 @@ namespace BRANORA.ThreadSafeAccess
                 SEControlThreadSafeAccess ctrl = null;
                 try
                 {
-                    Control ctl = (Control)TSControl.Get("Item", key);
+                    Control ctl = (Control)TSControl.Get("Item", new object[] { key });
                     ctrl = new SEControlThreadSafeAccess(ctl);
                 }
                 catch(System.Exception)

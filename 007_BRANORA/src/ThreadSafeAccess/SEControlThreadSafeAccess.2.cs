@@ -180,7 +180,7 @@ namespace BRANORA.ThreadSafeAccess
 
                 try
                 {
-                    retObject = TSControl.Get("Item", index);
+                    retObject = TSControl.Get("Item", new object[] { index });
                 }
                 catch (System.Exception)
                 { }
