@@ -217,7 +217,7 @@ namespace BRANORA.Graphic
 			g.DrawImage(_backCanvas, new Rectangle(0, 0, this.Width, this.Height), 0, 0, _backCanvas.Width, _backCanvas.Height, GraphicsUnit.Pixel, imageAttr);
 			if (null != _textCanvas)
 			{
-				g.DrawImage(_textCanvas, new Rectangle(0, 0, this.Width, this.Height), 0, 0, _backCanvas.Width, _backCanvas.Height, GraphicsUnit.Pixel, imageAttr);
+				g.DrawImage(_textCanvas, new Rectangle(0, 0, this.Width, this.Height), 0, 0, _textCanvas.Width, _textCanvas.Height, GraphicsUnit.Pixel, imageAttr);
 			}
 		}
 		#endregion

@@ -11,12 +11,12 @@ namespace BRANORA.ThreadSafeAccess
         {
             get
             {
-                return (bool) TSControl.Get("UseVisualStylesBackColor");
+                return (bool) TSControl.Get("UseVisualStyleBackColor");
             }
 
             set
             {
-                TSControl.Set("UseVisualStylesBackColor", value);
+                TSControl.Set("UseVisualStyleBackColor", value);
             }
         }
 

@@ -155,15 +155,11 @@ namespace BRANORA.ThreadSafeAccess
         }
 
 
-        /// <summary>
-        /// The value is cast to System.ValueType, so a property that returns a reference type will
-        /// fail this cast.
-        /// </summary>
-        public System.ValueType ValueType
+        public System.Type ValueType
         {
             get
             {
-                return (System.ValueType)TSControl.Get("ValueType");
+                return (System.Type)TSControl.Get("ValueType");
             }
 
             set
@@ -368,12 +364,12 @@ namespace BRANORA.ThreadSafeAccess
         }
 
         /// <summary>
-        /// The params array is passed through as the argument list, so each value becomes one cell
-        /// value in column order.
+        /// The values are wrapped in a single argument so that SetValues(params object[]) is matched
+        /// by the object[] type; each value becomes one cell value in column order.
         /// </summary>
         public void SetValues(params object[] values)
         {
-            TSControl.InvokeMethod("SetValues", values);
+            TSControl.InvokeMethod("SetValues", new object[] { values });
         }
     }
 
@@ -502,11 +498,11 @@ namespace BRANORA.ThreadSafeAccess
         }
 
 
-        public System.ValueType ValueType
+        public System.Type ValueType
         {
             get
             {
-                return (System.ValueType)TSControl.Get("ValueType");
+                return (System.Type)TSControl.Get("ValueType");
             }
 
             set

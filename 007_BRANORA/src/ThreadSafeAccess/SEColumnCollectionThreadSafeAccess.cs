@@ -102,13 +102,9 @@ namespace BRANORA.ThreadSafeAccess
             return (int)TSControl.InvokeMethod("IndexOf", new object[] { dataGridViewColumn });
         }
 
-        /// <summary>
-        /// Returns the value produced by the invoked Insert. A failed call returns the result of
-        /// the previous InvokeMethod call instead.
-        /// </summary>
-        public int Insert(int columnIndex, System.Windows.Forms.DataGridViewColumn dataGridViewColumn)
+        public void Insert(int columnIndex, System.Windows.Forms.DataGridViewColumn dataGridViewColumn)
         {
-            return (int)TSControl.InvokeMethod("Insert", new object[] { columnIndex, dataGridViewColumn });
+            TSControl.InvokeMethod("Insert", new object[] { columnIndex, dataGridViewColumn });
         }
 
         public void Remove(System.Windows.Forms.DataGridViewColumn dataGridViewColumn)

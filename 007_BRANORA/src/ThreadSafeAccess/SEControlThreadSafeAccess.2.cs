@@ -275,18 +275,14 @@ namespace BRANORA.ThreadSafeAccess
         public SEFormThreadSafeAccess(Form form) : base(form)
         { }
 
-        /// <summary>
-        /// Form.Show returns void, so this cast to DialogResult depends on what InvokeMethod gives
-        /// back.
-        /// </summary>
-        public DialogResult Show()
+        public void Show()
         {
-            return (DialogResult) TSControl.InvokeMethod("Show", null);
+            TSControl.InvokeMethod("Show", null);
         }
 
-        public DialogResult Show(IWin32Window owner)
+        public void Show(IWin32Window owner)
         {
-            return (DialogResult)TSControl.InvokeMethod("Show", owner);
+            TSControl.InvokeMethod("Show", owner);
         }
 
         public DialogResult ShowDialog()

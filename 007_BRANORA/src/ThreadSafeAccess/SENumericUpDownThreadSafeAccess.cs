@@ -26,10 +26,9 @@ namespace BRANORA.ThreadSafeAccess
             set { TSControl.Set("Hexadecimal", value); }
         }
 
-        public int Increment
+        public decimal Increment
         {
-            // NumericUpDown stores this as a decimal, so the int cast here fails at run time.
-            get { return (int)TSControl.Get("Increment"); }
+            get { return (decimal)TSControl.Get("Increment"); }
             set { TSControl.Set("Increment", value); }
         }
 
@@ -39,16 +38,15 @@ namespace BRANORA.ThreadSafeAccess
             set { TSControl.Set("InterceptArrowKeys", value); }
         }
 
-        public int Minimum
+        public decimal Minimum
         {
-            // NumericUpDown stores this as a decimal, so reading it as int fails at run time.
-            get { return (int)TSControl.Get("Minimum"); }
+            get { return (decimal)TSControl.Get("Minimum"); }
             set { TSControl.Set("Minimum", value); }
         }
 
-        public int Maximum
+        public decimal Maximum
         {
-            get { return (int)TSControl.Get("Maximum"); }
+            get { return (decimal)TSControl.Get("Maximum"); }
             set { TSControl.Set("Maximum", value); }
         }
 

@@ -90,22 +90,22 @@ namespace BRANORA.ThreadSafeAccess
             return (int)TSControl.InvokeMethod("IndexOf", new object[] { dataGridViewRow });
         }
 
-        public int Insert(int rowIndex, System.Windows.Forms.DataGridViewRow dataGridViewRow)
+        public void Insert(int rowIndex, System.Windows.Forms.DataGridViewRow dataGridViewRow)
         {
-            return (int)TSControl.InvokeMethod("Insert", new object[] { rowIndex, dataGridViewRow });
+            TSControl.InvokeMethod("Insert", new object[] { rowIndex, dataGridViewRow });
         }
 
-        public int Insert(int rowIndex, int count)
+        public void Insert(int rowIndex, int count)
         {
-            return (int)TSControl.InvokeMethod("Insert", new object[] { rowIndex, count });
+            TSControl.InvokeMethod("Insert", new object[] { rowIndex, count });
         }
 
         /// <summary>
         /// The values array is passed as one argument, which matches Insert(int, params object[]).
         /// </summary>
-        public int Insert(int rowIndex, params object[] values)
+        public void Insert(int rowIndex, params object[] values)
         {
-            return (int)TSControl.InvokeMethod("Insert", new object[] { rowIndex, values });
+            TSControl.InvokeMethod("Insert", new object[] { rowIndex, values });
         }
 
         public void Remove(System.Windows.Forms.DataGridViewRow dataGridViewRow)

@@ -10,8 +10,8 @@ namespace BRANORA.ThreadSafeAccess
         #endregion
         public System.Windows.Forms.TabAppearance TabAppearance
         {
-            get { return (System.Windows.Forms.TabAppearance)TSControl.Get("TabAppearance"); }
-            set { TSControl.Set("TabAppearance", value); }
+            get { return (System.Windows.Forms.TabAppearance)TSControl.Get("Appearance"); }
+            set { TSControl.Set("Appearance", value); }
         }
 
         public System.Windows.Forms.TabDrawMode DrawMode

@@ -86,7 +86,7 @@ namespace BRANORA.ThreadSafeAccess
         /// <summary>
         /// From a worker thread this queues a call to itself on the UI thread, then polls until
         /// that call sets the exit flag. On the UI thread it reads the property directly. A failed
-        /// read is swallowed and returns whatever value was stored last.
+        /// read is swallowed and returns null.
         /// </summary>
         public object Get(string propertyName, object[] index)
         {
@@ -114,7 +114,7 @@ namespace BRANORA.ThreadSafeAccess
                 {
                     _retValGet = GetUnsafe(propertyName, index);
                 }
-                catch (Exception) { }
+                catch (Exception) { _retValGet = null; }
                 // This releases a worker only when the call came through BeginInvoke. A direct
                 // call from the UI thread leaves the flag false.
                 _shouldExitGet = _wasGetInvoked;
@@ -160,8 +160,8 @@ namespace BRANORA.ThreadSafeAccess
         }
 
         /// <summary>
-        /// Works the same way as Get. When the method cannot be found or it throws, the result of
-        /// the previous call is returned.
+        /// Works the same way as Get. When the method cannot be found or it throws, null is
+        /// returned.
         /// </summary>
         public object InvokeMethod(string methodName, params object[] parameters)
         {
@@ -185,7 +185,7 @@ namespace BRANORA.ThreadSafeAccess
                 {
                     _retValMethodInvoke = InvokeMethodUnsafe(methodName, parameters);
                 }
-                catch (Exception) { }
+                catch (Exception) { _retValMethodInvoke = null; }
                 _shouldExitMethodInvoke = _wasMethodInvoked;
             }
             _wasMethodInvoked = false;
