@@ -15,14 +15,20 @@ namespace Tests
 
         public int Port { get; private set; }
 
-        public StandIn(params string[] devices)
+        public StandIn(params string[] devices) : this("DeviceStandIn.exe", devices, "devices") { }
+
+        /// <summary>
+        /// Starts another stand-in program of the tests' folder, its arguments after the port
+        /// given as "[prefix=]file of the folder".
+        /// </summary>
+        protected StandIn(string program, string[] arguments, string folderOfFiles)
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "DeviceStandIn.exe") + "\" 0");
-            foreach (string device in devices)
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, program) + "\" 0");
+            foreach (string argument in arguments)
             {
-                string[] parts = device.Split('=');
-                start.Arguments += " " + parts[0] + "=\"" + Path.Combine(folder, "devices", parts[1]) + "\"";
+                int equals = argument.IndexOf('=');
+                start.Arguments += " " + argument.Substring(0, equals + 1) + "\"" + Path.Combine(folder, folderOfFiles, argument.Substring(equals + 1)) + "\"";
             }
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;

@@ -123,7 +123,7 @@ namespace GalroMex.AT
 
         string sCmd = command.GetTransmition();
         Trace.WriteLine("Sending   AT: " + command.GetTransmition());
-        _connectionAccess.Write(sCmd, timeOut);
+        _connectionAccess.TWrite(sCmd, timeOut);
         sOut = new List<String>(0);
 
         while (true)
@@ -192,6 +192,9 @@ namespace GalroMex.AT
           }
           catch (Exception)
           {
+            // Any other read error (the link closed or failed) ends the reply as well; reading
+            // again would fail again without end.
+            break;
           }
         }
       }

@@ -364,9 +364,7 @@ namespace SelvaVio.Devices.AT
             string[] packResponse = Transcieve(pack);
             if (packResponse != null && packResponse.Length == 1)
             {
-                // Success here means the reply equals the unknown-response string, not OK; a
-                // blocking start answers with a session text rather than OK.
-                result = packResponse[0].Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_Unk]);
+                result = packResponse[0].Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]);
             }
             return result;
         }
