@@ -2,8 +2,10 @@
 // boxes), which this machine lacks. It is not a device's firmware: it plays one or more devices,
 // each at its own SDP address, behind a TCP port of 127.0.0.1, so that the project's code can run.
 //
-// Usage: mono DeviceStandIn.exe <port> <address>=<parameter file> [<address>=<parameter file> ...]
+// Usage: mono DeviceStandIn.exe <port> <address>=<device file> [<address>=<device file> ...]
 // Port 0 takes a free port. The first line it prints is "listening on 127.0.0.1:<port>".
+// "<address>@<inverter address>=<device file>" plays an optimizer behind that inverter, reached
+// over the power line through the inverter's tunnel command.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,7 +34,13 @@ namespace DeviceStandIn
             for (int i = 1; i < args.Length; i++)
             {
                 string[] parts = args[i].Split(new char[] { '=' }, 2);
-                devices.Add(new StandInDevice(ParseUInt(parts[0]), parts[1]));
+                devices.Add(new StandInDevice(ParseUInt(parts[0].Split('@')[0]), parts[1]));
+            }
+            for (int i = 1; i < args.Length; i++)
+            {
+                string[] addresses = args[i].Split('=')[0].Split('@');
+                if (addresses.Length > 1)
+                    devices.Find(d => d.Address == ParseUInt(addresses[1])).Optimizers.Add(devices[i - 1]);
             }
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
@@ -87,10 +95,15 @@ namespace DeviceStandIn
                             reply.ID = request.ID;
                             reply.Source = device.Address;
                             reply.Destination = request.Source;
-                            reply.OpCode = device.Answer(Packet.GetNewPacket(request), reply);
+                            List<Packet> pushed = new List<Packet>();
+                            reply.OpCode = device.Answer(Packet.GetNewPacket(request), reply, pushed);
                             reply.FlushData();
-                            byte[] frame = reply.GetTransmition();
-                            stream.Write(frame, 0, frame.Length);
+                            pushed.Insert(0, reply);
+                            foreach (Packet packet in pushed)
+                            {
+                                byte[] frame = packet.GetTransmition();
+                                stream.Write(frame, 0, frame.Length);
+                            }
                         }
                     }
                 }

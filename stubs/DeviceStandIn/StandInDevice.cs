@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using GalroMex.PLC.Packets;
 using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 
@@ -12,7 +13,11 @@ namespace DeviceStandIn
     /// <summary>
     /// Answers the general SDP commands: the parameter table (reset to defaults, set, get, info,
     /// name, count, save), device reset and stop, and the upgrade commands; and the device's own
-    /// commands, as its file gives them.
+    /// commands, as its file gives them. An inverter hands the power-line frames of its tunnel
+    /// command to its optimizers, which answer them as the unsolicited packet
+    /// PROT_RESP_CONFTOOL_PLC_DATA: parameter get and set (kept across a reset) and volatile set
+    /// (dropped by a reset) are the stand-in's own; other frames are answered by reply lines keyed
+    /// by the power-line opcode, and "store N" keeps the frame's first uint.
     /// <para>
     /// The device file holds one parameter a line: index, type (UINT32, FLOAT, INT or STRING),
     /// value, name, default, min, max. A line "reply, command, reply code, ..." answers a command of
@@ -24,6 +29,9 @@ namespace DeviceStandIn
     /// </summary>
     public class StandInDevice
     {
+        private const ushort CMD_PLC_TRANSMIT = 0x218;
+        private const ushort PLC_CRC_SEED = 0x5A5A;
+        private const uint ADDRESS_BROADCAST = 0xFFFFFFFF;
         private const ushort CMD_DEVICE_RESET = 0x30;
         private const ushort CMD_DEVICE_STOP = 0x31;
         private const short TYPE_FLOAT = 1;
@@ -43,6 +51,7 @@ namespace DeviceStandIn
             public string DefaultText;
             public uint Min;
             public uint Max;
+            public uint? BeforeVolatile;
         }
 
         /// <summary>
@@ -59,10 +68,20 @@ namespace DeviceStandIn
         private Dictionary<ushort, Reply> _replies = new Dictionary<ushort, Reply>();
         private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
         private MemoryStream _image = new MemoryStream();
+        private uint _powerLineCounter = 0;
+        private List<StandInDevice> _optimizers = new List<StandInDevice>();
 
         public uint Address
         {
             get { return _address; }
+        }
+
+        /// <summary>
+        /// The optimizers behind this inverter, reached through its power-line tunnel.
+        /// </summary>
+        public List<StandInDevice> Optimizers
+        {
+            get { return _optimizers; }
         }
 
         public StandInDevice(uint address, string parameterFile)
@@ -131,12 +150,24 @@ namespace DeviceStandIn
         /// Appends the reply to the request into reply and returns the reply's opcode; a request
         /// that is not known, is cut short or names a parameter the device lacks gets a NACK.
         /// </summary>
-        public ushort Answer(Packet request, Packet reply)
+        public ushort Answer(Packet request, Packet reply, List<Packet> pushed)
         {
             lock (this)
             {
                 try
                 {
+                    if (request.OpCode == CMD_PLC_TRANSMIT)
+                    {
+                        byte[] frame = request.RetrieveBytes(request.RetrieveUInt16());
+                        request = Packet.GetNewPacket(request);
+                        foreach (StandInDevice optimizer in _optimizers)
+                        {
+                            Packet answer = optimizer.AnswerPowerLine(frame, request.Source);
+                            if (answer != null)
+                                pushed.Add(answer);
+                        }
+                    }
+
                     Reply own;
                     if (!_replies.TryGetValue(request.OpCode, out own))
                         return AnswerGeneral(request, reply);
@@ -150,6 +181,104 @@ namespace DeviceStandIn
                 {
                     return (ushort)ProtocolGeneralResponses.PROT_RESP_NACK;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Answers a power-line frame ([L][OP][DATA][CRC]) addressed to this optimizer, or to all;
+        /// returns null for a frame with a wrong length or CRC, for another optimizer, or with no
+        /// reply.
+        /// </summary>
+        public Packet AnswerPowerLine(byte[] frame, uint host)
+        {
+            lock (this)
+            {
+                ushort crc = PLC_CRC_SEED;
+                for (int i = 1; i < frame.Length - 2; i++)
+                    crc = GalroMex.Utils.Crc16.CalcByte(crc, frame[i]);
+                if (frame.Length < 4 || frame[0] != frame.Length - 1 || BitConverter.ToUInt16(frame, frame.Length - 2) != crc)
+                    return null;
+
+                byte opCode = frame[1];
+                BinaryReader data = new BinaryReader(new MemoryStream(frame, 2, frame.Length - 4));
+                uint destination = ADDRESS_BROADCAST;
+                switch ((PLCOpCodes)opCode)
+                {
+                    case PLCOpCodes.CMD_RESET:
+                    case PLCOpCodes.CMD_FORCE_TELEM:
+                        destination = BitConverter.ToUInt32(frame, 2);
+                        break;
+                    case PLCOpCodes.CMD_PAIRING_DATA:
+                        break;
+                    default:
+                        data.ReadUInt32();
+                        destination = data.ReadUInt32();
+                        break;
+                }
+                if (destination != _address && destination != ADDRESS_BROADCAST)
+                    return null;
+
+                MemoryStream records = new MemoryStream();
+                BinaryWriter writer = new BinaryWriter(records);
+                byte code;
+                switch ((PLCOpCodes)opCode)
+                {
+                    case PLCOpCodes.CMD_GET:
+                        code = (byte)PLCOpCodes.RESP_GET;
+                        while (data.BaseStream.Position + 2 <= data.BaseStream.Length)
+                        {
+                            Parameter param = _parameters[data.ReadUInt16()];
+                            writer.Write(param.Value);
+                            writer.Write(param.Type);
+                        }
+                        break;
+
+                    case PLCOpCodes.CMD_SET:
+                    case PLCOpCodes.CMD_SET_VOLATILE:
+                        code = (byte)PLCOpCodes.RESP_SET;
+                        while (data.BaseStream.Position + 6 <= data.BaseStream.Length)
+                        {
+                            Parameter param = _parameters[data.ReadUInt16()];
+                            if (opCode == (byte)PLCOpCodes.CMD_SET)
+                                param.BeforeVolatile = null;
+                            else if (param.BeforeVolatile == null)
+                                param.BeforeVolatile = param.Value;
+                            param.Value = data.ReadUInt32();
+                            writer.Write(param.Value);
+                            writer.Write(param.Type);
+                        }
+                        break;
+
+                    case PLCOpCodes.CMD_RESET:
+                        foreach (Parameter param in _parameters.Values)
+                        {
+                            param.Value = param.BeforeVolatile ?? param.Value;
+                            param.BeforeVolatile = null;
+                        }
+                        return null;
+
+                    default:
+                        Reply own;
+                        if (!_replies.TryGetValue(opCode, out own))
+                            return null;
+                        if (own.StoreIndex >= 0)
+                            _parameters[(ushort)own.StoreIndex].Value = BitConverter.ToUInt32(frame, 2);
+                        code = (byte)own.Code;
+                        writer.Write(own.Payload.ToArray());
+                        break;
+                }
+
+                Packet answer = Packet.GetNewPacket(PacketVersion.V1, (uint)(10 + records.Length));
+                answer.Source = _address;
+                answer.Destination = host;
+                answer.OpCode = (ushort)ProtocolConfigToolResponses.PROT_RESP_CONFTOOL_PLC_DATA;
+                answer.Append((byte)0);
+                answer.Append(code);
+                answer.Append(++_powerLineCounter);
+                answer.Append((uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
+                answer.Append(records.ToArray());
+                answer.FlushData();
+                return answer;
             }
         }
 

@@ -179,6 +179,13 @@ namespace SelvaVio.Devices
         /// NUM_PARAM equals the count of members before it. COUNT is always NUM_PARAM + 1.
         /// </summary>
         NUM_PARAM,
-        COUNT
+        COUNT,
+        /// <summary>
+        /// The model and the version suffix keep the same number on every firmware. No file of the
+        /// code gives those numbers, so they are chosen here, after COUNT, where they shift no other
+        /// member.
+        /// </summary>
+        MODEL_TYPE,
+        VERSION_SUF
     }
 }

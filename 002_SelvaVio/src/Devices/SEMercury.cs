@@ -4,14 +4,11 @@ using System.IO;
 using System.Threading;
 
 using BellaZa.Common;
-using BellaZa.Logs;
-using SelvaVio.Data.Helpers;
 using SelvaVio.Data;
 using SelvaVio.Records;
 using SelvaVio.Upgrade;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
-using SelvaVio.Filters;
 
 using GalroMex.SDP;
 using GalroMex.SDP.Packets;
@@ -21,7 +18,6 @@ using GalroMex.PLC.Packets;
 using GalroMex.PLC.Packets.Base;
 
 using SelvaVio.Records.Parameter;
-using SelvaVio.Records.Events;
 
 namespace SelvaVio.Devices
 {
@@ -558,14 +554,14 @@ namespace SelvaVio.Devices
         public void Command_Mercury_PLC_Pairing_Start(uint src, byte freqs)
         {
 
-            PLCPacketPairingStart plcPacket = new PLCPacketPairingStart(DeviceDefaultRetries, src, Address, freqs);
+            PLCPacketPairingStart plcPacket = new PLCPacketPairingStart(DeviceMaxDataLength, src, Address, freqs);
             byte[] data = _plcManager.SendReceive(
                 plcPacket, DeviceDefaultTimeout, 
                 (null == plcPacket.ExpectedResponse ? true : false));
         }
         public void Command_Mercury_PLC_Pairing_Data(uint src)
         {
-            PLCPacketPairingData plcPacket = new PLCPacketPairingData(DeviceDefaultRetries, src);
+            PLCPacketPairingData plcPacket = new PLCPacketPairingData(DeviceMaxDataLength, src);
             byte[] data = _plcManager.SendReceive(
                 plcPacket, DeviceDefaultTimeout,
                 (null == plcPacket.ExpectedResponse ? true : false));

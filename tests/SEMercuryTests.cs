@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalroMex.PLC;
+using GalroMex.PLC.Packets;
+using GalroMex.SDP;
+using GalroMex.SDP.Packets.Base;
+using GalroMex.Utils;
+using SelvaVio.Devices;
+using SelvaVio.Records.Parameter;
+using Xunit;
+
+namespace Tests
+{
+    public class SEMercuryTests : IClassFixture<SEMercuryTests.Optimizers>, System.IDisposable
+    {
+        public const uint INVERTER = 0x20;
+        public const uint OPTIMIZER = 0x1001;
+        public const uint OTHER_OPTIMIZER = 0x1002;
+
+        public class Optimizers : StandIn
+        {
+            public Optimizers() : base("0x20=jupiter.txt", "0x1001@0x20=mercury.txt", "0x1002@0x20=mercury.txt") { }
+        }
+
+        private class Listener : ISECommNotifiable
+        {
+            public readonly List<Packet> Packets = new List<Packet>();
+            public void CommNotify(Packet response) { lock (Packets) Packets.Add(response); }
+        }
+
+        private readonly CommManager _commManager;
+        private readonly SEJupiter _inverter;
+        private readonly SEMercury _mercury;
+
+        public SEMercuryTests(Optimizers standIn)
+        {
+            _commManager = new CommManager(standIn.Params);
+            _commManager.StartConnection();
+            _inverter = new SEJupiter(INVERTER, _commManager, null, null, null);
+            _mercury = new SEMercury(OPTIMIZER, _commManager, _inverter, null, null);
+        }
+
+        public void Dispose()
+        {
+            _commManager.CloseConnection();
+        }
+
+        [Fact]
+        public void MercuryBehindAnInverterGetsAndSetsParameters()
+        {
+            Assert.Equal(7u, _mercury.DeviceSWVersion.Major);
+            Assert.Equal(3u, _mercury.Command_Params_Get(MercuryParams.MODEL_TYPE).ValueUInt32);
+
+            _mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MIN_VO, 6.25f));
+            Assert.Equal(6.25f, _mercury.Command_Params_Get(MercuryParams.MIN_VO).ValueFloat);
+            SEParam[] several = _mercury.Command_Params_Get(new[] { MercuryParams.MIN_VO, MercuryParams.ID });
+            Assert.Equal(6.25f, several[0].ValueFloat);
+            Assert.Equal(4097u, several[1].ValueUInt32);
+
+            _mercury.Command_Params_Set(new[] { new SEParam((ushort)MercuryParams.MIN_VO, 7.5f) });
+            Assert.Equal(7.5f, _mercury.Command_Params_Get(MercuryParams.MIN_VO).ValueFloat);
+        }
+
+        [Fact]
+        public void ResetDropsAVolatileSetAndKeepsASet()
+        {
+            _mercury.Command_Mercury_Params_Set_Volatile(new SEParam((ushort)MercuryParams.MAX_VI, 70.0f));
+            Assert.Equal(70.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
+            _mercury.Command_Device_Reset();
+            Assert.Equal(60.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
+
+            _mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MAX_VI, 65.0f));
+            _mercury.Command_Device_Reset();
+            Assert.Equal(65.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
+        }
+
+        [Fact]
+        public void MercuryPairsForcesTelemetryAndTakesTheBroadcastInterval()
+        {
+            Listener listener = new Listener();
+            _commManager.RegisterForCommListening(listener);
+
+            _mercury.Command_Mercury_PLC_Pairing_Start(INVERTER, 3);
+            Assert.Equal(INVERTER, _mercury.Command_Params_Get(MercuryParams.PAIRED_ID).ValueUInt32);
+            _mercury.Command_Mercury_PLC_Pairing_Data(INVERTER);
+
+            _mercury.Command_Mercury_PLC_Force_Telemetry();
+            Assert.True(BellaZaTests.WaitFor(() => { lock (listener.Packets) return listener.Packets.Any(p => p.Source == OPTIMIZER && p.Data[1] == 0x23); }));
+
+            SEMercury.Command_Mercury_PLC_Set_Telem_Speed(120, _inverter, 1);
+            SEMercury other = new SEMercury(OTHER_OPTIMIZER, _commManager, _inverter, null, null);
+            Assert.Equal(120u, _mercury.Command_Params_Get(MercuryParams.TELEM_AVG_TIME_SEC).ValueUInt32);
+            Assert.Equal(120u, other.Command_Params_Get(MercuryParams.TELEM_AVG_TIME_SEC).ValueUInt32);
+        }
+
+        [Fact]
+        public void AReplyFromAnotherOptimizerIsNotTaken()
+        {
+            PLCPacketParamGet toOther = new PLCPacketParamGet(20, new List<ushort> { (ushort)MercuryParams.MODEL_TYPE }, 0xFFFFFFFD, OTHER_OPTIMIZER);
+            PLCManager mine = new PLCManager(_inverter, OPTIMIZER);
+            PLCManager others = new PLCManager(_inverter, OTHER_OPTIMIZER);
+            mine.StartConnection();
+            others.StartConnection();
+            Assert.Null(mine.SendReceive(toOther, 1000, false));
+            byte[] reply = others.SendReceive(toOther, 10000, false);
+            Assert.Equal(new byte[] { 16, 1 }, reply.Take(2));
+            Assert.Equal(new byte[] { 3, 0, 0, 0, 0, 0 }, reply.Skip(10));
+            mine.CloseConnection();
+            others.CloseConnection();
+        }
+
+        [Fact]
+        public void PowerLineFrameCarriesItsLengthAndCrc()
+        {
+            byte[] frame = new PLCPacketReset(20, 0x01020304).GetTransmition();
+            ushort crc = 0x5A5A;
+            foreach (byte b in new byte[] { 0x02, 0x04, 0x03, 0x02, 0x01 })
+                crc = Crc16.CalcByte(crc, b);
+            Assert.Equal(new byte[] { 7, 0x02, 0x04, 0x03, 0x02, 0x01, (byte)crc, (byte)(crc >> 8) }, frame);
+        }
+    }
+}
