@@ -18,7 +18,8 @@ namespace DeviceStandIn
     /// value, name, default, min, max. A line "reply, command, reply code, ..." answers a command of
     /// the device's own with that reply code; after the code may come "store N", which keeps the
     /// request's first uint in parameter N, and the reply's payload as typed values ("u8 1",
-    /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"). Lines that start with '#' are
+    /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"). Several reply lines for one
+    /// command answer it in turn, the first again after the last. Lines that start with '#' are
     /// comments.
     /// </para>
     /// </summary>
@@ -56,7 +57,7 @@ namespace DeviceStandIn
         }
 
         private uint _address;
-        private Dictionary<ushort, Reply> _replies = new Dictionary<ushort, Reply>();
+        private Dictionary<ushort, Queue<Reply>> _replies = new Dictionary<ushort, Queue<Reply>>();
         private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
         private MemoryStream _image = new MemoryStream();
 
@@ -76,7 +77,10 @@ namespace DeviceStandIn
                 string[] fields = line.Split(',');
                 if (fields[0].Trim() == "reply")
                 {
-                    _replies.Add((ushort)Program.ParseUInt(fields[1]), ParseReply(fields));
+                    ushort command = (ushort)Program.ParseUInt(fields[1]);
+                    if (!_replies.ContainsKey(command))
+                        _replies.Add(command, new Queue<Reply>());
+                    _replies[command].Enqueue(ParseReply(fields));
                     continue;
                 }
 
@@ -137,9 +141,12 @@ namespace DeviceStandIn
             {
                 try
                 {
-                    Reply own;
-                    if (!_replies.TryGetValue(request.OpCode, out own))
+                    Queue<Reply> turns;
+                    if (!_replies.TryGetValue(request.OpCode, out turns))
                         return AnswerGeneral(request, reply);
+
+                    Reply own = turns.Dequeue();
+                    turns.Enqueue(own);
 
                     if (own.StoreIndex >= 0)
                         _parameters[(ushort)own.StoreIndex].Value = request.RetrieveUInt32();

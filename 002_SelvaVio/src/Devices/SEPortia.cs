@@ -1259,11 +1259,12 @@ namespace SelvaVio.Devices
 
             // Get Data
             PortiaVersionInfo originalVersion = (PortiaVersionInfo)deviceVersionList[0];
-            // A version change since compliance was checked sets the state back, but the method
-            // still goes on and finally sets UpgradeSoftware.
+            // A version change since compliance was checked sets the state back, and nothing is
+            // saved.
             if (!originalVersion.Equals(stateData.OriginalPortiaVersion))
             {
                 stateData.UpgradeState = UpgradeState.VerifyCompliance;
+                return;
             }
 
 

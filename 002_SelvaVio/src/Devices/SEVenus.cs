@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalroMex.SDP.Base;
 using GalroMex.SDP.Packets.Base;
 using SDP = GalroMex.SDP;
 using GalroMex.SDP.Packets.Primitive;
 using BellaZa.Common;
-using BellaZa.Common.Codecs;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
 using Status = SelvaVio.Records.Status;
@@ -19,10 +17,7 @@ using SelvaVio.Upgrade.DeviceVersions;
 using SelvaVio.Upgrade.DeviceVersions.Info;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Compatibility;
-using BellaZa.Common.EventsArgs;
 using SelvaVio.Records.Extra;
-using SelvaVio.Configuration;
-using SelvaVio.Records.Procedures;
 
 
 namespace SelvaVio.Devices
@@ -1035,9 +1030,8 @@ namespace SelvaVio.Devices
         public void Command_Venus_SetInverterModel(EInvModel model)
         {
             List<object> data = new List<object>(0);
-            // The enum is added boxed as its own type, so how it is encoded depends on
-            // BuildCommand.
-            data.Add(model);
+            // The model is sent as a 16-bit word, as the device reads it.
+            data.Add((ushort)model);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_SET_INVERTER_MODEL, data);
             Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
@@ -1070,7 +1064,7 @@ namespace SelvaVio.Devices
             vDevVersion.CheckSum = (string.IsNullOrEmpty(CheckSumVer) ? null : (uint?)uint.Parse(CheckSumVer));
 
             //BUILD is being handled at the DB level
-            string  strBuild = DBParameterVersion.Instance.GetVenusBuildFromCheckSum(uint.Parse(CheckSumVer));
+            string  strBuild = (vDevVersion.CheckSum != null ? DBParameterVersion.Instance.GetVenusBuildFromCheckSum((uint)vDevVersion.CheckSum) : null);
             if (strBuild == null)
             {
                 SEParam build = Command_Params_Get_Real((ushort)VenusParams.VENUS_SE_VERSION_BUILD);
@@ -1231,8 +1225,7 @@ namespace SelvaVio.Devices
 
             #region Upgrade State - Verify Compliance
             // When the device versions differ from the ones recorded during compliance, the state
-            // is set to VerifyCompliance. Execution still continues below, so the state is then
-            // overwritten with UpgradeSoftware at the end.
+            // goes back to VerifyCompliance and nothing is saved.
             if (null != deviceVersionList)
             {
 
@@ -1243,6 +1236,7 @@ namespace SelvaVio.Devices
                     !originalIseVersion.Equals(stateData.OriginalIseVersion))
                 {
                     stateData.UpgradeState = UPGRADE.UpgradeState.VerifyCompliance;
+                    return;
                 }
             }
             #endregion

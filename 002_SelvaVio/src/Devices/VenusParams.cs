@@ -309,6 +309,25 @@ namespace SelvaVio.Devices
         /// than NUM_PARAMS.
         /// </summary>
         NUM_PARAMS,
-        COUNT
+        COUNT,
+
+        /// <summary>
+        /// The country parameters that an upgrade restores first. No file fixes their indices, so
+        /// they take the numbers after COUNT and the members above keep theirs.
+        /// </summary>
+        BASE_COUNTRY_SOURCE,
+        BASE_COUNTRY_CODE,
+
+        /// <summary>
+        /// Other names of the members above: the device's own indices of the versions, read
+        /// without the mapping, and index 0, read unmapped.
+        /// </summary>
+        VENUS_NULL = ID,
+        VENUS_SE_VERSION_MAJOR = VERSION_MAJOR,
+        VENUS_SE_VERSION_MINOR = VERSION_MINOR,
+        VENUS_SE_VERSION_CHECKSUM = VERSION_CHECKSUM,
+        VENUS_SE_VERSION_BUILD = VERSION_BUILD,
+        VENUS_PWR_VERSION_MAJOR = VENUSPWR_VERSION_MAJOR,
+        VENUS_PWR_VERSION_MINOR = VENUSPWR_VERSION_MINOR
     }
 }

@@ -1,0 +1,259 @@
+using System.Collections.Generic;
+using BellaZa.Common;
+using GalroMex.SDP;
+using SelvaVio.Devices;
+using SelvaVio.Records.Extra;
+using SelvaVio.Records.Parameter;
+using SelvaVio.Records.Status;
+using SelvaVio.Upgrade.Data;
+using SelvaVio.Upgrade.DeviceVersions.Base;
+using SelvaVio.Upgrade.DeviceVersions.Compatibility;
+using SelvaVio.Upgrade.DeviceVersions.Info;
+using Xunit;
+using PLC = SelvaVio.Records.PLC;
+
+namespace Tests
+{
+    public class SEVenusTests : IClassFixture<SEVenusTests.VenusDevice>, System.IDisposable
+    {
+        public const uint ADDRESS = 0x30;
+        public const uint ADDRESS_WITHOUT_CHECKSUM = 0x31;
+
+        public class VenusDevice : StandIn
+        {
+            public VenusDevice() : base("0x30=venus.txt", "0x31=venus-nochecksum.txt") { }
+        }
+
+        private readonly CommManager _commManager;
+        private readonly SEVenus _venus;
+
+        public SEVenusTests(VenusDevice standIn)
+        {
+            _commManager = new CommManager(standIn.Params);
+            _commManager.StartConnection();
+            _venus = new SEVenus(ADDRESS, _commManager, null, null, null);
+        }
+
+        public void Dispose()
+        {
+            _commManager.CloseConnection();
+        }
+
+        [Fact]
+        public void SEVenusReadsItsVersions()
+        {
+            // The build comes from the parameter database by checksum, not from the device's 77.
+            Assert.Equal("3.2.210 (0x1A2B)", _venus.DeviceSWVersion.ToString());
+            Assert.Equal(1u, _venus.DeviceSWVersionPower.Major);
+            Assert.Equal(4u, _venus.DeviceSWVersionPower.Minor);
+
+            SEVenusVersion versions = _venus.Command_Venus_GetVersions();
+            Assert.Equal(302u, versions.SeVer);
+            Assert.Equal(104u, versions.IseVer);
+        }
+
+        [Fact]
+        public void AVersionWithoutChecksumTakesTheDevicesBuild()
+        {
+            SEVenus venus = new SEVenus(ADDRESS_WITHOUT_CHECKSUM, _commManager, null, null, null);
+            Assert.Equal(8u, venus.DeviceSWVersion.Minor);
+            Assert.Equal(41u, venus.DeviceSWVersion.Build);
+            Assert.Null(venus.DeviceSWVersion.CheckSum);
+        }
+
+        [Fact]
+        public void SEVenusGetsAndSetsParametersByVirtualIndex()
+        {
+            _venus.Command_Params_Set(new SEParam((ushort)VenusParams.VTELEM_TIME, 600u));
+            SEParam telemTime = _venus.Command_Params_Get(VenusParams.VTELEM_TIME);
+            Assert.Equal((ushort)VenusParams.VTELEM_TIME, telemTime.Index);
+            Assert.Equal(600u, telemTime.ValueUInt32);
+
+            SEParam[] several = _venus.Command_Params_Get(new[] { VenusParams.MIN_VIN, VenusParams.VTELEM_TIME });
+            Assert.Equal(150.0f, several[0].ValueFloat);
+            Assert.Equal((ushort)VenusParams.VTELEM_TIME, several[1].Index);
+            Assert.Equal(7340033u, _venus.Command_Params_Get(VenusParams.VENUS_NULL).ValueUInt32);
+            Assert.Equal("VIN_NIGHT", _venus.Command_Params_Get_Name(VenusParams.VIN_NIGHT));
+            Assert.Equal(13, _venus.Command_Params_Get_Count());
+
+            SEVenus older = new SEVenus(ADDRESS, _commManager, null, new SWVersion(2, 8), new SWVersion(1, 4));
+            Assert.Null(older.Command_Params_Get(VenusParams.LOW_POWER_MODE_ENABLED));
+            older.Command_Params_Set(new SEParam((ushort)VenusParams.LOW_POWER_MODE_ENABLED, 1u));
+            Assert.Equal(0u, _venus.Command_Params_Get(VenusParams.LOW_POWER_MODE_ENABLED).ValueUInt32);
+        }
+
+        [Fact]
+        public void SEVenusReadsItsMeasurements()
+        {
+            DalvoLinStatus se = _venus.Command_Venus_GetSEmeas();
+            Assert.Equal(380.5f, se.Vin);
+            Assert.Equal(1.25f, se.Vref2);
+
+            DalvoLinStatusISE1 ise1 = _venus.Command_Venus_GetISEmeas1();
+            Assert.Equal(12.5f, ise1.Iout);
+            Assert.Equal(2875.5f, ise1.Pout);
+            Assert.Equal(EInvProtInverterMode.INVPROT_OPERATION_REGULAR_MODE, ise1.InvMode);
+
+            DalvoLinStatusISE2 ise2 = _venus.Command_Venus_GetISEmeas2();
+            Assert.Equal(1500f, ise2.GndFaultResist);
+            Assert.True(ise2.PhaseIout);
+            Assert.False(ise2.PhaseVfilter);
+            Assert.True(ise2.PhaseVout);
+
+            ushort[] a2d = _venus.Command_Venus_ReadA2DMeas();
+            Assert.Equal(16, a2d.Length);
+            Assert.Equal(1600, a2d[15]);
+        }
+
+        [Fact]
+        public void SEVenusReadsItsSystemStatus()
+        {
+            DalvoLinSystemStatus status = _venus.Command_Venus_GetSysStatus();
+            Assert.Equal(ETelemCodes.VTELEM_SYS_STATUS, status.Header.Code);
+            Assert.Equal(7340033u, status.Header.Id);
+            Assert.Equal(50.01f, status.Freq);
+            Assert.Equal(45.5f, status.Temp);
+            Assert.Equal(3600u, status.Timer);
+            Assert.Equal(EInvProcessState.INVPROCESS_OPERATION_STATE, status.InvState);
+            Assert.Equal(EVenusEventCodes.VENUSLOG_NIGHT_MODE_INVCODE, status.LastErr);
+            Assert.Equal(1, status.RelayStat);
+        }
+
+        [Fact]
+        public void SEVenusFillsTheTelemetryRecordOfEachKind()
+        {
+            DalvoLinAllStatus all = new DalvoLinAllStatus();
+            DalvoLinSystemStatus sysStatus = new DalvoLinSystemStatus();
+            DalvoLinSystemError sysError = new DalvoLinSystemError();
+            PLC.EVVOBEXTelemetryGeneral plc = new PLC.EVVOBEXTelemetryGeneral();
+
+            Assert.Equal(ETelemCodes.VTELEM_ALL_STATUS, _venus.Command_Venus_GetTelem(ref all, ref sysStatus, ref sysError, ref plc));
+            Assert.Equal(124, all.Header.DataSize);
+            Assert.Equal(230.25f, all.SeStat.Vout);
+            Assert.Equal(1234.5f, all.SeAccStatus.AccWattHour);
+            Assert.Equal(2875.5f, all.IseStat1.Pout);
+            Assert.Equal(1500f, all.IseStat2.GndFaultResist);
+
+            Assert.Equal(ETelemCodes.VTELEM_SYS_STATUS, _venus.Command_Venus_GetTelem(ref all, ref sysStatus, ref sysError, ref plc));
+            Assert.Equal(0, all.Header.DataSize);
+            Assert.Equal(2875.5f, sysStatus.Power);
+            Assert.Equal(EInvProcessState.INVPROCESS_OPERATION_STATE, sysStatus.InvState);
+
+            Assert.Equal(ETelemCodes.VTELEM_SYS_EVENT, _venus.Command_Venus_GetTelem(ref all, ref sysStatus, ref sysError, ref plc));
+            Assert.Equal(86400u, sysError.TimeStamp);
+            Assert.Equal(EVenusEventCodes.VENUSLOG_NIGHT_MODE_INVCODE, sysError.Error);
+
+            Assert.Equal(ETelemCodes.PLCTELEM_GENERAL, _venus.Command_Venus_GetTelem(ref all, ref sysStatus, ref sysError, ref plc));
+            Assert.Equal(13, plc.Data.Length);
+            Assert.Equal(13, plc.Data[12]);
+
+            Assert.Equal(ETelemCodes.NO_TELEM, _venus.Command_Venus_GetTelem(ref all, ref sysStatus, ref sysError, ref plc));
+        }
+
+        [Fact]
+        public void SEVenusSetsTheCountryAndReadsItsDefaults()
+        {
+            _venus.Command_Venus_SetCountry(5);
+            Assert.Equal(5u, _venus.Command_Params_Get(VenusParams.INV_COUNTRY_CODE).ValueUInt32);
+            Assert.Equal(3u, _venus.Command_Venus_GetCountryCode());
+            Assert.Equal(new uint[] { 264, 195, 5100, 4900 }, _venus.Command_Venus_GetCountryDefaults(5));
+            Assert.Equal(new uint[] { 264, 195 }, _venus.Command_Venus_GetCountryDefaults(5, 2));
+        }
+
+        [Fact]
+        public void SEVenusSetsAndReadsTheInverterModel()
+        {
+            _venus.Command_Venus_SetInverterModel((EInvModel)3);
+            Assert.Equal(3u, _venus.Command_Params_Get(VenusParams.INV_PRODUCT_MODEL).ValueUInt32);
+            Assert.Equal((EInvModel)2, _venus.Command_Venus_GetInverterModel());
+        }
+
+        [Fact]
+        public void SEVenusStartsTheInverterTheDutyCycleAndSupervision()
+        {
+            _venus.Command_Venus_StartInverter();
+            _venus.Command_Venus_StartIseDutyCycle(4000, 50.0f, true);
+            _venus.Command_Venus_StartSupervise();
+        }
+
+        [Fact]
+        public void SEVenusTogglesTheIseWatchdogTestMode()
+        {
+            _venus.Command_Venus_TestModeEnableIseWD();
+            _venus.Command_Venus_TestModeDisableIseWD();
+        }
+
+        [Fact]
+        public void SEVenusRunsThePowerLineTests()
+        {
+            _venus.Command_Venus_PlcTxEnable(true);
+            _venus.Command_Venus_PlcRxTestInit();
+            PLC.EVVOBEXRxTest rx = _venus.Command_Venus_PlcRxTest(95.0f, 105.0f, 2, 1, 10, 100);
+            Assert.Equal(900, rx.G0ResMax);
+            Assert.Equal(80, rx.EnergyOldMin);
+            Assert.Equal(400, rx.EnergyOldAvg);
+            Assert.Equal(-2, rx.Shift);
+            _venus.Command_Venus_PlcTxTestStart(95.0f);
+            _venus.Command_Venus_PlcTxTestStop();
+            _venus.Command_Venus_PlcTxEnable(false);
+        }
+
+        [Fact]
+        public void SEVenusWorksInPrivilegedMode()
+        {
+            _venus.Command_Venus_EnablePriviledgedMode();
+            Assert.Equal((EPrivilegedStates)1, _venus.Command_Venus_PrivilegedGetStatus());
+            _venus.Command_Venus_PriviledgedSetParam((EProtocolDisconnectTestIndx)2, 10);
+
+            DalvoLinPrivlidgedEvent ev = _venus.Command_Venus_PrivilegedGetEvent();
+            Assert.Equal(ETelemCodes.VTELEM_PRIVILEGED_EVENT, ev.Header.Code);
+            Assert.Equal(86400u, ev.TimeStamp);
+            Assert.Equal(EVenusEventCodes.VENUSLOG_NIGHT_MODE_INVCODE, ev.Event);
+            Assert.Equal(2, ev.NumOfEvents);
+        }
+
+        [Fact]
+        public void SEVenusPairsOptimizersThroughTheCurrentModem()
+        {
+            ushort[] words = { 0x1234, 0x5678 };
+            _venus.Command_Venus_CurrentModemStart();
+            _venus.Command_Venus_CurrentModemSend(2, ref words);
+            _venus.Command_Venus_CurrentModemSendPairing();
+            _venus.Command_Venus_CurrentModemEndPairing();
+
+            SECurrentModemStatus status = _venus.Command_Venus_CurrentModemGetStatus();
+            Assert.Equal(42.5f, status.Progress);
+            Assert.Equal(120u, status.RemainingTime);
+            Assert.Equal(CurrentModemStatus.CRNTMDM_SENDING, status.State);
+        }
+
+        [Fact]
+        public void SEVenusTunnelsPowerLineFrames()
+        {
+            byte[] frame = { 0x07, 0x02, 0x04, 0x03, 0x02, 0x01, 0x5A, 0x5A };
+            _venus.Command_PLC_Transmit(frame, false);
+            _venus.Command_PLC_Transmit(frame, true);
+        }
+
+        [Fact]
+        public void AVersionChangeSendsTheUpgradeBackToCompliance()
+        {
+            VenusVersionInfo checkedVersion = new VenusVersionInfo { MajorVersion = 3, MinorVersion = 2, Checksum = 6699 };
+            VenusVersionInfo nowVersion = new VenusVersionInfo { MajorVersion = 3, MinorVersion = 3, Checksum = 7000 };
+            IseVersionInfo ise = new IseVersionInfo { MajorVersion = 1, MinorVersion = 4 };
+            UpgradeStateData venusState = new UpgradeStateData();
+            venusState.OriginalVenusVersion = checkedVersion;
+            venusState.OriginalIseVersion = ise;
+            venusState.VenusCompatibiltyItem = new VenusCompatibilityItem { RestoreParams = new List<int>() };
+            _venus.UpgradeState_SaveParameters(venusState, new List<DeviceVersionInfo> { nowVersion, ise }, null);
+            Assert.Equal(UpgradeState.VerifyCompliance, venusState.UpgradeState);
+
+            SEPortia portia = new SEPortia(_commManager, 0x7FFFFF, null, new SWVersion(2, 40));
+            UpgradeStateData portiaState = new UpgradeStateData();
+            portiaState.OriginalPortiaVersion = new PortiaVersionInfo { MajorVersion = 2, MinorVersion = 40 };
+            portiaState.PortiaCompatibiltyItem = new PortiaCompatibilityItem { RestoreParams = new List<int>() };
+            portia.UpgradeState_SaveParameters(portiaState, new List<DeviceVersionInfo> { new PortiaVersionInfo { MajorVersion = 2, MinorVersion = 41 } }, null);
+            Assert.Equal(UpgradeState.VerifyCompliance, portiaState.UpgradeState);
+        }
+    }
+}
