@@ -121,7 +121,8 @@ namespace Tests
         {
             public readonly List<string> Lines = new List<string>();
             public override void Write(string message) { }
-            public override void WriteLine(string message) { lock (Lines) Lines.Add(message); }
+            // Other tests write to Trace at the same time: only the console's lines are kept.
+            public override void WriteLine(string message) { if (message.Contains(" - Venus - ")) lock (Lines) Lines.Add(message); }
         }
 
         [Fact]

@@ -15,3 +15,7 @@ cc -shared -fPIC -o tests/bin/Debug/net48/libadvapi32.so stubs/advapi32.c || exi
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 MONO_IOMAP=all xvfb-run -a mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/bin/Debug/net48/Tests.dll -noshadow -xml tests/bin/TestResults.xml "$@"
+status=$?
+# Stand-ins that a failed run left behind would keep its output open.
+pkill -f "tests/bin/Debug/net48/.*StandIn.exe" || true
+exit $status

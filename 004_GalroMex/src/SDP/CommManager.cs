@@ -19,6 +19,11 @@ namespace GalroMex.SDP
 
         private const int GENERAL_COUNTER_LIMIT = 10000;
 
+        /// <summary>
+        /// How long CloseConnection waits for a woken thread to end before it aborts it.
+        /// </summary>
+        private const int THREAD_END_TIMEOUT = 1000;
+
         private const ushort OPCODE_ACK = 128;
         private const ushort OPCODE_NACK = 129;
 
@@ -147,9 +152,12 @@ namespace GalroMex.SDP
 
             _commNotifyGeneralListener.Release();
 
+            // The woken notify thread ends by itself; it is aborted only when it does not end in
+            // time, since aborting a thread that is ending can crash the Mono runtime.
             try
             {
-                _thCommNotify.Abort();
+                if (_thCommNotify.IsAlive && !_thCommNotify.Join(THREAD_END_TIMEOUT))
+                    _thCommNotify.Abort();
             }
             catch (ThreadAbortException)
             {
@@ -168,8 +176,8 @@ namespace GalroMex.SDP
                 _connection = null;
             }
 
-            // kill the recieve listener thread.  It is most likely in a queue action
-            if (_thCommRecieveListener != null && _thCommRecieveListener.IsAlive)
+            // kill the recieve listener thread, if the closed connection has not ended its loop.
+            if (_thCommRecieveListener != null && _thCommRecieveListener.IsAlive && !_thCommRecieveListener.Join(THREAD_END_TIMEOUT))
             {
                 try
                 {
