@@ -31,7 +31,8 @@ namespace SelvaVio.Data
             { DeviceType.VENUS, typeof(VenusParams) },
             { DeviceType.JUPITER, typeof(JupiterParams) },
             { DeviceType.MERCURY, typeof(MercuryParams) },
-            { DeviceType.PORTIA, typeof(PortiaParams) }
+            { DeviceType.PORTIA, typeof(PortiaParams) },
+            { DeviceType.GEMINI, typeof(GeminiParams) }
         };
 
         /// <summary>

@@ -720,12 +720,12 @@ namespace SelvaVio.Devices
 
             GeminiVersionInfo gDevVersion = (GeminiVersionInfo)deviceVersionList[0];
 
-            // If the version differs from the one recorded during compliance, the state is set
-            // back to VerifyCompliance. The parameters are still read, and the state is then
-            // overwritten to UpgradeSoftware below.
+            // If the version differs from the one recorded during compliance, the flow goes back
+            // to the compliance step instead of saving.
             if (!gDevVersion.Equals(stateData.OriginalGeminiVersion))
             {
                 stateData.UpgradeState = UpgradeState.VerifyCompliance;
+                return;
             }
 
             stateData.SavedParameters = new List<ParamaeterPair>();
