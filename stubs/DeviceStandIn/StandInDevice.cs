@@ -17,9 +17,11 @@ namespace DeviceStandIn
     /// The device file holds one parameter a line: index, type (UINT32, FLOAT, INT or STRING),
     /// value, name, default, min, max. A line "reply, command, reply code, ..." answers a command of
     /// the device's own with that reply code; after the code may come "store N", which keeps the
-    /// request's first uint in parameter N, and the reply's payload as typed values ("u8 1",
-    /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"). Lines that start with '#' are
-    /// comments.
+    /// request's next uint in parameter N ("store u8 N", "store u16 N", "store i16 N" or
+    /// "store i32 N" keep a field of that type), and the reply's payload as typed values ("u8 1",
+    /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"); a value "@N" sends parameter
+    /// N's value instead, so a command can report what another one stored. Lines that start with
+    /// '#' are comments.
     /// </para>
     /// </summary>
     public class StandInDevice
@@ -51,8 +53,8 @@ namespace DeviceStandIn
         private class Reply
         {
             public ushort Code;
-            public int StoreIndex = -1;
-            public MemoryStream Payload = new MemoryStream();
+            public List<string[]> Stores = new List<string[]>();
+            public List<string[]> Payload = new List<string[]>();
         }
 
         private uint _address;
@@ -95,25 +97,60 @@ namespace DeviceStandIn
         {
             Reply reply = new Reply();
             reply.Code = (ushort)Program.ParseUInt(fields[2]);
-            BinaryWriter writer = new BinaryWriter(reply.Payload);
             for (int i = 3; i < fields.Length; i++)
             {
-                string[] value = fields[i].Trim().Split(new char[] { ' ' }, 2);
-                switch (value[0])
-                {
-                    case "store": reply.StoreIndex = int.Parse(value[1]); break;
-                    case "u8": writer.Write(byte.Parse(value[1], CultureInfo.InvariantCulture)); break;
-                    case "u16": writer.Write((ushort)Program.ParseUInt(value[1])); break;
-                    case "u32": writer.Write(Program.ParseUInt(value[1])); break;
-                    case "i16": writer.Write(short.Parse(value[1], CultureInfo.InvariantCulture)); break;
-                    case "i32": writer.Write(int.Parse(value[1], CultureInfo.InvariantCulture)); break;
-                    case "f32": writer.Write(float.Parse(value[1], CultureInfo.InvariantCulture)); break;
-                    case "str": writer.Write(System.Text.Encoding.ASCII.GetBytes(value[1] + "\0")); break;
-                    default: throw new FormatException("unknown value " + fields[i]);
-                }
+                string[] value = fields[i].Trim().Split(' ');
+                if (value[0] == "store")
+                    reply.Stores.Add(value.Length == 2 ? new string[] { "u32", value[1] } : new string[] { value[1], value[2] });
+                else
+                    reply.Payload.Add(fields[i].Trim().Split(new char[] { ' ' }, 2));
             }
-            writer.Flush();
             return reply;
+        }
+
+        /// <summary>
+        /// Reads the request's next field of the type given ("u8", "u16", "i16", "u32" or "i32")
+        /// as its 32-bit pattern.
+        /// </summary>
+        private static uint ReadValue(Packet request, string type)
+        {
+            switch (type)
+            {
+                case "u8": return request.RetrieveBytes(1)[0];
+                case "u16": return request.RetrieveUInt16();
+                case "i16": return unchecked((uint)request.RetrieveInt16());
+                default: return request.RetrieveUInt32();
+            }
+        }
+
+        /// <summary>
+        /// Writes one typed payload value; "@N" writes parameter N's value in that type's width.
+        /// </summary>
+        private void WriteValue(BinaryWriter writer, string type, string text)
+        {
+            if (text.StartsWith("@"))
+            {
+                uint value = _parameters[ushort.Parse(text.Substring(1))].Value;
+                switch (type)
+                {
+                    case "u8": writer.Write((byte)value); break;
+                    case "u16": case "i16": writer.Write((ushort)value); break;
+                    default: writer.Write(value); break;
+                }
+                return;
+            }
+
+            switch (type)
+            {
+                case "u8": writer.Write(byte.Parse(text, CultureInfo.InvariantCulture)); break;
+                case "u16": writer.Write((ushort)Program.ParseUInt(text)); break;
+                case "u32": writer.Write(Program.ParseUInt(text)); break;
+                case "i16": writer.Write(short.Parse(text, CultureInfo.InvariantCulture)); break;
+                case "i32": writer.Write(int.Parse(text, CultureInfo.InvariantCulture)); break;
+                case "f32": writer.Write(float.Parse(text, CultureInfo.InvariantCulture)); break;
+                case "str": writer.Write(System.Text.Encoding.ASCII.GetBytes(text + "\0")); break;
+                default: throw new FormatException("unknown value " + type + " " + text);
+            }
         }
 
         private static uint ParseValue(short type, string field, out string text)
@@ -141,9 +178,14 @@ namespace DeviceStandIn
                     if (!_replies.TryGetValue(request.OpCode, out own))
                         return AnswerGeneral(request, reply);
 
-                    if (own.StoreIndex >= 0)
-                        _parameters[(ushort)own.StoreIndex].Value = request.RetrieveUInt32();
-                    reply.Append(own.Payload.ToArray());
+                    foreach (string[] store in own.Stores)
+                        _parameters[ushort.Parse(store[1])].Value = ReadValue(request, store[0]);
+                    MemoryStream payload = new MemoryStream();
+                    BinaryWriter writer = new BinaryWriter(payload);
+                    foreach (string[] value in own.Payload)
+                        WriteValue(writer, value[0], value[1]);
+                    writer.Flush();
+                    reply.Append(payload.ToArray());
                     return own.Code;
                 }
                 catch (Exception)

@@ -163,9 +163,13 @@ namespace SelvaVio.Devices
             }
         }
 
+        /// <summary>
+        /// The paged get asks by real index; the database gives types by virtual index.
+        /// </summary>
         protected override Type GetParamType(ushort index)
         {
-            return DBParameterVersion.Instance.GetTypeOfParamPortia(index);
+            ushort? virtualIndex = DBParameterVersion.Instance.GetParamVirtualIndex(index, DeviceType.PORTIA, this.DeviceSWVersion);
+            return virtualIndex.HasValue ? DBParameterVersion.Instance.GetTypeOfParamPortia(virtualIndex.Value) : null;
         }
 
         public int? GetNextError()
@@ -1259,11 +1263,11 @@ namespace SelvaVio.Devices
 
             // Get Data
             PortiaVersionInfo originalVersion = (PortiaVersionInfo)deviceVersionList[0];
-            // A version change since compliance was checked sets the state back, but the method
-            // still goes on and finally sets UpgradeSoftware.
+            // A version change since compliance was checked sets the state back.
             if (!originalVersion.Equals(stateData.OriginalPortiaVersion))
             {
                 stateData.UpgradeState = UpgradeState.VerifyCompliance;
+                return;
             }
 
 
@@ -1356,8 +1360,7 @@ namespace SelvaVio.Devices
             }
 
             uint orgTimeout = this.DeviceDefaultTimeout;
-            // Upgrade packets get twice the normal timeout; on failure the doubled timeout is not
-            // restored because the exception leaves the method.
+            // Upgrade packets get twice the normal timeout.
             this.DeviceDefaultTimeout = orgTimeout * 2;
 
             int indexToContinueFrom = 0;
@@ -1367,9 +1370,9 @@ namespace SelvaVio.Devices
             }
 
             try {
-                // Always starts at offset 0 with the full image; indexToContinueFrom is not passed
-                // on.
-                this.DoUpgrade(upgradeXmlData.UpgradeData.Data, 
+                // A resumed upgrade continues from the bytes already written.
+                this.DoUpgrade(indexToContinueFrom,
+                               upgradeXmlData.UpgradeData.Data, 
                                upgradeXmlData.UpgradeData.Data.Length, 
                                0x0, 
                                upgradeChecksun, 
@@ -1380,6 +1383,7 @@ namespace SelvaVio.Devices
             {
                 // Save index to continue from ASAP
                 stateData.UpgradeBytesCompleted = (int)e.Data[UPGRADE_EXCEPTION_DATA];
+                this.DeviceDefaultTimeout = orgTimeout;
 
                 throw e;
             }
