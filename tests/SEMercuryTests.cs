@@ -13,13 +13,13 @@ namespace Tests
 {
     public class SEMercuryTests : IClassFixture<SEMercuryTests.Optimizers>, System.IDisposable
     {
-        public const uint INVERTER = 0x20;
+        public const uint INVERTER = 0x30;
         public const uint OPTIMIZER = 0x1001;
         public const uint OTHER_OPTIMIZER = 0x1002;
 
         public class Optimizers : StandIn
         {
-            public Optimizers() : base("0x20=jupiter.txt", "0x1001@0x20=mercury.txt", "0x1002@0x20=mercury.txt") { }
+            public Optimizers() : base("0x30=venus.txt", "0x1001@0x30=mercury.txt", "0x1002@0x30=mercury.txt") { }
         }
 
         private class Listener : ISECommNotifiable
@@ -29,14 +29,14 @@ namespace Tests
         }
 
         private readonly CommManager _commManager;
-        private readonly SEJupiter _inverter;
+        private readonly SEVenus _inverter;
         private readonly SEMercury _mercury;
 
         public SEMercuryTests(Optimizers standIn)
         {
             _commManager = new CommManager(standIn.Params);
             _commManager.StartConnection();
-            _inverter = new SEJupiter(INVERTER, _commManager, null, null, null);
+            _inverter = new SEVenus(INVERTER, _commManager, null, null, null);
             _mercury = new SEMercury(OPTIMIZER, _commManager, _inverter, null, null);
         }
 

@@ -554,14 +554,14 @@ namespace SelvaVio.Devices
         public void Command_Mercury_PLC_Pairing_Start(uint src, byte freqs)
         {
 
-            PLCPacketPairingStart plcPacket = new PLCPacketPairingStart(DeviceMaxDataLength, src, Address, freqs);
+            PLCPacketPairingStart plcPacket = new PLCPacketPairingStart(DeviceDefaultRetries, src, Address, freqs);
             byte[] data = _plcManager.SendReceive(
                 plcPacket, DeviceDefaultTimeout, 
                 (null == plcPacket.ExpectedResponse ? true : false));
         }
         public void Command_Mercury_PLC_Pairing_Data(uint src)
         {
-            PLCPacketPairingData plcPacket = new PLCPacketPairingData(DeviceMaxDataLength, src);
+            PLCPacketPairingData plcPacket = new PLCPacketPairingData(DeviceDefaultRetries, src);
             byte[] data = _plcManager.SendReceive(
                 plcPacket, DeviceDefaultTimeout,
                 (null == plcPacket.ExpectedResponse ? true : false));
