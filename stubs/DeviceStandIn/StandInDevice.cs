@@ -26,8 +26,9 @@ namespace DeviceStandIn
     /// "store i32 N" keep a field of that type), and the reply's payload as typed values ("u8 1",
     /// "u16 2", "u32 3", "i16 -4", "i32 -5", "f32 6.5", "str text"); a value "@N" sends parameter
     /// N's value instead, so a command can report what another one stored. Several reply lines for
-    /// one command answer it in turn, the first again after the last. Lines that start with '#' are
-    /// comments.
+    /// one command answer it in turn, the first again after the last. A line "finish, N value, ..."
+    /// gives the parameter values that a finished upgrade (command 0x22) sets, such as the version
+    /// that the new image brings. Lines that start with '#' are comments.
     /// </para>
     /// </summary>
     public class StandInDevice
@@ -69,6 +70,7 @@ namespace DeviceStandIn
 
         private uint _address;
         private Dictionary<ushort, Queue<Reply>> _replies = new Dictionary<ushort, Queue<Reply>>();
+        private List<string[]> _finish = new List<string[]>();
         private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
         private MemoryStream _image = new MemoryStream();
         private uint _powerLineCounter = 0;
@@ -102,6 +104,12 @@ namespace DeviceStandIn
                     if (!_replies.ContainsKey(command))
                         _replies.Add(command, new Queue<Reply>());
                     _replies[command].Enqueue(ParseReply(fields));
+                    continue;
+                }
+                if (fields[0].Trim() == "finish")
+                {
+                    for (int i = 1; i < fields.Length; i++)
+                        _finish.Add(fields[i].Trim().Split(' '));
                     continue;
                 }
 
@@ -413,6 +421,11 @@ namespace DeviceStandIn
                 }
 
                 case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_FINISH:
+                    foreach (string[] value in _finish)
+                    {
+                        Parameter param = _parameters[ushort.Parse(value[0])];
+                        param.Value = ParseValue(param.Type, value[1], out param.Text);
+                    }
                     return ACK;
 
                 case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_DATA:

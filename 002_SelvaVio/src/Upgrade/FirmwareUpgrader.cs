@@ -4,9 +4,7 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Reflection;
 using System.Threading;
-using SelvaVio.Core;
 using SelvaVio.Upgrade.Base;
-using SelvaVio.Comm.Base;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Info;
@@ -1117,7 +1115,7 @@ namespace SelvaVio.Upgrade
         {
             // The upgrade body runs on this SEThread. Action_SetUpgradeStatus starts it by
             // unpausing, and UpgradeThreadFunc pauses it again when a run ends.
-            _thUpgrade = new SEThread("Upgrade Thread", UpgradeThreadFunc, 500);
+            _thUpgrade = new SEThread("Upgrade Thread", UpgradeThreadFunc, 500, paused: SEThread.THREAD_PAUSE);
         }
 
         /// <summary>
