@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class FirmwareUpgraderTests : IClassFixture<FirmwareUpgraderTests.Devices>, IDisposable
+    public class FirmwareUpgraderTests : DeviceTests, IClassFixture<FirmwareUpgraderTests.Devices>
     {
         public const uint PORTIA = 0x7F100001;
         public const uint VENUS = 0x30;
@@ -61,23 +61,20 @@ namespace Tests
             }
         }
 
-        private readonly CommManager _commManager;
         private readonly SEPortia _portia;
         private readonly SEVenus _venus;
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "upgrade-" + Guid.NewGuid().ToString("N"));
 
-        public FirmwareUpgraderTests(Devices standIn)
+        public FirmwareUpgraderTests(Devices standIn) : base(standIn)
         {
-            _commManager = new CommManager(standIn.Params);
-            _commManager.StartConnection();
             _portia = new SEPortia(_commManager, PORTIA, null, null);
             _venus = new SEVenus(VENUS, _commManager, null, null, null);
             Directory.CreateDirectory(_folder);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            _commManager.CloseConnection();
+            base.Dispose();
             Directory.Delete(_folder, true);
         }
 

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class SEGeminiTests : IClassFixture<SEGeminiTests.GeminiDevice>, System.IDisposable
+    public class SEGeminiTests : DeviceTests, IClassFixture<SEGeminiTests.GeminiDevice>
     {
         // The DSP 1 of combi card 2.
         public const uint ADDRESS = 0x500000;
@@ -34,19 +34,11 @@ namespace Tests
             }
         }
 
-        private readonly CommManager _commManager;
         private readonly Gemini _gemini;
 
-        public SEGeminiTests(GeminiDevice standIn)
+        public SEGeminiTests(GeminiDevice standIn) : base(standIn)
         {
-            _commManager = new CommManager(standIn.Params);
-            _commManager.StartConnection();
             _gemini = new Gemini(_commManager);
-        }
-
-        public void Dispose()
-        {
-            _commManager.CloseConnection();
         }
 
         [Fact]

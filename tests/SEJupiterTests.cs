@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class SEJupiterTests : IClassFixture<SEJupiterTests.JupiterDevice>, System.IDisposable
+    public class SEJupiterTests : DeviceTests, IClassFixture<SEJupiterTests.JupiterDevice>
     {
         public const uint ADDRESS = 0x20;
 
@@ -22,19 +22,11 @@ namespace Tests
             public JupiterDevice() : base("0x20=jupiter.txt") { }
         }
 
-        private readonly CommManager _commManager;
         private readonly SEJupiter _jupiter;
 
-        public SEJupiterTests(JupiterDevice standIn)
+        public SEJupiterTests(JupiterDevice standIn) : base(standIn)
         {
-            _commManager = new CommManager(standIn.Params);
-            _commManager.StartConnection();
             _jupiter = new SEJupiter(ADDRESS, _commManager, null, null, null);
-        }
-
-        public void Dispose()
-        {
-            _commManager.CloseConnection();
         }
 
         [Fact]

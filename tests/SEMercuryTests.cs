@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class SEMercuryTests : IClassFixture<SEMercuryTests.Optimizers>, System.IDisposable
+    public class SEMercuryTests : DeviceTests, IClassFixture<SEMercuryTests.Optimizers>
     {
         public const uint INVERTER = 0x30;
         public const uint OPTIMIZER = 0x1001;
@@ -28,21 +28,13 @@ namespace Tests
             public void CommNotify(Packet response) { lock (Packets) Packets.Add(response); }
         }
 
-        private readonly CommManager _commManager;
         private readonly SEVenus _inverter;
         private readonly SEMercury _mercury;
 
-        public SEMercuryTests(Optimizers standIn)
+        public SEMercuryTests(Optimizers standIn) : base(standIn)
         {
-            _commManager = new CommManager(standIn.Params);
-            _commManager.StartConnection();
             _inverter = new SEVenus(INVERTER, _commManager, null, null, null);
             _mercury = new SEMercury(OPTIMIZER, _commManager, _inverter, null, null);
-        }
-
-        public void Dispose()
-        {
-            _commManager.CloseConnection();
         }
 
         [Fact]

@@ -14,7 +14,7 @@ using PLC = SelvaVio.Records.PLC;
 
 namespace Tests
 {
-    public class SEVenusTests : IClassFixture<SEVenusTests.VenusDevice>, System.IDisposable
+    public class SEVenusTests : DeviceTests, IClassFixture<SEVenusTests.VenusDevice>
     {
         public const uint ADDRESS = 0x30;
         public const uint ADDRESS_WITHOUT_CHECKSUM = 0x31;
@@ -24,19 +24,11 @@ namespace Tests
             public VenusDevice() : base("0x30=venus.txt", "0x31=venus-nochecksum.txt") { }
         }
 
-        private readonly CommManager _commManager;
         private readonly SEVenus _venus;
 
-        public SEVenusTests(VenusDevice standIn)
+        public SEVenusTests(VenusDevice standIn) : base(standIn)
         {
-            _commManager = new CommManager(standIn.Params);
-            _commManager.StartConnection();
             _venus = new SEVenus(ADDRESS, _commManager, null, null, null);
-        }
-
-        public void Dispose()
-        {
-            _commManager.CloseConnection();
         }
 
         [Fact]

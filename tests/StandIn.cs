@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using GalroMex.SDP;
 using ObneVia.Connections;
 
 namespace Tests
@@ -46,6 +47,26 @@ namespace Tests
         {
             _process.Kill();
             _process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// A test class that talks to the stand-in through a CommManager of its own, started before
+    /// each test and closed after it.
+    /// </summary>
+    public abstract class DeviceTests : IDisposable
+    {
+        protected readonly CommManager _commManager;
+
+        protected DeviceTests(StandIn standIn)
+        {
+            _commManager = new CommManager(standIn.Params);
+            _commManager.StartConnection();
+        }
+
+        public virtual void Dispose()
+        {
+            _commManager.CloseConnection();
         }
     }
 }
