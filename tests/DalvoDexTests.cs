@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DalvoDex;
+using GemBox.Spreadsheet;
 using Xunit;
 
 namespace Tests
@@ -10,6 +11,14 @@ namespace Tests
     public class DalvoDexTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "DalvoDexTests-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The spreadsheet library's free-mode key, set before any DBExcel is made (the first key wins).
+        /// </summary>
+        static DalvoDexTests()
+        {
+            SpreadsheetInfo.SetLicense("FREE-LIMITED-KEY");
+        }
 
         public DalvoDexTests()
         {

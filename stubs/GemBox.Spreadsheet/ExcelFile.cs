@@ -1,6 +1,10 @@
 // Stand-in for GemBox.Spreadsheet, a third-party library that no package registry here serves.
 // It holds only the members that 006_DalvoDex/src/DBExcel.cs calls, written from those calls,
 // and hands the real reading and writing of .xls and .xlsx workbooks to NPOI.
+// The library's licence stays in force: SpreadsheetInfo.SetLicense keeps the first key and ignores
+// later ones, and loading or saving a workbook refuses unless that key is the free-mode key
+// FREE-LIMITED-KEY; in free mode it refuses (FreeLimitReachedException, the library's default)
+// a workbook with more than 150 rows in a sheet or more than 5 sheets.
 using System;
 using System.IO;
 
@@ -22,10 +26,42 @@ namespace GemBox.Spreadsheet
 
     public static class SpreadsheetInfo
     {
+        private const string FREE_KEY = "FREE-LIMITED-KEY";
+        private const int FREE_ROWS = 150;
+        private const int FREE_SHEETS = 5;
+
+        private static string _licenseKey = null;
+
         /// <summary>
-        /// Takes the outside library's licence key; the stand-in needs none and does nothing with it.
+        /// Takes the outside library's licence key; the first key given is kept, later ones are ignored.
         /// </summary>
         public static void SetLicense(string licenseKey)
+        {
+            if (_licenseKey == null)
+                _licenseKey = licenseKey;
+        }
+
+        /// <summary>
+        /// Refuses a workbook to load or save unless the key is the free-mode key and it is within the free limits.
+        /// </summary>
+        internal static IWorkbook Licensed(IWorkbook workbook)
+        {
+            if (_licenseKey != FREE_KEY)
+                throw new InvalidOperationException("No valid licence key was set with SpreadsheetInfo.SetLicense.");
+
+            bool within = workbook.NumberOfSheets <= FREE_SHEETS;
+            for (int s = 0; within && s < workbook.NumberOfSheets; s++)
+                within = workbook.GetSheetAt(s).LastRowNum < FREE_ROWS;
+            if (!within)
+                throw new FreeLimitReachedException("Free mode loads and saves at most " + FREE_ROWS + " rows and " + FREE_SHEETS + " sheets.");
+            return workbook;
+        }
+    }
+
+    public class FreeLimitReachedException : Exception
+    {
+        public FreeLimitReachedException(string message)
+            : base(message)
         {
         }
     }
@@ -52,7 +88,7 @@ namespace GemBox.Spreadsheet
 
         public void LoadXls(Stream stream, XlsOptions options)
         {
-            _workbook = new HSSFWorkbook(stream);
+            _workbook = SpreadsheetInfo.Licensed(new HSSFWorkbook(stream));
         }
 
         public void LoadXlsx(string fileName, XlsxOptions options)
@@ -65,7 +101,7 @@ namespace GemBox.Spreadsheet
 
         public void LoadXlsx(Stream stream, XlsxOptions options)
         {
-            _workbook = new XSSFWorkbook(stream);
+            _workbook = SpreadsheetInfo.Licensed(new XSSFWorkbook(stream));
         }
 
         public void SaveXls(string fileName)
@@ -100,6 +136,7 @@ namespace GemBox.Spreadsheet
 
         private static void Save(IWorkbook workbook, string fileName)
         {
+            SpreadsheetInfo.Licensed(workbook);
             using (FileStream file = File.Create(fileName))
             {
                 workbook.Write(file);
