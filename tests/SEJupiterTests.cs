@@ -16,10 +16,11 @@ namespace Tests
     public class SEJupiterTests : DeviceTests, IClassFixture<SEJupiterTests.JupiterDevice>
     {
         public const uint ADDRESS = 0x20;
+        public const uint PORTIA_ADDRESS = 0x7F100001;
 
         public class JupiterDevice : StandIn
         {
-            public JupiterDevice() : base("0x20=jupiter.txt") { }
+            public JupiterDevice() : base("0x20=jupiter.txt", "0x7F100001=portia.txt") { }
         }
 
         private readonly SEJupiter _jupiter;
@@ -59,6 +60,25 @@ namespace Tests
             Assert.Null(older.Command_Params_Get(JupiterParams.LOW_POWER_MODE_ENABLED));
             older.Command_Params_Set(new SEParam((ushort)JupiterParams.LOW_POWER_MODE_ENABLED, 1u));
             Assert.Equal(0u, _jupiter.Command_Params_Get(JupiterParams.LOW_POWER_MODE_ENABLED).ValueUInt32);
+        }
+
+        [Fact]
+        public void ParameterInfoGivesMinAndMaxAndNullForARefusedParameter()
+        {
+            SEParamInfo info = _jupiter.Command_Params_Get_Info(JupiterParams.MIN_VIN);
+            Assert.Equal(new object[] { 150.0f, 100.0f, 400.0f }, new[] { info.Default, info.Min, info.Max });
+            Assert.Null(_jupiter.Command_Params_Get_Info(JupiterParams.SUPERVISE_CONFIG));
+        }
+
+        [Fact]
+        public void ParameterListsLeaveOutNamesTheDatabaseDoesNotList()
+        {
+            SEParam[] several = _jupiter.Command_Params_Get(new[] { JupiterParams.SUPERVISE_CONFIG, JupiterParams.VTELEM_TIME, JupiterParams.MIN_VIN });
+            Assert.Equal(new[] { (ushort)JupiterParams.VTELEM_TIME, (ushort)JupiterParams.MIN_VIN }, several.Select(param => param.Index));
+            Assert.Equal(150.0f, several[1].ValueFloat);
+
+            _jupiter.Command_Params_Set(new[] { new SEParam((ushort)JupiterParams.SUPERVISE_CONFIG, 1u), new SEParam((ushort)JupiterParams.VIN_NIGHT, 97.5f) });
+            Assert.Equal(97.5f, _jupiter.Command_Params_Get(JupiterParams.VIN_NIGHT).ValueFloat);
         }
 
         [Fact]
@@ -106,6 +126,23 @@ namespace Tests
             Assert.Equal(UpgradeState.Finished, state.UpgradeState);
             Assert.Equal(5u, _jupiter.Command_Params_Get(JupiterParams.INV_COUNTRY_CODE).ValueUInt32);
             Assert.Equal(120u, _jupiter.Command_Params_Get(JupiterParams.VTELEM_TIME).ValueUInt32);
+        }
+
+        [Fact]
+        public void AFailedVersionCheckAfterTheUpgradeRestoresTheRetries()
+        {
+            SEPortia portia = new SEPortia(_commManager, PORTIA_ADDRESS, null, new SWVersion(2, 39));
+            uint retries = _jupiter.DeviceDefaultRetries;
+            UpgradeStateData state = new UpgradeStateData();
+
+            JupiterVersionInfo expected = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 6, BuildVersion = 1, Checksum = 1 };
+            _jupiter.UpgradeState_VerifyVersionAfterUpgrade(state, new List<DeviceVersionInfo> { new JupiterVersionInfo(), expected }, portia);
+            Assert.Equal(UpgradeState.VerifyCompliance, state.UpgradeState);
+            Assert.Equal(retries, _jupiter.DeviceDefaultRetries);
+
+            JupiterPowerVersionInfo expectedPower = new JupiterPowerVersionInfo { MajorVersion = 2, MinorVersion = 0 };
+            _jupiter.UpgradeState_VerifyVersionAfterUpgrade_Power(state, new List<DeviceVersionInfo> { new JupiterPowerVersionInfo(), expectedPower }, portia);
+            Assert.Equal(retries, _jupiter.DeviceDefaultRetries);
         }
     }
 }

@@ -134,6 +134,7 @@ namespace Tests
             SEParam[] several = _portia.Command_Params_Get(new[] { PortiaParams.MY_IP, PortiaParams.ERROR_LOG_1_CODE });
             Assert.Equal("192.168.1.20", several[0].ValueString);
             Assert.Equal(101u, several[1].ValueUInt32);
+            Assert.Equal((ushort)PortiaParams.ERROR_LOG_1_CODE, several[1].Index);
             Assert.Equal("TCP_SERVER_PORT", _portia.Command_Params_Get_Name(PortiaParams.TCP_SERVER_PORT));
 
             _portia.Command_Params_Set(new[] { new SEParam((ushort)PortiaParams.TCP_SERVER_PORT, 22222u) });

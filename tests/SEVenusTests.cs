@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using BellaZa.Common;
 using GalroMex.SDP;
 using SelvaVio.Devices;
@@ -66,7 +67,7 @@ namespace Tests
             Assert.Equal((ushort)VenusParams.VTELEM_TIME, several[1].Index);
             Assert.Equal(7340033u, _venus.Command_Params_Get(VenusParams.VENUS_NULL).ValueUInt32);
             Assert.Equal("VIN_NIGHT", _venus.Command_Params_Get_Name(VenusParams.VIN_NIGHT));
-            Assert.Equal(13, _venus.Command_Params_Get_Count());
+            Assert.Equal(15, _venus.Command_Params_Get_Count());
 
             SEVenus older = new SEVenus(ADDRESS, _commManager, null, new SWVersion(2, 8), new SWVersion(1, 4));
             Assert.Null(older.Command_Params_Get(VenusParams.LOW_POWER_MODE_ENABLED));
@@ -246,6 +247,38 @@ namespace Tests
             portiaState.PortiaCompatibiltyItem = new PortiaCompatibilityItem { RestoreParams = new List<int>() };
             portia.UpgradeState_SaveParameters(portiaState, new List<DeviceVersionInfo> { new PortiaVersionInfo { MajorVersion = 2, MinorVersion = 41 } }, null);
             Assert.Equal(UpgradeState.VerifyCompliance, portiaState.UpgradeState);
+        }
+
+        [Fact]
+        public void ThePagedGetTypesAParameterWhoseRealIndexDiffers()
+        {
+            SEParam[] several = _venus.Command_Params_Get(new[] { VenusParams.BASE_COUNTRY_SOURCE, VenusParams.MIN_VIN });
+            Assert.Equal(new[] { (ushort)VenusParams.BASE_COUNTRY_SOURCE, (ushort)VenusParams.MIN_VIN }, several.Select(param => param.Index));
+            Assert.Equal(150.0f, several[1].ValueFloat);
+        }
+
+        [Fact]
+        public void TheUpgradeSavesAndRestoresTheBaseCountry()
+        {
+            VenusVersionInfo version = new VenusVersionInfo { MajorVersion = 3, MinorVersion = 2, Checksum = 6699 };
+            IseVersionInfo ise = new IseVersionInfo { MajorVersion = 1, MinorVersion = 4 };
+            UpgradeStateData state = new UpgradeStateData();
+            state.OriginalVenusVersion = version;
+            state.OriginalIseVersion = ise;
+            state.VenusCompatibiltyItem = new VenusCompatibilityItem { SetCountry = true };
+            state.VenusCompatibiltyItem.RestoreParams = new List<int> { (int)VenusParams.BASE_COUNTRY_SOURCE, (int)VenusParams.BASE_COUNTRY_CODE };
+            _venus.Command_Params_Set(new SEParam((ushort)VenusParams.BASE_COUNTRY_SOURCE, 1u));
+            _venus.Command_Params_Set(new SEParam((ushort)VenusParams.BASE_COUNTRY_CODE, 9u));
+            _venus.UpgradeState_SaveParameters(state, new List<DeviceVersionInfo> { version, ise }, 1);
+            Assert.Equal(UpgradeState.UpgradeSoftware, state.UpgradeState);
+
+            // as a new image leaves them
+            _venus.Command_Params_Set(new[] { new SEParam((ushort)VenusParams.BASE_COUNTRY_SOURCE, 0u), new SEParam((ushort)VenusParams.BASE_COUNTRY_CODE, 0u) });
+            _venus.UpgradeState_ConfigureParameters(state, new List<DeviceVersionInfo> { version, version });
+            Assert.Equal(UpgradeState.Finished, state.UpgradeState);
+            Assert.Equal(1u, _venus.Command_Params_Get(VenusParams.BASE_COUNTRY_SOURCE).ValueUInt32);
+            Assert.Equal(9u, _venus.Command_Params_Get(VenusParams.BASE_COUNTRY_CODE).ValueUInt32);
+            Assert.Equal(9u, _venus.Command_Params_Get(VenusParams.INV_COUNTRY_CODE).ValueUInt32);
         }
     }
 }

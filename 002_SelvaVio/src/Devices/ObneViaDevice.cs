@@ -939,14 +939,23 @@ namespace SelvaVio.Devices {
             Packet packet = BuildCommand(19, args);
 
             Packet response = Transcieve(packet, 145, DeviceDefaultTimeout, DeviceDefaultRetries);
-            // There is no null check here, so a NACK reply causes a NullReferenceException.
+            // A NACK reply gives no info.
+            if (response == null)
+                return null;
             Int16 type = response.RetrieveInt16();
             SEParamInfo info = null;
             switch((ParamType)type){
                 // The three values follow the type field, in the order default, min, max, as
-                // 32-bit floats for FLOAT and 32-bit integers for every other type.
-                case ParamType.FLOAT: info = new SEParamInfo(realIndex, null, type, response.RetrieveSingle(), response.RetrieveSingle(), response.RetrieveSingle()); break;
-                default: info = new SEParamInfo(realIndex, null, type, response.RetrieveInt32(), response.RetrieveInt32(), response.RetrieveInt32()); break;
+                // 32-bit floats for FLOAT and 32-bit integers for every other type; the
+                // constructor takes them as default, max, min.
+                case ParamType.FLOAT: {
+                    float defaultVal = response.RetrieveSingle(), min = response.RetrieveSingle(), max = response.RetrieveSingle();
+                    info = new SEParamInfo(realIndex, null, type, defaultVal, max, min); break;
+                }
+                default: {
+                    int defaultVal = response.RetrieveInt32(), min = response.RetrieveInt32(), max = response.RetrieveInt32();
+                    info = new SEParamInfo(realIndex, null, type, defaultVal, max, min); break;
+                }
             }
 
             return info;

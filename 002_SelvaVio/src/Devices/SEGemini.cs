@@ -81,9 +81,13 @@ namespace SelvaVio.Devices
 
         #region Parameter Methods
 
+        /// <summary>
+        /// The paged get asks by real index; the database gives types by virtual index.
+        /// </summary>
         protected override Type GetParamType(ushort index)
         {
-            return Data.DBParameterVersion.Instance.GetTypeOfParamGemini(index);
+            ushort? virtualIndex = Data.DBParameterVersion.Instance.GetParamVirtualIndex(index, DeviceType.GEMINI, this.DeviceSWVersion);
+            return virtualIndex.HasValue ? Data.DBParameterVersion.Instance.GetTypeOfParamGemini(virtualIndex.Value) : null;
         }
 
         #endregion Parameter Methods
@@ -400,27 +404,30 @@ namespace SelvaVio.Devices
 
             //convert to real index
             List<ushort> indices = new List<ushort>(0);
+            List<GeminiParams> askedList = new List<GeminiParams>(0);
             for (int idx = 0; idx < count; idx++)
             {
                 GeminiParams vIndex = paramList[idx];
 
                 int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)(int)vIndex, DeviceType.GEMINI, this.DeviceSWVersion);
 
+                // Parameters this firmware lacks are left out.
+                if (realIndex < 0)
+                    continue;
                 indices.Add((ushort)realIndex);
+                askedList.Add(vIndex);
             }
 
-            // Relabelling assumes the device returns parameters in the same order and count as
-            // requested. A longer reply makes paramList[idx] throw, and a null entry makes
-            // param.Index throw.
             SEParam[] paramArray = Command_Params_Get_Real(indices.ToArray());
 
-            //convert back to virtual index                    
+            //convert back to virtual index, found by the device index of each result
             int arrayCount = paramArray.Length;
             for (int idx = 0; idx < arrayCount; idx++)
             {
                 SEParam param = paramArray[idx];
 
-                param.Index = (ushort)(int)paramList[idx];
+                if (null != param)
+                    param.Index = (ushort)(int)askedList[indices.IndexOf(param.Index)];
             }
 
 
@@ -519,11 +526,12 @@ namespace SelvaVio.Devices
                 return;
 
             int count = paramList.Length;
+            SEParam[] listedParams = new SEParam[count];
             for (int idx = 0; idx < count; idx++)
             {
                 SEParam param = paramList[idx];
 
-                // Null entries are skipped here and passed on unchanged in the array.
+                // Null entries are skipped here and stay null in the array passed on.
                 if (null == param) //may happen in a sparse array inside
                 {
                     continue;
@@ -532,14 +540,20 @@ namespace SelvaVio.Devices
                 //convert to real index
                 int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex(param.Index, DeviceType.GEMINI, this.DeviceSWVersion);
 
+                // An unmapped index (-1) is left out, as the single set sends nothing for it.
+                if (realIndex < 0)
+                {
+                    continue;
+                }
+
                 // Changes the caller's SEParam objects in place: after this call their Index holds
-                // the real index, not the virtual one. An unmapped index (-1) becomes 65535 when
-                // cast to ushort.
+                // the real index, not the virtual one.
                 param.Index = (ushort)realIndex;
+                listedParams[idx] = param;
 
             }
 
-            Command_Params_Set_Real(paramList);
+            Command_Params_Set_Real(listedParams);
 
             // The batch set always resets the device and waits, whether or not any parameter needs
             // it. An empty list returns before the reset.
@@ -792,10 +806,10 @@ namespace SelvaVio.Devices
 
             int retries = (int)this.DeviceDefaultRetries;
             // Up to 50 retries cover the unit coming back after the upgrade. The previous retry
-            // count is restored only when the version matches. On a mismatch the count stays at
-            // 50.
+            // count is restored after the version read.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersion = this.Command_Device_Version();
+            this.DeviceDefaultRetries = (uint)retries;
 
             SWVersion swv = this.DeviceSWVersion;
             // Only the major and minor versions come from the device. The other fields of entry 0
@@ -810,7 +824,6 @@ namespace SelvaVio.Devices
             }
             else
             {
-                this.DeviceDefaultRetries = (uint)retries;
                 stateData.UpgradeState = UpgradeState.ConfigureParamaeters;
             }
         }

@@ -62,9 +62,13 @@ namespace SelvaVio.Devices
             if (pwrVersion == null) _deviceSWVersionPwr = Command_Device_Version_Pwr();
         }
 
+        /// <summary>
+        /// The paged get asks by real index; the database gives types by virtual index.
+        /// </summary>
         protected override Type GetParamType(ushort index)
         {
-            return DBParameterVersion.Instance.GetTypeOfParamJupiter(index);
+            ushort? virtualIndex = DBParameterVersion.Instance.GetParamVirtualIndex(index, DeviceType.JUPITER, DeviceSWVersion);
+            return virtualIndex.HasValue ? DBParameterVersion.Instance.GetTypeOfParamJupiter(virtualIndex.Value) : null;
         }
 
         public void Command_PLC_Transmit(byte[] dataToSend, bool isTransmitOnly)
@@ -151,22 +155,27 @@ namespace SelvaVio.Devices
             
             int paramCount = paramList.Length;
             List<ushort> protocolParamList = new List<ushort>(0);
+            List<JupiterParams> askedParamList = new List<JupiterParams>(0);
             for (int i = 0; i < paramCount; i++)
             {
                 JupiterParams param = paramList[i];
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.JUPITER, DeviceSWVersion);
+                // Parameters this firmware lacks are left out.
+                if (realIndex < 0)
+                    continue;
                 protocolParamList.Add((ushort)realIndex);
+                askedParamList.Add(param);
             }
 
-            // The reply array is assumed to be in the same order and of the same length as the
-            // request, since indices are restored by position below.
             SEParam[] retVal =  Command_Params_Get_Real(protocolParamList.ToArray());
 
+            // Each result is put back under the index it was asked by, found by its device index.
             int retValLen = retVal.Length;
             for (int i = 0; i < retValLen; i++)
             {
                 SEParam param = retVal[i];
-                param.Index = (ushort)paramList[i];
+                if (param != null)
+                    param.Index = (ushort)askedParamList[protocolParamList.IndexOf(param.Index)];
             }
             return retVal;
         }
@@ -237,19 +246,24 @@ namespace SelvaVio.Devices
             if (paramList.Length <= 0) return;
 
             int len = paramList.Length;
+            SEParam[] listedParams = new SEParam[len];
             for (int i = 0; i < len; i++)
             {
                 SEParam param = paramList[i];
                 if (param == null) continue;
 
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex(param.Index, DeviceType.JUPITER, DeviceSWVersion);
+                // A parameter this firmware lacks is left out, as the single set sends nothing
+                // for it.
+                if (realIndex < 0) continue;
                 // Indices are rewritten in place, so the same array must not be passed here a
                 // second time or they would be mapped twice.
                 param.Index = (ushort)realIndex;
+                listedParams[i] = param;
             }
 
             Command_Device_Stop();
-            Command_Params_Set_Real(paramList);
+            Command_Params_Set_Real(listedParams);
             Command_Device_Reset(DeviceResetDelay);
             Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)DeviceResetDelay);
         }
@@ -528,6 +542,7 @@ namespace SelvaVio.Devices
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
+            this.DeviceDefaultRetries = (uint)retries;
             
             Trace.WriteLine("D");
             SWVersion version = this.DeviceSWVersion;
@@ -545,7 +560,6 @@ namespace SelvaVio.Devices
             }
             else
             {
-                this.DeviceDefaultRetries = (uint)retries;
                 stateData.UpgradeState = UpgradeState.ConfigureParamaeters;
             }
         }
@@ -743,6 +757,7 @@ namespace SelvaVio.Devices
             // and minor are compared, because the power processor reports no build or checksum.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
+            this.DeviceDefaultRetries = (uint)retries;
 
             SWVersion version = this.DeviceSWVersionPower;
             deviceVersion.MajorVersion = version.Major;
@@ -754,7 +769,6 @@ namespace SelvaVio.Devices
             }
             else
             {
-                this.DeviceDefaultRetries = (uint)retries;
                 stateData.UpgradeState = UpgradeState.Finished;
             }
         }

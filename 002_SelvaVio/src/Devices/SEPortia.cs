@@ -421,6 +421,7 @@ namespace SelvaVio.Devices
 
             int size = paramList.Length;
             List<ushort> realIndices = new List<ushort>(0);
+            List<PortiaParams> askedParams = new List<PortiaParams>(0);
 
             for (int i = 0; i < size; i++)
             {
@@ -429,7 +430,10 @@ namespace SelvaVio.Devices
                 // shorter than the request and its positions need not match paramList.
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.PORTIA, this.DeviceSWVersion);
                 if (realIndex >= 0)
+                {
                     realIndices.Add((ushort)realIndex);
+                    askedParams.Add(param);
+                }
             }
 
             SEParam[] paramsArr = this.Command_Params_Get_Real(realIndices.ToArray());
@@ -438,10 +442,10 @@ namespace SelvaVio.Devices
             for (int i = 0; i < paramsCount; i++)
             {
                 SEParam seParam = paramsArr[i];
-                // Unlike the single-parameter overload, this leaves each result carrying the real
-                // index, not the virtual one; the loop also assumes the device returned at least
-                // one entry per requested index.
-                seParam.Index = realIndices[i];
+                // As the single-parameter overload, each result carries the virtual index it was
+                // asked by, found by its real index.
+                if (seParam != null)
+                    seParam.Index = (ushort)askedParams[realIndices.IndexOf(seParam.Index)];
             }
 
             return paramsArr;
@@ -1415,9 +1419,10 @@ namespace SelvaVio.Devices
 
             int orgRetry = (int)DeviceDefaultRetries;
             // Up to 50 retries give the device time to boot before the version read; the original
-            // count is restored only when the version matches.
+            // count is restored after it.
             DeviceDefaultRetries = 50;
             this._deviceSWVersion = this.Command_Device_Version();
+            DeviceDefaultRetries = (uint)orgRetry;
             // Update virtual device
             currentVersion.MajorVersion = this.DeviceSWVersion.Major;
             currentVersion.MinorVersion = this.DeviceSWVersion.Minor;
@@ -1428,8 +1433,6 @@ namespace SelvaVio.Devices
             }
             else
             {
-                DeviceDefaultRetries = (uint)orgRetry;
-
                 foreach (ParamaeterPair parmPair in stateData.SavedParameters)
                 {
                     // Virtual index 0 is the device ID; it is written back first so the device

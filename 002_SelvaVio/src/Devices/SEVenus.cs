@@ -159,8 +159,10 @@ namespace SelvaVio.Devices
         protected override Type GetParamType(ushort index)
         {
             // Must use a unified Instance because this object might have been initialized
-            // w/o the use of an ini file or an XML file.
-            return DBParameterVersion.Instance.GetTypeOfParamVenus(index);
+            // w/o the use of an ini file or an XML file. The paged get asks by real index; the
+            // database gives types by virtual index.
+            ushort? virtualIndex = DBParameterVersion.Instance.GetParamVirtualIndex(index, DeviceType.VENUS, DeviceSWVersion);
+            return virtualIndex.HasValue ? DBParameterVersion.Instance.GetTypeOfParamVenus(virtualIndex.Value) : null;
         }
         #endregion
         #endregion
@@ -466,25 +468,29 @@ namespace SelvaVio.Devices
             int length = paramList.Length;
 
             List<ushort> ushortList = new List<ushort>(0);
+            List<VenusParams> askedList = new List<VenusParams>(0);
 
             for (int i = 0; i < length; i++)
             {
                 VenusParams param = paramList[i];
                 int paramIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.VENUS, DeviceSWVersion);
+                // Parameters this firmware lacks are left out.
+                if (paramIndex < 0)
+                    continue;
                 ushortList.Add((ushort)paramIndex);
+                askedList.Add(param);
             }
 
-            // The result is assumed to line up with paramList position for position. If the call
-            // returns fewer entries, they are matched to the first requests. A null entry throws
-            // when its index is set below.
             returnParams = Command_Params_Get_Real(ushortList.ToArray());
 
+            // Each result is put back under the index it was asked by, found by its device index.
             int paramLength = returnParams.Length;
 
             for (int i = 0; i < paramLength; i++)
             {
                 SEParam param = returnParams[i];
-                param.Index = (ushort)paramList[i];
+                if (param != null)
+                    param.Index = (ushort)askedList[ushortList.IndexOf(param.Index)];
             }
 
             return returnParams;
@@ -593,6 +599,7 @@ namespace SelvaVio.Devices
                 return;  //no parameters
 
             int length = paramList.Length;
+            SEParam[] listedParams = new SEParam[length];
             for (int i = 0; i < length; i++)
             {
                 SEParam param = paramList[i];
@@ -601,13 +608,17 @@ namespace SelvaVio.Devices
                 else
                 {
                     // The indices of the caller's SEParam objects are changed in place to real
-                    // indices. The cast to ushort keeps only the low 16 bits of the mapped value.
-                    ushort paramIndex = (ushort)DBParameterVersion.Instance.GetParamRealIndex(param.Index, DeviceType.VENUS, DeviceSWVersion);
-                    param.Index = paramIndex;
+                    // indices; a parameter this firmware lacks is left out, as the single set
+                    // sends nothing for it.
+                    int paramIndex = DBParameterVersion.Instance.GetParamRealIndex(param.Index, DeviceType.VENUS, DeviceSWVersion);
+                    if (paramIndex < 0)
+                        continue;
+                    param.Index = (ushort)paramIndex;
+                    listedParams[i] = param;
                 }
             }
             this.Command_Device_Stop();
-            Command_Params_Set_Real(paramList);
+            Command_Params_Set_Real(listedParams);
             Command_Device_Reset(this.DeviceResetDelay);
 
             System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
@@ -1326,9 +1337,9 @@ namespace SelvaVio.Devices
             vPortia.Command_Device_Reset(500);
 
 
-            // The current retry count is kept here so it can be written back. The count is raised
-            // to 50 so the version reads below keep retrying while the device restarts after the
-            // reset.
+            // The current retry count is kept here so it can be written back after the version
+            // reads. The count is raised to 50 so the version reads below keep retrying while the
+            // device restarts after the reset.
             int retries = (int)this.DeviceDefaultRetries;
             this.DeviceDefaultRetries = 50;
 
@@ -1336,6 +1347,7 @@ namespace SelvaVio.Devices
             // DeviceSWVersion to map indices, so they must see the firmware that is now running.
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
+            this.DeviceDefaultRetries = (uint)retries;
 
             SWVersion vSWVersion = DeviceSWVersion;
 
@@ -1353,8 +1365,6 @@ namespace SelvaVio.Devices
             }
             else
             {
-                // The saved retry count is written back only on this branch.
-                this.DeviceDefaultRetries = (uint)retries;
                 stateData.UpgradeState = Upgrade.Data.UpgradeState.ConfigureParamaeters;
             }
         }
