@@ -17,5 +17,5 @@ MONO_IOMAP=all xvfb-run -a mono "${packages%/}/xunit.runner.console/2.9.3/tools/
     tests/bin/Debug/net48/Tests.dll -noshadow -xml tests/bin/TestResults.xml "$@"
 status=$?
 # Stand-ins that a failed run left behind would keep its output open.
-pkill -f "tests/bin/Debug/net48/.*StandIn.exe" || true
+pkill -f "$PWD/tests/bin/Debug/net48/.*StandIn.exe" || true
 exit $status

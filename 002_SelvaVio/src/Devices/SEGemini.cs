@@ -411,9 +411,8 @@ namespace SelvaVio.Devices
 
                 int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)(int)vIndex, DeviceType.GEMINI, this.DeviceSWVersion);
 
-                // Parameters this firmware lacks are left out.
-                if (realIndex < 0)
-                    continue;
+                // A parameter this firmware lacks (-1) has no type in the paged get, which leaves
+                // it out.
                 indices.Add((ushort)realIndex);
                 askedList.Add(vIndex);
             }

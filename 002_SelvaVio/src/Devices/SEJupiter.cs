@@ -160,9 +160,8 @@ namespace SelvaVio.Devices
             {
                 JupiterParams param = paramList[i];
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.JUPITER, DeviceSWVersion);
-                // Parameters this firmware lacks are left out.
-                if (realIndex < 0)
-                    continue;
+                // A parameter this firmware lacks (-1) has no type in the paged get, which leaves
+                // it out.
                 protocolParamList.Add((ushort)realIndex);
                 askedParamList.Add(param);
             }

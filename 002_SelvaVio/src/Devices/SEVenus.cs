@@ -474,9 +474,8 @@ namespace SelvaVio.Devices
             {
                 VenusParams param = paramList[i];
                 int paramIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.VENUS, DeviceSWVersion);
-                // Parameters this firmware lacks are left out.
-                if (paramIndex < 0)
-                    continue;
+                // A parameter this firmware lacks (-1) has no type in the paged get, which leaves
+                // it out.
                 ushortList.Add((ushort)paramIndex);
                 askedList.Add(param);
             }
