@@ -363,5 +363,22 @@ namespace Tests
             Assert.Equal(UpgradeState.UpgradeSoftware, state.UpgradeState);
             Assert.Equal("1", state.SavedParameters.Single().Value);
         }
+
+        [Fact]
+        public void AFinishedWriteStartsTheNextPassFromTheStart()
+        {
+            byte[] image = Enumerable.Range(0, 2000).Select(i => (byte)(i * 11 + 3)).ToArray();
+            UpgradeXmlData package = new UpgradeXmlData { UpgradeData = new UpgradeRawData { Data = image, DataChecksum = 0x5A5A } };
+            Notifier notifier = new Notifier();
+            _portia.UpgradeNotifier = notifier;
+            UpgradeStateData state = new UpgradeStateData { UpgradeBytesCompleted = 504 };
+            _portia.UpgradeState_UpgradeSoftwareStatus(state, package);
+
+            // a later pass with the same state (the board back at its old version) writes it all
+            notifier.Progress.Clear();
+            _portia.UpgradeState_UpgradeSoftwareStatus(state, package);
+            Assert.Equal(new[] { 25, 50, 75, 100 }, notifier.Progress);
+            Assert.Equal(image.Take(400), _portia.Command_Upgrade_Read_Data(0, 400));
+        }
     }
 }

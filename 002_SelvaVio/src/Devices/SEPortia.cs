@@ -1389,6 +1389,8 @@ namespace SelvaVio.Devices
                 throw e;
             }
 
+            // A finished write starts the next pass from 0.
+            stateData.UpgradeBytesCompleted = null;
             this.DeviceDefaultTimeout = orgTimeout;
 
             stateData.UpgradeState = UpgradeState.VerifyVersionAfterUpgrade;
