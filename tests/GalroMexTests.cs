@@ -194,5 +194,30 @@ namespace Tests
             Assert.Equal(0x83, ProtocolConverter.Ver2ToVer1Conv(0x0094));
             Assert.Equal(0, ProtocolConverter.Ver2ToVer1Conv(0x7777));
         }
+
+        [Fact]
+        public void ACallerWaitingWhenTheConnectionClosesGetsNull()
+        {
+            CommManager manager = new CommManager(_standIn.Params);
+            manager.StartConnection();
+            Listener listener = new Listener();
+            manager.RegisterForCommListening(listener);
+
+            // the device's answer (0x93) is not the one awaited, so the caller goes on waiting
+            Packet reply = null;
+            System.Exception error = null;
+            System.Threading.Thread caller = new System.Threading.Thread(() =>
+            {
+                try { reply = manager.SendReceive(Command(0x15, DEVICE, 0x94), 60000, false); }
+                catch (System.Exception e) { error = e; }
+            });
+            caller.Start();
+            Assert.True(BellaZaTests.WaitFor(() => listener.Packets.Count == 1));
+
+            manager.CloseConnection();
+            Assert.True(caller.Join(30000));
+            Assert.Null(error);
+            Assert.Null(reply);
+        }
     }
 }

@@ -477,11 +477,6 @@ namespace GalroMex.SDP
                 }
                 _commDirectory.Clear();
             }
-
-            // After this, the directory is null, so register, match and lookup calls that lock it
-            // will throw. SendReceive and the receive listener must not run on this instance after
-            // close.
-            _commDirectory = null;
         }
 
         /// <summary>
