@@ -236,5 +236,28 @@ namespace Tests
 
             Assert.True(box.IsDataValid(DataValidationType.NONE, (int)Keys.G));
         }
+
+        [Fact]
+        public void GridResizableAndTabPaddingGoThroughTSAccessInTheirOwnTypes()
+        {
+            SEForm form = new SEForm();
+            SEDataGridView grid = new SEDataGridView { AllowUserToAddRows = false };
+            SETabControl tabs = new SETabControl();
+            form.Controls.AddRange(new Control[] { grid, tabs });
+
+            WithShownForm(form, () =>
+            {
+                grid.TSAccess.Columns.Add("id", "Id");
+                grid.TSAccess.Rows.Add();
+                grid.TSAccess.Columns[0].Resizable = DataGridViewTriState.False;
+                grid.TSAccess.Rows[0].Resizable = DataGridViewTriState.False;
+                tabs.TSAccess.Padding = new Point(9, 4);
+
+                Assert.Equal(DataGridViewTriState.False, grid.TSAccess.Columns[0].Resizable);
+                Assert.Equal(DataGridViewTriState.False, grid.TSAccess.Rows[0].Resizable);
+                Assert.Equal(new Point(9, 4), tabs.TSAccess.Padding);
+                Assert.Equal(new Point(9, 4), (Point)form.Invoke(new Func<Point>(() => tabs.Padding)));
+            });
+        }
     }
 }

@@ -99,11 +99,11 @@ namespace BRANORA.ThreadSafeAccess
         }
 
 
-        public bool Resizable
+        public DataGridViewTriState Resizable
         {
             get
             {
-                return (bool)TSControl.Get("Resizable");
+                return (DataGridViewTriState)TSControl.Get("Resizable");
             }
 
             set
@@ -275,11 +275,11 @@ namespace BRANORA.ThreadSafeAccess
         }
 
 
-        public bool Resizable
+        public DataGridViewTriState Resizable
         {
             get
             {
-                return (bool)TSControl.Get("Resizable");
+                return (DataGridViewTriState)TSControl.Get("Resizable");
             }
 
             set

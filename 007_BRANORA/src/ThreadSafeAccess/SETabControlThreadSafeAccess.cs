@@ -44,6 +44,16 @@ namespace BRANORA.ThreadSafeAccess
             set { TSControl.Set("Multiline", value); }
         }
 
+        /// <summary>
+        /// TabControl's own Padding hides the control's; the name alone matches both, so its
+        /// accessors are called.
+        /// </summary>
+        public new System.Drawing.Point Padding
+        {
+            get { return (System.Drawing.Point)TSControl.InvokeMethod("get_Padding", null); }
+            set { TSControl.InvokeMethod("set_Padding", value); }
+        }
+
         public int RowCount
         {
             get { return (int)TSControl.Get("RowCount"); }
