@@ -32,7 +32,7 @@ namespace Tests
         /// The caller's side of an upgrade: records what it is told and, while Stop is set,
         /// interrupts the writing of the image at its first report.
         /// </summary>
-        private class Notifier : ISEUpgradeNotifiable
+        internal class Notifier : ISEUpgradeNotifiable
         {
             public bool Stop;
             public string Message;

@@ -85,11 +85,26 @@ namespace Tests
         public void SEJupiterReadsItsSystemStatus()
         {
             DalvoLinSystemStatusJupiter status = _jupiter.Command_Jupiter_GetSysStatus();
+            Assert.Equal(ETelemCodes.JTELEM_SYS_STATUS, status.Header.Code);
             Assert.Equal(705.5f, status.Vin);
             Assert.Equal(new[] { 230.1f, 230.2f, 230.3f }, new[] { status.Vout.Phase_1, status.Vout.Phase_2, status.Vout.Phase_3 });
             Assert.Equal(50.03f, status.Freq.Phase_3);
             Assert.Equal(86400u, status.Timer);
             Assert.Equal(7, status.RelayStat);
+        }
+
+        [Fact]
+        public void ThePowerProcessorImageReadsBackWhereItWasWritten()
+        {
+            byte[] image = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7 + 3)).ToArray();
+            UpgradeStateData state = new UpgradeStateData();
+            _jupiter.UpgradeNotifier = new FirmwareUpgraderTests.Notifier();
+            _jupiter.UpgradeState_UpgradeSoftwareStatus_Power(state, new UpgradeXmlData { UpgradeData = new UpgradeRawData { Data = image } });
+            Assert.Equal(UpgradeState.VerifyVersionAfterUpgrade, state.UpgradeState);
+
+            // the power processor's image is written from offset 0x80000000 on
+            Assert.Equal(1000u, _jupiter.Command_Upgrade_Read_Size());
+            Assert.Equal(image.Skip(400).Take(400), _jupiter.Command_Upgrade_Read_Data(unchecked((int)0x80000000) + 400, 400));
         }
 
         [Fact]

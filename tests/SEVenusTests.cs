@@ -147,7 +147,7 @@ namespace Tests
         {
             _venus.Command_Venus_SetCountry(5);
             Assert.Equal(5u, _venus.Command_Params_Get(VenusParams.INV_COUNTRY_CODE).ValueUInt32);
-            Assert.Equal(3u, _venus.Command_Venus_GetCountryCode());
+            Assert.Equal(5u, _venus.Command_Venus_GetCountryCode());
             Assert.Equal(new uint[] { 264, 195, 5100, 4900 }, _venus.Command_Venus_GetCountryDefaults(5));
             Assert.Equal(new uint[] { 264, 195 }, _venus.Command_Venus_GetCountryDefaults(5, 2));
         }
@@ -157,7 +157,7 @@ namespace Tests
         {
             _venus.Command_Venus_SetInverterModel((EInvModel)3);
             Assert.Equal(3u, _venus.Command_Params_Get(VenusParams.INV_PRODUCT_MODEL).ValueUInt32);
-            Assert.Equal((EInvModel)2, _venus.Command_Venus_GetInverterModel());
+            Assert.Equal((EInvModel)3, _venus.Command_Venus_GetInverterModel());
         }
 
         [Fact]

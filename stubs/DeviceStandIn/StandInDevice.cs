@@ -12,7 +12,9 @@ namespace DeviceStandIn
 {
     /// <summary>
     /// Answers the general SDP commands: the parameter table (reset to defaults, set, get, info,
-    /// name, count, save), device reset and stop, and the upgrade commands; and the device's own
+    /// name, count, save), device reset and stop, and the upgrade commands, which keep the image
+    /// from the offset of its first write on (a Jupiter's power processor takes it at 0x80000000)
+    /// and read it back at the offsets written; and the device's own
     /// commands, as its file gives them. An inverter hands the power-line frames of its tunnel
     /// command to its optimizers, which answer them as the unsolicited packet
     /// PROT_RESP_CONFTOOL_PLC_DATA: parameter get and set (kept across a reset) and volatile set
@@ -73,6 +75,7 @@ namespace DeviceStandIn
         private List<string[]> _finish = new List<string[]>();
         private SortedDictionary<ushort, Parameter> _parameters = new SortedDictionary<ushort, Parameter>();
         private MemoryStream _image = new MemoryStream();
+        private uint _imageOffset = 0;
         private uint _powerLineCounter = 0;
         private List<StandInDevice> _optimizers = new List<StandInDevice>();
 
@@ -414,7 +417,10 @@ namespace DeviceStandIn
 
                 case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_WRITE:
                 {
-                    _image.Position = request.RetrieveUInt32();
+                    uint offset = request.RetrieveUInt32();
+                    if (_image.Length == 0)
+                        _imageOffset = offset;
+                    _image.Position = (long)offset - _imageOffset;
                     int size = (int)request.RetrieveUInt32();
                     _image.Write(request.RetrieveBytes(size), 0, size);
                     return ACK;
@@ -430,10 +436,10 @@ namespace DeviceStandIn
 
                 case (ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_DATA:
                 {
-                    int offset = request.RetrieveInt32();
+                    long offset = (long)request.RetrieveUInt32() - _imageOffset;
                     int size = request.RetrieveInt32();
                     byte[] data = new byte[size];
-                    Array.Copy(_image.ToArray(), offset, data, 0, Math.Min(size, Math.Max(0, (int)_image.Length - offset)));
+                    Array.Copy(_image.ToArray(), offset, data, 0, Math.Min(size, Math.Max(0, _image.Length - offset)));
                     reply.Append(data);
                     return (ushort)ProtocolUpgradeResponses.PROT_RESP_UPGRADE_DATA;
                 }
