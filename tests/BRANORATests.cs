@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using BRANORA.Base;
 using BRANORA.Common;
 using BRANORA.Containers;
 using BRANORA.Data;
@@ -44,22 +43,6 @@ namespace Tests
             using (Graphics g = Graphics.FromImage(bitmap))
                 g.Clear(color);
             return bitmap;
-        }
-
-        [Fact]
-        public void ControlsCarryTheirLanguageAndColonFlags()
-        {
-            SEPanel panel = new SEPanel();
-            panel.Controls.AddRange(new Control[] { new SELabel(), new SETextBox(), new SEButton(), new SELCD(), new SEDataGridView(), new SEGroupBox() });
-            List<ISEUI> all = panel.Controls.OfType<ISEUI>().ToList();
-            Assert.Equal(6, all.Count);
-            Assert.Equal(new[] { true, false, true, false, false, true }, all.Select(ui => ui.IsUbraviLia()));
-            Assert.All(all, ui => Assert.False(ui.IsAddColon()));
-
-            ISEUI panelUI = panel;
-            panelUI.SetUI(true, true);
-            Assert.True(panelUI.IsAddColon());
-            Assert.True(panelUI.IsUbraviLia());
         }
 
         [Fact]

@@ -205,6 +205,8 @@ namespace Tests
             UpgradeStateData state = first.ReadUpgradeStateData(PORTIA);
             Assert.Equal(UpgradeState.UpgradeSoftware, state.UpgradeState);
             Assert.Equal(504, state.UpgradeBytesCompleted);
+            // and the doubled time-out of the upgrade packets is given back
+            Assert.Equal(6000u, _portia.DeviceDefaultTimeout);
 
             // another upgrader resumes from the saved stage and bytes
             Notifier notifier = new Notifier();

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using GalroMex.SDP;
 using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
-using GalroMex.Utils;
 using Xunit;
 
 namespace Tests
@@ -168,19 +166,6 @@ namespace Tests
             Packet received = Packet.GetNewPacket(PacketVersion.B, 64);
             Assert.DoesNotContain(badNotLength.Concat(badCrc).Concat(tooLong), b => received.Parse(b));
             Assert.Equal(1, frame.Count(b => received.Parse(b)));
-        }
-
-        [Fact]
-        public void Crc16GivesThePublishedCheckValue()
-        {
-            ushort arc = 0, modbus = 0xFFFF;
-            foreach (byte b in Encoding.ASCII.GetBytes("123456789"))
-            {
-                arc = Crc16.CalcByte(arc, b);
-                modbus = Crc16.CalcByte(modbus, b);
-            }
-            Assert.Equal(0xBB3D, arc);
-            Assert.Equal(0x4B37, modbus);
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using GalroMex.AT;
 using ObneVia;
 using ObneVia.Connections;
 using Xunit;
@@ -11,55 +11,31 @@ namespace Tests
     public class ObneViaTests
     {
         [Fact]
-        public void TypedValuesWrittenThroughConnectionAccessReadBackInOrder()
-        {
-            MemoryStream stream = new MemoryStream();
-            ConnectionAccess access = new ConnectionAccess(stream);
-            access.Write(true, 100);
-            access.Write((ushort)0xBEEF, 100);
-            access.Write(-12345678, 100);
-            access.Write(1.5f, 100);
-            access.Write("hello", 100);
-            access.Write(new byte[] { 1, 2, 3 }, 100);
-
-            stream.Position = 0;
-            Assert.True(access.ReadBoolean(100));
-            Assert.Equal((ushort)0xBEEF, access.ReadUInt16(100));
-            Assert.Equal(-12345678, access.ReadInt32(100));
-            Assert.Equal(1.5f, access.ReadSingle(100));
-            Assert.Equal("hello", access.ReadString(100));
-            Assert.Equal(new byte[] { 1, 2, 3 }, access.ReadBytes(3, 100));
-        }
-
-        /// <summary>
-        /// Creates the connection the way CommManager and ATManager do: by the constructor that
-        /// matches the parameters' types.
-        /// </summary>
-        internal static Connection CreateConnection(ConnectionParams cp)
-        {
-            return (Connection)cp.ConnectionType.GetConstructor(cp.ParameterTypes).Invoke(cp.Parameters);
-        }
-
-        [Fact]
         public void TcpConnectionExchangesTypedValuesWithARemoteEnd()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Connection connection = CreateConnection(new ConnectionParams("device", true, typeof(TcpConnection), new object[] { "127.0.0.1", port }));
+            Connection connection = new TcpConnection("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
             connection.OpenConnection();
             Assert.True(connection.IsConnected);
-            Assert.True(connection.RemoteConnection);
 
             using (TcpClient remote = listener.AcceptTcpClient())
             {
                 listener.Stop();
                 ConnectionAccess local = new ConnectionAccess(connection);
                 ConnectionAccess device = new ConnectionAccess(remote.GetStream());
+                local.Write(true, 1000);
                 local.Write((ushort)0x1234, 1000);
+                local.Write(-12345678, 1000);
+                local.Write(1.5f, 1000);
                 local.Write("ping", 1000);
+                local.Write(new byte[] { 1, 2, 3 }, 1000);
+                Assert.True(device.ReadBoolean(5000));
                 Assert.Equal((ushort)0x1234, device.ReadUInt16(5000));
+                Assert.Equal(-12345678, device.ReadInt32(5000));
+                Assert.Equal(1.5f, device.ReadSingle(5000));
                 Assert.Equal("ping", device.ReadString(5000));
+                Assert.Equal(new byte[] { 1, 2, 3 }, device.ReadBytes(3, 5000));
 
                 device.Write(-7, 1000);
                 device.Write(2.25, 1000);
@@ -92,20 +68,12 @@ namespace Tests
         }
 
         [Fact]
-        public void OpeningALinkThatIsNotThereLeavesItClosed()
+        public void OpeningASerialPortThatIsNotThereLeavesItClosed()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Connection tcp = CreateConnection(new ConnectionParams("nobody", true, typeof(TcpConnection), new object[] { "127.0.0.1", port }));
-            tcp.OpenConnection();
-            Assert.False(tcp.IsConnected);
-            Assert.False(tcp.CanRead);
-
-            Connection serial = CreateConnection(new ConnectionParams("rs232", false, typeof(SerialConnection), new object[] { "/dev/no-such-port", 115200 }));
-            Assert.False(serial.RemoteConnection);
-            serial.OpenConnection();
+            // made from its ConnectionParams by the modem's manager; a TCP link that is not there
+            // is CommManager's test (GalroMexTests)
+            ATManager serial = new ATManager(new ConnectionParams("rs232", false, typeof(SerialConnection), new object[] { "/dev/no-such-port", 115200 }));
+            serial.StartConnection();
             Assert.False(serial.IsConnected);
         }
     }

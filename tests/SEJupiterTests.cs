@@ -49,6 +49,9 @@ namespace Tests
             Assert.Equal(150.0f, several[0].ValueFloat);
             Assert.Equal(600u, several[1].ValueUInt32);
             Assert.Equal("VIN_NIGHT", _jupiter.Command_Params_Get_Name(JupiterParams.VIN_NIGHT));
+            SEParamInfo info = _jupiter.Command_Params_Get_Info(JupiterParams.VIN_NIGHT);
+            Assert.Equal((short)ParamType.FLOAT, info.ParameterType);
+            Assert.Equal(90.0f, info.Default);
             Assert.Equal(14, _jupiter.Command_Params_Get_Count());
         }
 
@@ -78,7 +81,6 @@ namespace Tests
 
             _jupiter.Command_Params_Reset();
             Assert.Equal(1u, _jupiter.Command_Params_Get(JupiterParams.SUPERVISE_ENABLE).ValueUInt32);
-            _jupiter.Command_Device_Reset(10);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalroMex.PLC;
@@ -28,6 +29,25 @@ namespace Tests
             public void CommNotify(Packet response) { lock (Packets) Packets.Add(response); }
         }
 
+        /// <summary>
+        /// The inverter's power-line tunnel, keeping each frame that goes through it.
+        /// </summary>
+        private class Tunnel : ISEPLCCommandable
+        {
+            public readonly List<byte[]> Frames = new List<byte[]>();
+            private readonly SEVenus _inverter;
+
+            public Tunnel(SEVenus inverter) { _inverter = inverter; }
+            public uint GetAddress() { return _inverter.GetAddress(); }
+            public CommManager GetCommManager() { return _inverter.GetCommManager(); }
+
+            public void Command_PLC_Transmit(byte[] dataToSend, bool isTransmitOnly)
+            {
+                Frames.Add(dataToSend);
+                _inverter.Command_PLC_Transmit(dataToSend, isTransmitOnly);
+            }
+        }
+
         private readonly SEVenus _inverter;
         private readonly SEMercury _mercury;
 
@@ -54,16 +74,21 @@ namespace Tests
         }
 
         [Fact]
-        public void ResetDropsAVolatileSetAndKeepsASet()
+        public void AVolatileSetASetAndAResetGoOutAsTheirOwnFrames()
         {
-            _mercury.Command_Mercury_Params_Set_Volatile(new SEParam((ushort)MercuryParams.MAX_VI, 70.0f));
-            Assert.Equal(70.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
-            _mercury.Command_Device_Reset();
-            Assert.Equal(60.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
+            Tunnel tunnel = new Tunnel(_inverter);
+            SEMercury mercury = new SEMercury(OPTIMIZER, _commManager, tunnel, null, _mercury.DeviceSWVersion);
+            mercury.Command_Mercury_Params_Set_Volatile(new SEParam((ushort)MercuryParams.MAX_VI, 70.0f));
+            mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MAX_VI, 65.0f));
+            mercury.Command_Device_Reset();
 
-            _mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MAX_VI, 65.0f));
-            _mercury.Command_Device_Reset();
-            Assert.Equal(65.0f, _mercury.Command_Params_Get(MercuryParams.MAX_VI).ValueFloat);
+            // [L][OP][source][destination][index][value][CRC]; a reset: [L][OP][destination][CRC]
+            Assert.Equal(new[] { (byte)PLCOpCodes.CMD_SET_VOLATILE, (byte)PLCOpCodes.CMD_SET, (byte)PLCOpCodes.CMD_RESET }, tunnel.Frames.Select(frame => frame[1]));
+            Assert.Equal(OPTIMIZER, BitConverter.ToUInt32(tunnel.Frames[0], 6));
+            Assert.Equal(35, BitConverter.ToUInt16(tunnel.Frames[0], 10));
+            Assert.Equal(70.0f, BitConverter.ToSingle(tunnel.Frames[0], 12));
+            Assert.Equal(65.0f, BitConverter.ToSingle(tunnel.Frames[1], 12));
+            Assert.Equal(OPTIMIZER, BitConverter.ToUInt32(tunnel.Frames[2], 2));
         }
 
         [Fact]

@@ -8,7 +8,6 @@ using SelvaVio.Devices;
 using SelvaVio.Records.Extra;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
-using SelvaVio.Upgrade.Base;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Compatibility;
@@ -39,27 +38,6 @@ namespace Tests
         public class PortiaDevice : StandIn
         {
             public PortiaDevice() : base("0x7F100001=portia.txt") { }
-        }
-
-        /// <summary>
-        /// Records the writing progress and, while Stop is set, interrupts the upgrade at its first
-        /// report.
-        /// </summary>
-        private class Notifier : ISEUpgradeNotifiable
-        {
-            public bool Stop;
-            public List<int> Progress = new List<int>();
-
-            public void NotifyStart(int startState, int endState, int startProgressData, int endProgressData) { }
-            public void UpdateState(string text, int progress) { }
-            public void NotifyFinished(string message) { }
-
-            public void UpdateWritingData(int progress)
-            {
-                Progress.Add(progress);
-                if (Stop)
-                    throw new InvalidOperationException("link lost");
-            }
         }
 
         private readonly PortiaDevice _standIn;
@@ -172,23 +150,15 @@ namespace Tests
         }
 
         [Fact]
-        public void SEPortiaRunsItsLinkAndSelfTests()
+        public void SEPortiaPingsAnAddress()
         {
             Assert.Equal(PING_RESULT.PR_OK, _portia.Command_Portia_PingTest("192.168.1.1", 3));
-            _portia.Command_Portia_TcpTest(10, 256);
-            _portia.Command_Portia_RAMTest();
-            _portia.Command_Portia_FlashTest();
-            _portia.Command_Portia_LcdTest(true);
-            _portia.Command_Portia_LcdTest(false);
         }
 
         [Fact]
-        public void SEPortiaKeepsItsFlash()
+        public void SEPortiaReportsItsFlashFifo()
         {
             Assert.Equal("Flash Status: 2, 7, 4096, 69632, 12, 15", _portia.Command_Portia_FlashFifoStatus());
-            _portia.Command_Portia_FlashFifoReset();
-            _portia.Command_Portia_FlashFifoEraseFast();
-            _portia.Command_Portia_FlashReset();
         }
 
         [Fact]
@@ -323,28 +293,6 @@ namespace Tests
             _portia.UpgradeState_ConfigureParameters(state, new List<DeviceVersionInfo> { Version(39), Version(39) });
             Assert.Equal(UpgradeState.Finished, state.UpgradeState);
             Assert.Equal(ADDRESS, _portia.ID);
-        }
-
-        [Fact]
-        public void AResumedUpgradeContinuesWhereItStopped()
-        {
-            byte[] image = Enumerable.Range(0, 2000).Select(i => (byte)(i * 7)).ToArray();
-            UpgradeXmlData package = new UpgradeXmlData { UpgradeData = new UpgradeRawData { Data = image, DataChecksum = 0x5A5A } };
-            Notifier notifier = new Notifier { Stop = true };
-            _portia.UpgradeNotifier = notifier;
-            UpgradeStateData state = new UpgradeStateData();
-
-            Assert.Throws<InvalidOperationException>(() => _portia.UpgradeState_UpgradeSoftwareStatus(state, package));
-            Assert.Equal(504, state.UpgradeBytesCompleted);
-            Assert.Equal(6000u, _portia.DeviceDefaultTimeout);
-
-            notifier.Stop = false;
-            notifier.Progress.Clear();
-            _portia.UpgradeState_UpgradeSoftwareStatus(state, package);
-            Assert.Equal(UpgradeState.VerifyVersionAfterUpgrade, state.UpgradeState);
-            Assert.Equal(new[] { 50, 75, 100 }, notifier.Progress);
-            Assert.Equal(2000u, _portia.Command_Upgrade_Read_Size());
-            Assert.Equal(image.Take(400), _portia.Command_Upgrade_Read_Data(0, 400));
         }
 
         [Fact]

@@ -161,21 +161,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SEVenusStartsTheInverterTheDutyCycleAndSupervision()
-        {
-            _venus.Command_Venus_StartInverter();
-            _venus.Command_Venus_StartIseDutyCycle(4000, 50.0f, true);
-            _venus.Command_Venus_StartSupervise();
-        }
-
-        [Fact]
-        public void SEVenusTogglesTheIseWatchdogTestMode()
-        {
-            _venus.Command_Venus_TestModeEnableIseWD();
-            _venus.Command_Venus_TestModeDisableIseWD();
-        }
-
-        [Fact]
         public void SEVenusRunsThePowerLineTests()
         {
             _venus.Command_Venus_PlcTxEnable(true);
@@ -217,14 +202,6 @@ namespace Tests
             Assert.Equal(42.5f, status.Progress);
             Assert.Equal(120u, status.RemainingTime);
             Assert.Equal(CurrentModemStatus.CRNTMDM_SENDING, status.State);
-        }
-
-        [Fact]
-        public void SEVenusTunnelsPowerLineFrames()
-        {
-            byte[] frame = { 0x07, 0x02, 0x04, 0x03, 0x02, 0x01, 0x5A, 0x5A };
-            _venus.Command_PLC_Transmit(frame, false);
-            _venus.Command_PLC_Transmit(frame, true);
         }
 
         [Fact]

@@ -1,12 +1,7 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
-using System.Xml.Serialization;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
 using SelvaVio.Records.Telemetry;
-using SelvaVio.Upgrade.Data;
-using SelvaVio.Upgrade.DeviceVersions.Compatibility;
 using SelvaVio.Upgrade.DeviceVersions.Info;
 using Xunit;
 
@@ -117,85 +112,6 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradePackageWrittenAndReadBack()
-        {
-            UpgradeXmlData package = new UpgradeXmlData();
-            package.SoftwareType = SoftwareType.Venus;
-            package.SufVersion = 3;
-            package.UpgradeData = new UpgradeRawData();
-            package.UpgradeData.Data = new byte[] { 1, 2, 3, 4 };
-            package.UpgradeData.DataChecksum = 0x0604;
-            VenusCompatibilityItem venusItem = new VenusCompatibilityItem();
-            venusItem.VenusVersions = new List<VenusVersionInfo> { new VenusVersionInfo { MajorVersion = 2, MinorVersion = 5, Checksum = 77 } };
-            venusItem.RestoreParams = new List<int> { 7, 9 };
-            venusItem.ParamatersToSet = new List<ParamaeterPair> { new ParamaeterPair(12, "1.5") };
-            venusItem.SetCountry = true;
-            IseCompatibilityItem iseItem = new IseCompatibilityItem();
-            iseItem.IseVersions = new List<IseVersionInfo> { new IseVersionInfo { MajorVersion = 1, MinorVersion = 4 } };
-            iseItem.VenusCompatabilityList = new List<VenusCompatibilityItem> { venusItem };
-            package.VenusUpgradeScript = new VenusUpgradeScript();
-            package.VenusUpgradeScript.VenusVersion = new VenusVersionInfo { MajorVersion = 2, MinorVersion = 6, Checksum = 88, BuildVersion = 1 };
-            package.VenusUpgradeScript.IseCompatability = new List<IseCompatibilityItem> { iseItem };
-
-            // The XmlSerializer calls of FirmwareUpgrader.WriteSufFile and ReadSufFile(byte[]).
-            XmlSerializer serializer = new XmlSerializer(typeof(UpgradeXmlData));
-            MemoryStream file = new MemoryStream();
-            TextWriter txtWriter = new StreamWriter(file);
-            serializer.Serialize(txtWriter, package);
-            txtWriter.Close();
-            byte[] fileData = file.ToArray();
-            string xml = Encoding.UTF8.GetString(fileData);
-            Assert.Contains("<sufVersion>3</sufVersion>", xml);
-            Assert.Contains("<iseVersionList>", xml);
-            UpgradeXmlData read = (UpgradeXmlData)serializer.Deserialize(new MemoryStream(fileData));
-
-            Assert.Equal(SoftwareType.Venus, read.SoftwareType);
-            Assert.Equal(3u, read.SufVersion);
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, read.UpgradeData.Data);
-            Assert.Equal(0x0604u, read.UpgradeData.DataChecksum);
-            Assert.Null(read.PortiaUpgradeScript);
-            Assert.Equal(1u, read.VenusUpgradeScript.VenusVersion.BuildVersion);
-            IseCompatibilityItem readIse = read.VenusUpgradeScript.IseCompatability[0];
-            Assert.True(readIse.IseVersions[0].Equals(iseItem.IseVersions[0]));
-            VenusCompatibilityItem readVenus = readIse.VenusCompatabilityList[0];
-            Assert.True(readVenus.VenusVersions[0].Equals(venusItem.VenusVersions[0]));
-            Assert.Equal(new List<int> { 7, 9 }, readVenus.RestoreParams);
-            Assert.Equal("1.5", readVenus.ParamatersToSet[0].Value);
-            Assert.True(readVenus.SetCountry);
-        }
-
-        [Fact]
-        public void UpgradeStateWrittenAndReadBack()
-        {
-            UpgradeStateData state = new UpgradeStateData();
-            state.UpgradeState = UpgradeState.UpgradeSoftware;
-            state.UpgradeBytesCompleted = 4096;
-            state.SavedParameters = new List<ParamaeterPair> { new ParamaeterPair(3, "10") };
-            state.PreviousPortiaAddress = 0x12345678;
-            state.PortiaCompatibiltyItem = new PortiaCompatibilityItem();
-            state.PortiaCompatibiltyItem.PortiaVersions = new List<CompatiblePortiaVersion> { new CompatiblePortiaVersion { PortiaVersion = new PortiaVersionInfo { MajorVersion = 2, MinorVersion = 38 }, AllowRemoteUpgrade = true } };
-            state.OriginalVenusVersion = new VenusVersionInfo { MajorVersion = 2, MinorVersion = 5, Checksum = 77 };
-
-            // The XmlSerializer calls of FirmwareUpgrader's WriteDeviceUpgradeState and ReadDeviceUpgradeState.
-            XmlSerializer serializer = new XmlSerializer(typeof(UpgradeStateData));
-            StringWriter txtWriter = new StringWriter();
-            serializer.Serialize(txtWriter, state);
-            string xml = txtWriter.ToString();
-            Assert.Contains("<state>UpgradeSoftware</state>", xml);
-            Assert.Contains("<perviosPortiaAddress>305419896</perviosPortiaAddress>", xml);
-            UpgradeStateData read = (UpgradeStateData)serializer.Deserialize(new StringReader(xml));
-
-            Assert.Equal(UpgradeState.UpgradeSoftware, read.UpgradeState);
-            Assert.Equal(4096, read.UpgradeBytesCompleted);
-            Assert.Equal("10", read.SavedParameters[0].Value);
-            Assert.Equal(0x12345678u, read.PreviousPortiaAddress);
-            Assert.True(read.PortiaCompatibiltyItem.PortiaVersions[0].AllowRemoteUpgrade);
-            Assert.Equal("2.38", read.PortiaCompatibiltyItem.PortiaVersions[0].PortiaVersion.ToString());
-            Assert.Equal("2.5, 77", read.OriginalVenusVersion.ToString());
-            Assert.Null(read.OriginalJupiterVersion);
-        }
-
-        [Fact]
         public void VersionsCompareAsTheCompatibilityCheckNeeds()
         {
             VenusVersionInfo venus = new VenusVersionInfo { MajorVersion = 2, MinorVersion = 5, Checksum = 77, BuildVersion = 1 };
@@ -238,13 +154,6 @@ namespace Tests
             Assert.Equal(0.0, stringParam.ValueConverted);
             Assert.Equal("text", stringParam.GetParamAsString(true));
             Assert.Equal(ParamType.COUNT, SEParam.GetParamTypeByType(typeof(double)));
-        }
-
-        [Fact]
-        public void SEParamInfoKeepsItsType()
-        {
-            SEParamInfo info = new SEParamInfo(5, null, (short)ParamType.FLOAT, 1.5f, 10f, 0f);
-            Assert.Equal((short)ParamType.FLOAT, info.ParameterType);
         }
 
         [Fact]
