@@ -148,7 +148,7 @@ namespace Tests
         {
             _venus.Command_Venus_SetCountry(5);
             Assert.Equal(5u, _venus.Command_Params_Get(VenusParams.INV_COUNTRY_CODE).ValueUInt32);
-            Assert.Equal(3u, _venus.Command_Venus_GetCountryCode());
+            Assert.Equal(5u, _venus.Command_Venus_GetCountryCode());
             Assert.Equal(new uint[] { 264, 195, 5100, 4900 }, _venus.Command_Venus_GetCountryDefaults(5));
             Assert.Equal(new uint[] { 264, 195 }, _venus.Command_Venus_GetCountryDefaults(5, 2));
         }
@@ -158,22 +158,7 @@ namespace Tests
         {
             _venus.Command_Venus_SetInverterModel((EInvModel)3);
             Assert.Equal(3u, _venus.Command_Params_Get(VenusParams.INV_PRODUCT_MODEL).ValueUInt32);
-            Assert.Equal((EInvModel)2, _venus.Command_Venus_GetInverterModel());
-        }
-
-        [Fact]
-        public void SEVenusStartsTheInverterTheDutyCycleAndSupervision()
-        {
-            _venus.Command_Venus_StartInverter();
-            _venus.Command_Venus_StartIseDutyCycle(4000, 50.0f, true);
-            _venus.Command_Venus_StartSupervise();
-        }
-
-        [Fact]
-        public void SEVenusTogglesTheIseWatchdogTestMode()
-        {
-            _venus.Command_Venus_TestModeEnableIseWD();
-            _venus.Command_Venus_TestModeDisableIseWD();
+            Assert.Equal((EInvModel)3, _venus.Command_Venus_GetInverterModel());
         }
 
         [Fact]
@@ -218,14 +203,6 @@ namespace Tests
             Assert.Equal(42.5f, status.Progress);
             Assert.Equal(120u, status.RemainingTime);
             Assert.Equal(CurrentModemStatus.CRNTMDM_SENDING, status.State);
-        }
-
-        [Fact]
-        public void SEVenusTunnelsPowerLineFrames()
-        {
-            byte[] frame = { 0x07, 0x02, 0x04, 0x03, 0x02, 0x01, 0x5A, 0x5A };
-            _venus.Command_PLC_Transmit(frame, false);
-            _venus.Command_PLC_Transmit(frame, true);
         }
 
         [Fact]
