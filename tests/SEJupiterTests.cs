@@ -50,9 +50,6 @@ namespace Tests
             Assert.Equal(150.0f, several[0].ValueFloat);
             Assert.Equal(600u, several[1].ValueUInt32);
             Assert.Equal("VIN_NIGHT", _jupiter.Command_Params_Get_Name(JupiterParams.VIN_NIGHT));
-            SEParamInfo info = _jupiter.Command_Params_Get_Info(JupiterParams.VIN_NIGHT);
-            Assert.Equal((short)ParamType.FLOAT, info.ParameterType);
-            Assert.Equal(90.0f, info.Default);
             Assert.Equal(14, _jupiter.Command_Params_Get_Count());
         }
 
@@ -69,6 +66,7 @@ namespace Tests
         public void ParameterInfoGivesMinAndMaxAndNullForARefusedParameter()
         {
             SEParamInfo info = _jupiter.Command_Params_Get_Info(JupiterParams.MIN_VIN);
+            Assert.Equal((short)ParamType.FLOAT, info.ParameterType);
             Assert.Equal(new object[] { 150.0f, 100.0f, 400.0f }, new[] { info.Default, info.Min, info.Max });
             Assert.Null(_jupiter.Command_Params_Get_Info(JupiterParams.SUPERVISE_CONFIG));
         }

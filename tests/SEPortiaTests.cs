@@ -318,15 +318,15 @@ namespace Tests
         {
             byte[] image = Enumerable.Range(0, 2000).Select(i => (byte)(i * 11 + 3)).ToArray();
             UpgradeXmlData package = new UpgradeXmlData { UpgradeData = new UpgradeRawData { Data = image, DataChecksum = 0x5A5A } };
-            Notifier notifier = new Notifier();
+            FirmwareUpgraderTests.Notifier notifier = new FirmwareUpgraderTests.Notifier();
             _portia.UpgradeNotifier = notifier;
             UpgradeStateData state = new UpgradeStateData { UpgradeBytesCompleted = 504 };
             _portia.UpgradeState_UpgradeSoftwareStatus(state, package);
 
             // a later pass with the same state (the board back at its old version) writes it all
-            notifier.Progress.Clear();
+            notifier.Writing.Clear();
             _portia.UpgradeState_UpgradeSoftwareStatus(state, package);
-            Assert.Equal(new[] { 25, 50, 75, 100 }, notifier.Progress);
+            Assert.Equal(new[] { 25, 50, 75, 100 }, notifier.Writing);
             Assert.Equal(image.Take(400), _portia.Command_Upgrade_Read_Data(0, 400));
         }
     }

@@ -25,11 +25,24 @@ namespace Tests
             public VenusDevice() : base("0x30=venus.txt", "0x31=venus-nochecksum.txt") { }
         }
 
-        private readonly SEVenus _venus;
+        /// <summary>
+        /// An SEVenus that reads the parameters in which the stand-in keeps what a command sent.
+        /// </summary>
+        private class Venus : SEVenus
+        {
+            public Venus(CommManager commManager) : base(ADDRESS, commManager, null, null, null) { }
+
+            public SEParam Kept(ushort realIndex)
+            {
+                return Command_Params_Get_Real(realIndex);
+            }
+        }
+
+        private readonly Venus _venus;
 
         public SEVenusTests(VenusDevice standIn) : base(standIn)
         {
-            _venus = new SEVenus(ADDRESS, _commManager, null, null, null);
+            _venus = new Venus(_commManager);
         }
 
         [Fact]
@@ -67,7 +80,7 @@ namespace Tests
             Assert.Equal((ushort)VenusParams.VTELEM_TIME, several[1].Index);
             Assert.Equal(7340033u, _venus.Command_Params_Get(VenusParams.VENUS_NULL).ValueUInt32);
             Assert.Equal("VIN_NIGHT", _venus.Command_Params_Get_Name(VenusParams.VIN_NIGHT));
-            Assert.Equal(15, _venus.Command_Params_Get_Count());
+            Assert.Equal(18, _venus.Command_Params_Get_Count());
 
             SEVenus older = new SEVenus(ADDRESS, _commManager, null, new SWVersion(2, 8), new SWVersion(1, 4));
             Assert.Null(older.Command_Params_Get(VenusParams.LOW_POWER_MODE_ENABLED));
@@ -159,6 +172,15 @@ namespace Tests
             _venus.Command_Venus_SetInverterModel((EInvModel)3);
             Assert.Equal(3u, _venus.Command_Params_Get(VenusParams.INV_PRODUCT_MODEL).ValueUInt32);
             Assert.Equal((EInvModel)3, _venus.Command_Venus_GetInverterModel());
+        }
+
+        [Fact]
+        public void SEVenusStartsTheDutyCycleWithItsFieldsInOrder()
+        {
+            _venus.Command_Venus_StartIseDutyCycle(4000, 50.0f, true);
+            Assert.Equal(4000, _venus.Kept(900).ValueInt32);
+            Assert.Equal(1u, _venus.Kept(901).ValueUInt32);
+            Assert.Equal(50.0f, _venus.Kept(902).ValueFloat);
         }
 
         [Fact]
