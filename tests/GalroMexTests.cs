@@ -1,8 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GalroMex.AT;
+using GalroMex.PLC.Packets;
 using GalroMex.SDP;
 using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
+using ObneVia.Connections;
 using Xunit;
 
 namespace Tests
@@ -20,6 +26,22 @@ namespace Tests
         {
             public readonly List<Packet> Packets = new List<Packet>();
             public void CommNotify(Packet response) { lock (Packets) Packets.Add(response); }
+        }
+
+        /// <summary>
+        /// A TCP link that keeps the thread that last read from it.
+        /// </summary>
+        private class ReadRecordingConnection : TcpConnection
+        {
+            internal static Thread Reader;
+
+            public ReadRecordingConnection(string host, int port) : base(host, port) { }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                Reader = Thread.CurrentThread;
+                return base.Read(buffer, offset, count);
+            }
         }
 
         private readonly StandIn _standIn;
@@ -128,18 +150,20 @@ namespace Tests
                 sent.OpCode = 0x212;
                 sent.Append((ushort)513);
                 sent.Append("hi");
+                sent.Append('k');
                 sent.FlushData();
                 byte[] frame = sent.GetTransmition();
-                Assert.Equal(sent.BarkerLength + 16 + 5 + 2, frame.Length);
+                Assert.Equal(sent.BarkerLength + 16 + 6 + 2, frame.Length);
 
                 Packet received = Packet.GetNewPacket(version, 64);
                 byte[] noise = { 0x00, frame[0], 0x55 };
                 Assert.Equal(1, noise.Concat(frame).Count(b => received.Parse(b)));
                 Packet copy = Packet.GetNewPacket(received);
-                Assert.Equal(new object[] { (ushort)7, 0x01020304u, 0xA0B0C0D0u, (ushort)0x212, 5 },
+                Assert.Equal(new object[] { (ushort)7, 0x01020304u, 0xA0B0C0D0u, (ushort)0x212, 6 },
                     new object[] { copy.ID, copy.Source, copy.Destination, copy.OpCode, copy.Length });
                 Assert.Equal(513, copy.RetrieveUInt16());
                 Assert.Equal("hi", copy.RetrieveString());
+                Assert.Equal(new byte[] { (byte)'k' }, copy.RetrieveBytes(1));
 
                 Packet other = Packet.GetNewPacket(version == PacketVersion.A ? PacketVersion.B : PacketVersion.A, 64);
                 Assert.DoesNotContain(frame, b => other.Parse(b));
@@ -203,6 +227,46 @@ namespace Tests
             Assert.True(caller.Join(30000));
             Assert.Null(error);
             Assert.Null(reply);
+        }
+
+        [Fact]
+        public void CommManagerStopsReadingWhenTheLinkDrops()
+        {
+            TcpListener device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            CommManager manager = new CommManager(new ConnectionParams("device", true, typeof(ReadRecordingConnection),
+                new object[] { "127.0.0.1", ((IPEndPoint)device.LocalEndpoint).Port }));
+            Assert.True(manager.StartConnection());
+            device.AcceptTcpClient().Close();
+            device.Stop();
+
+            // the receive listener ends instead of reading the dropped link again and again
+            Assert.True(BellaZaTests.WaitFor(() => ReadRecordingConnection.Reader != null));
+            Assert.True(ReadRecordingConnection.Reader.Join(30000));
+            manager.CloseConnection();
+        }
+
+        [Fact]
+        public void ATManagerStartReportsTheOpenedLink()
+        {
+            using (QuaraFenTests.Modem modem = new QuaraFenTests.Modem())
+            {
+                ATManager manager = new ATManager(modem.Params);
+                Assert.True(manager.StartConnection());
+                manager.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void PowerLineGetAndSetSendOnlyTheIndicesThatFitTheMaximum()
+        {
+            List<ushort> indices = Enumerable.Range(1, 40).Select(i => (ushort)i).ToList();
+            List<uint> values = indices.Select(i => (uint)i).ToList();
+            byte[] get = new PLCPacketParamGet(64, indices, 0xFFFFFFFD, 0x1001).GetTransmition();
+            byte[] set = new PLCPacketParamSet(64, 0xFFFFFFFD, 0x1001, indices, values).GetTransmition();
+
+            // the length byte counts the opcode, the two addresses, the indices (and values) and the checksum
+            Assert.Equal(new byte[] { 1 + 8 + 26 * 2 + 2, 1 + 8 + 8 * 6 + 2 }, new byte[] { get[0], set[0] });
         }
     }
 }

@@ -55,7 +55,7 @@ namespace GalroMex.AT
     #region Operations
 
     /// <summary>
-    /// Always returns false, even after opening; check IsConnected for the outcome.
+    /// Opens the connection; returns true when it is connected.
     /// </summary>
     public Boolean StartConnection()
     {
@@ -70,6 +70,8 @@ namespace GalroMex.AT
           // Reads and writes go through this wrapper, so SendReceive needs StartConnection to have
           // succeeded first.
           _connectionAccess = new ConnectionAccess(_connection);
+
+          ret = true;
         }
       }
 

@@ -534,6 +534,9 @@ namespace GalroMex.SDP
                 }
                 catch (Exception)
                 {
+                    // The read waits without limit, so an error means the link dropped or failed;
+                    // reading again would fail again without end.
+                    break;
                 }
 
             } // while(_shouldCommRecieveListenerBeActive)

@@ -64,9 +64,9 @@ namespace GalroMex.PLC.Packets
       // A null index list sends only source and destination.
       int count = (Indices != null) ? Indices.Count : 0;
       byte byteCount = GetAvailableDataLength();
-      // Indices that do not fit are silently dropped; the eight address bytes are not subtracted,
-      // e.g. 61 bytes of room allow 30 indices.
-      Int32 maxCount = byteCount / 2;
+      // Indices that do not fit after the eight address bytes are silently dropped, e.g. 61 bytes
+      // of room allow 26 indices.
+      Int32 maxCount = (byteCount - 8) / 2;
       count = Math.Min(count, maxCount);
 
       for (int i = 0; i < count; ++i)

@@ -40,9 +40,9 @@ namespace GalroMex.PLC.Packets
       // Only as many pairs as the shorter list are sent; a null list sends none.
       int count = (Indices != null && Values != null) ? Math.Min(Indices.Count, Values.Count) : 0;
       byte byteCount = GetAvailableDataLength();
-      // Each pair takes a two-byte index and a four-byte value, e.g. 61 bytes of room allow 10
-      // pairs.
-      Int32 maxCount = byteCount / (2 + 4);
+      // Each pair takes a two-byte index and a four-byte value after the eight address bytes, e.g.
+      // 61 bytes of room allow 8 pairs.
+      Int32 maxCount = (byteCount - 8) / (2 + 4);
       count = Math.Min(count, maxCount);
 
       for (int i = 0; i < count; ++i)

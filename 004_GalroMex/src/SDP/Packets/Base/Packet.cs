@@ -494,8 +494,9 @@ namespace GalroMex.SDP.Packets.Base
 			// if the object type is a char...
 			else if ( dataType == typeof( System.Char ) )
 			{
-				this.m_writer.Write( (char) data );
-				this.m_length += ( sizeof( System.Char ) );
+				// Like a string's chars, it keeps only its low 8 bits and takes one byte.
+				this.m_writer.Write( (byte)(char) data );
+				this.m_length += ( sizeof( System.Byte ) );
 			}
 			// if the object type is a byte...
 			else if ( dataType == typeof( System.Byte ) )
