@@ -146,6 +146,10 @@ namespace Tests
             Assert.Equal(ADDRESS, SEGemini.GetDSPAddressOffset((int)_gemini.CombiCardIndex, (int)_gemini.DSPIndex));
             Assert.Equal(2, SEGemini.GetCombiIndexFromDSPAddress(ADDRESS));
             Assert.Equal(1, SEGemini.GetDSPIndexFromDSPAddress(ADDRESS));
+            // combi card 0, the first
+            Assert.Equal(0, SEGemini.GetCombiIndexFromDSPAddress(SEGemini.GetDSPAddressOffset(0, 0)));
+            Assert.Equal(0, SEGemini.GetCombiIndexFromDSPAddress(SEGemini.GetDSPAddressOffset(0, 1)));
+            Assert.Equal(1, SEGemini.GetDSPIndexFromDSPAddress(SEGemini.GetDSPAddressOffset(0, 1)));
         }
 
         [Fact]

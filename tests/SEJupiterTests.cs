@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BellaZa.Common;
 using GalroMex.SDP;
 using SelvaVio.Devices;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
+using SelvaVio.Upgrade;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Compatibility;
@@ -21,6 +23,19 @@ namespace Tests
         public class JupiterDevice : StandIn
         {
             public JupiterDevice() : base("0x20=jupiter.txt", "0x7F100001=portia.txt") { }
+        }
+
+        /// <summary>
+        /// An SEJupiter that takes its image from a file of one hexadecimal byte a line.
+        /// </summary>
+        private class HexFileJupiter : SEJupiter
+        {
+            public HexFileJupiter(CommManager commManager, SWVersion version, SWVersion pwrVersion) : base(ADDRESS, commManager, null, version, pwrVersion) { }
+
+            public void Upgrade(string fileName, int bank)
+            {
+                FullUpgrade(fileName, bank, this, new FirmwareUpgraderTests.Notifier());
+            }
         }
 
         private readonly SEJupiter _jupiter;
@@ -125,6 +140,50 @@ namespace Tests
             // the power processor's image is written from offset 0x80000000 on
             Assert.Equal(1000u, _jupiter.Command_Upgrade_Read_Size());
             Assert.Equal(image.Skip(400).Take(400), _jupiter.Command_Upgrade_Read_Data(unchecked((int)0x80000000) + 400, 400));
+        }
+
+        [Fact]
+        public void AHexFileImageIsWrittenAtItsBankAndTheFileLeftFree()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllLines(file, new[] { "3A", "0F", "C4", "7E" });
+            new HexFileJupiter(_commManager, _jupiter.DeviceSWVersion, _jupiter.DeviceSWVersionPower).Upgrade(file, 1);
+            Assert.Equal(new byte[] { 0x3A, 0x0F, 0xC4, 0x7E }, _jupiter.Command_Upgrade_Read_Data(0x10000, 4));
+
+            // the file can be written again, for the next image
+            File.WriteAllLines(file, new[] { "00" });
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AnUpgradeChecksThePowerVersionTheCallerGave()
+        {
+            SEJupiter given = new SEJupiter(ADDRESS, _commManager, null, _jupiter.DeviceSWVersion, new SWVersion(1, 9));
+            UpgradeXmlData package = new UpgradeXmlData
+            {
+                SoftwareType = SoftwareType.Jupiter,
+                UpgradeData = new UpgradeRawData { Data = new byte[100] },
+                JupiterUpgradeScript = new JupiterUpgradeScript
+                {
+                    JupiterVersion = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 6 },
+                    JupiterPowerCompatability = new List<JupiterPowerCompatibilityItem>
+                    {
+                        new JupiterPowerCompatibilityItem { JupiterPowerVersions = new List<JupiterPowerVersionInfo> { new JupiterPowerVersionInfo { MajorVersion = 2, MinorVersion = 0 } } }
+                    }
+                }
+            };
+            FirmwareUpgraderTests.Notifier notifier = new FirmwareUpgraderTests.Notifier();
+            FirmwareUpgrader upgrader = new FirmwareUpgrader();
+            upgrader.UpgradeNotifier = notifier;
+            upgrader.CommDevices = new ObneViaDevice[] { new SEPortia(_commManager, PORTIA_ADDRESS, null, new SWVersion(2, 39)), given };
+            upgrader.UpgradeFileName = Path.GetTempFileName();
+            upgrader.WriteSufFile(package, upgrader.UpgradeFileName);
+            upgrader.Action_SetUpgradeStatus(true);
+            Assert.True(notifier.Finished.WaitOne(90000));
+            File.Delete(upgrader.UpgradeFileName);
+
+            // the package is refused for the power processor's version given
+            Assert.Equal("Upgrade file is not compatible to DSP2 version - (1.9)", notifier.Message);
         }
 
         [Fact]

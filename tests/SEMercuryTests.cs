@@ -64,8 +64,11 @@ namespace Tests
             Assert.Equal(3u, _mercury.Command_Params_Get(MercuryParams.MODEL_TYPE).ValueUInt32);
 
             _mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MIN_VO, 6.25f));
-            Assert.Equal(6.25f, _mercury.Command_Params_Get(MercuryParams.MIN_VO).ValueFloat);
+            SEParam minVo = _mercury.Command_Params_Get(MercuryParams.MIN_VO);
+            Assert.Equal((ushort)MercuryParams.MIN_VO, minVo.Index);
+            Assert.Equal(6.25f, minVo.ValueFloat);
             SEParam[] several = _mercury.Command_Params_Get(new[] { MercuryParams.MIN_VO, MercuryParams.ID });
+            Assert.Equal(new[] { (ushort)MercuryParams.MIN_VO, (ushort)MercuryParams.ID }, several.Select(param => param.Index));
             Assert.Equal(6.25f, several[0].ValueFloat);
             Assert.Equal(4097u, several[1].ValueUInt32);
 
@@ -81,14 +84,19 @@ namespace Tests
             mercury.Command_Mercury_Params_Set_Volatile(new SEParam((ushort)MercuryParams.MAX_VI, 70.0f));
             mercury.Command_Params_Set(new SEParam((ushort)MercuryParams.MAX_VI, 65.0f));
             mercury.Command_Device_Reset();
+            // one made with no owner, given it later, resets through it
+            SEMercury ownerLater = new SEMercury(OPTIMIZER, _commManager, null, null, null);
+            ownerLater.PLCCommandableOwner = tunnel;
+            ownerLater.Command_Device_Reset();
 
             // [L][OP][source][destination][index][value][CRC]; a reset: [L][OP][destination][CRC]
-            Assert.Equal(new[] { (byte)PLCOpCodes.CMD_SET_VOLATILE, (byte)PLCOpCodes.CMD_SET, (byte)PLCOpCodes.CMD_RESET }, tunnel.Frames.Select(frame => frame[1]));
+            Assert.Equal(new[] { (byte)PLCOpCodes.CMD_SET_VOLATILE, (byte)PLCOpCodes.CMD_SET, (byte)PLCOpCodes.CMD_RESET, (byte)PLCOpCodes.CMD_RESET }, tunnel.Frames.Select(frame => frame[1]));
             Assert.Equal(OPTIMIZER, BitConverter.ToUInt32(tunnel.Frames[0], 6));
             Assert.Equal(35, BitConverter.ToUInt16(tunnel.Frames[0], 10));
             Assert.Equal(70.0f, BitConverter.ToSingle(tunnel.Frames[0], 12));
             Assert.Equal(65.0f, BitConverter.ToSingle(tunnel.Frames[1], 12));
             Assert.Equal(OPTIMIZER, BitConverter.ToUInt32(tunnel.Frames[2], 2));
+            Assert.Equal(OPTIMIZER, BitConverter.ToUInt32(tunnel.Frames[3], 2));
         }
 
         [Fact]

@@ -230,6 +230,9 @@ namespace Tests
             _portia.Command_Portia_Gemini_Update_Error_Log();
             Assert.Equal(new uint[] { 105, 104, 103, 102, 101 }, _portia.LastErrorsList);
             Assert.Equal(105, _portia.GetNextError());
+            // taken, it leaves 104, sent 100 s before the last error: too old to report
+            _portia.LastErrorsList.RemoveAt(0);
+            Assert.Null(_portia.GetNextError());
             Assert.Equal(Zones.Europe | Zones.APAC, _portia.Command_Portia_Get_Zone());
         }
 

@@ -673,6 +673,7 @@ namespace SelvaVio.Devices {
             while ((line = fileReader.ReadLine()) != null) {
                 data[progBytes++] = Convert.ToByte(line, 16);
             }
+            fileReader.Close();
 
             return data;
         }

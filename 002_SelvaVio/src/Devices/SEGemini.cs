@@ -301,13 +301,12 @@ namespace SelvaVio.Devices
         {
             // Takes every binary digit of the shifted value except the last as the combi index.
             // Example: 0x500000 >> 20 = 5 ("101"), which gives "10", so the result is 2. An offset
-            // below 1 << 21 leaves one digit or none, and Substring or Convert.ToInt32 then
-            // throws.
+            // below 1 << 21 (combi index 0) leaves no digit, which is 0.
             int shiftValue = ((int)dspAddressOffset) >> 20;
             string shiftBinaryValue = Convert.ToString(shiftValue, 2);
             int shiftBinaryValLen = shiftBinaryValue.Length;
             string combiIndexBitNum = shiftBinaryValue.Substring(0, shiftBinaryValLen - 1);
-            int combiIndex = Convert.ToInt32(combiIndexBitNum, 2);
+            int combiIndex = (combiIndexBitNum.Length > 0 ? Convert.ToInt32(combiIndexBitNum, 2) : 0);
 
             return combiIndex;
 

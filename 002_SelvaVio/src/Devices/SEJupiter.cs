@@ -56,6 +56,7 @@ namespace SelvaVio.Devices
             // The address must be set before the version reads below, because those reads go out
             // over the link to this address.
             _address = address;
+            _deviceSWVersionPwr = pwrVersion;
             // Versions are read from the device only when the caller does not supply them, so
             // constructing with nulls costs two rounds of parameter reads.
             if (version == null) _deviceSWVersion = Command_Device_Version();

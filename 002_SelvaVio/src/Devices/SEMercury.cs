@@ -79,8 +79,9 @@ namespace SelvaVio.Devices
             if (_plcManager != null)
                 _plcManager.StartConnection();
 
-            // Get the SW version of the mercury
-            if (version == null)
+            // Get the SW version of the mercury; without a power-line owner there is no link to
+            // read it over.
+            if (version == null && _plcManager != null)
                 _deviceSWVersion = Command_Device_Version();
 
         }
@@ -118,10 +119,8 @@ namespace SelvaVio.Devices
                 
                 SEParam param = null;
 
-                // Indices are the record's position in the reply (0, 1, 2 ...), not the requested
-                // numbers; the indices argument is never read, so callers must keep request order
-                // to match results.
-                ushort index = (ushort)paramIndex;
+                // Each record carries the index requested at its position in the reply.
+                ushort index = indices[paramIndex];
 
                 // An unknown type code leaves param null, and that null is still added so later
                 // positions keep their order.

@@ -189,10 +189,8 @@ namespace SelvaVio.Devices
                     int errorCodeSentTime = LastErrorTable[(uint)retErrorCode.Value];
                     DateTime   curTime = Utils.Timestamp1970ToDate((uint)_lastErrorTime);
                     DateTime errorSentTime = Utils.Timestamp1970ToDate((uint)errorCodeSentTime);
-                    // TimeSpan.Seconds is only the seconds component (0-59), not the total span,
-                    // and the subtraction is errorSentTime minus curTime; an error is suppressed
-                    // only when that component is 30 or more.
-                    if((errorSentTime - curTime).Seconds >= 30)
+                    // An error sent 30 seconds or more before the last error time is suppressed.
+                    if((curTime - errorSentTime).TotalSeconds >= 30)
                     {
                         retErrorCode = null;
                     }

@@ -67,6 +67,7 @@ namespace SelvaVio.Devices
             : base(commManager, owner, version)
         {
             _address = address;
+            _deviceSWVersionPwr = pwrVersion;
             if (null == version)
                 _deviceSWVersion = Command_Device_Version();
             if (null == pwrVersion)
