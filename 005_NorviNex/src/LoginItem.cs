@@ -660,7 +660,7 @@ namespace NorviNex
                 return retVal;
 
             bool validGroup = false;
-            WindowsIdentity wi = WindowsIdentity.GetCurrent();
+            WindowsIdentity wi = new WindowsIdentity(new IntPtr(token));
             SecurityIdentifier currentDomainSID = wi.User.AccountDomainSid;
 
             byte[] binaryForm = new byte[currentDomainSID.BinaryLength];

@@ -498,11 +498,15 @@ namespace BellaZa.Common
                         //  go into a waiting state until the pause flag is dropped.
                         if (Pause || ((Iterations > ITERATION_INFINITE) && (_iterationsDone == ITERATION_INFINITE)))
                         {
-                            Pause = true;
                             // The event is reset before waiting, so a Set from an earlier unpause
-                            // cannot skip this wait. An unpause that arrives between the flag
-                            // being raised and this reset is lost, and the worker keeps waiting.
-                            _notifyPause.Reset();
+                            // cannot skip this wait. The flag is raised and the event reset under
+                            // the lock that Pause takes, so an unpause comes before both or after
+                            // both, and its Set is never lost.
+                            lock (this)
+                            {
+                                Pause = true;
+                                _notifyPause.Reset();
+                            }
                             _notifyPause.WaitOne(System.Threading.Timeout.Infinite);
                         }
 

@@ -453,7 +453,7 @@ namespace BellaZa.Common
             int rangeMax        = verParts.Length;
             int i               = rangeMax - 1;
 
-            while(i >= 0)
+            while(i > 0)
             {
                 try
                 {
