@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using GalroMex.SDP;
 using SelvaVio.Devices;
 using SelvaVio.Upgrade;
@@ -18,14 +19,16 @@ namespace Tests
     {
         public const uint PORTIA = 0x7F100001;
         public const uint VENUS = 0x30;
+        public const uint JUPITER = 0x20;
 
         /// <summary>
-        /// A communication board and an inverter behind it; their files name the versions that a
-        /// finished upgrade brings (Portia 2.40, Venus 3.3 with checksum 4660).
+        /// A communication board and inverters behind it; the upgrade files name the versions that
+        /// a finished upgrade brings (Portia 2.40, Venus 3.3 with checksum 4660); the three-phase
+        /// inverter runs 2.5, its power processor 1.9.
         /// </summary>
         public class Devices : StandIn
         {
-            public Devices() : base("0x7F100001=upgrade-portia.txt", "0x30=upgrade-venus.txt") { }
+            public Devices() : base("0x7F100001=upgrade-portia.txt", "0x30=upgrade-venus.txt", "0x20=jupiter.txt") { }
         }
 
         /// <summary>
@@ -224,6 +227,43 @@ namespace Tests
             UpgradeRawData read = resumed.ReadUpgradeFile(program, UpgradeFileType.BINARY);
             Assert.Equal(image, read.Data);
             Assert.Equal(Checksum(image), read.DataChecksum);
+        }
+
+        [Fact]
+        public void TheMainAndPowerUpgradesOfAnInverterKeepTheirOwnState()
+        {
+            SEJupiter jupiter = new SEJupiter(JUPITER, _commManager, null, null, null);
+            Notifier notifier = new Notifier();
+            FirmwareUpgrader upgrader = Upgrader(notifier, _portia, jupiter);
+            upgrader.UpgradeFileName = Path.Combine(_folder, "jupiter.suf");
+            upgrader.WriteSufFile(new UpgradeXmlData
+            {
+                SoftwareType = SoftwareType.Jupiter,
+                JupiterUpgradeScript = new JupiterUpgradeScript
+                {
+                    JupiterVersion = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 5 },
+                    JupiterPowerCompatability = new List<JupiterPowerCompatibilityItem>()
+                }
+            }, upgrader.UpgradeFileName);
+            // the package names the version of its format
+            XDocument suf = XDocument.Load(upgrader.UpgradeFileName);
+            suf.Root.Elements("sufVersion").Remove();
+            suf.Root.Add(new XElement("sufVersion", 2));
+            suf.Save(upgrader.UpgradeFileName);
+            Assert.Equal(2u, upgrader.ReadSufFile(upgrader.UpgradeFileName).SufVersion);
+
+            // the main firmware is 2.5 already: the upgrade ends at once and saves its state
+            Assert.Equal("Upgrade Complete", Run(upgrader, notifier));
+            Assert.Equal(UpgradeState.Finished, upgrader.ReadUpgradeStateData(JUPITER).UpgradeState);
+
+            // a power upgrade to the same numbers has no saved state of its own yet
+            upgrader.UpgradeFileName = Path.Combine(_folder, "power.suf");
+            upgrader.WriteSufFile(new UpgradeXmlData
+            {
+                SoftwareType = SoftwareType.JupiterPower,
+                JupiterPowerUpgradeScript = new JupiterPowerUpgradeScript { JupiterPowerVersion = new JupiterPowerVersionInfo { MajorVersion = 2, MinorVersion = 5 } }
+            }, upgrader.UpgradeFileName);
+            Assert.Null(upgrader.ReadUpgradeStateData(JUPITER));
         }
 
         [Fact]

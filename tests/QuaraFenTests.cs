@@ -60,13 +60,13 @@ namespace Tests
             Assert.Equal("0A1B2C3D", modem.Command_LL_GetSerialNumber());
 
             iChipDataPartNumber partNumber = modem.Command_ST_Get_iChipPartNumber();
-            Assert.Equal(801, partNumber.Version);
+            Assert.Equal(63, partNumber.Version);
             Assert.Equal(InterfaceCode.CLU1, partNumber.InterfaceCode);
 
             iChipFirmwareData firmware = modem.Command_ST_Get_iChipFirmwareData();
-            Assert.Equal(801, firmware.Version);
-            Assert.Equal("B", firmware.VersionType);
-            Assert.Equal(12, firmware.SubVersion);
+            Assert.Equal(1, firmware.Version);
+            Assert.Equal("S", firmware.VersionType);
+            Assert.Equal(1, firmware.SubVersion);
             Assert.Equal(new DateTime(2010, 11, 9), firmware.VersionTime);
             modem.ATManager.CloseConnection();
         }

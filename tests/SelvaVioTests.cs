@@ -1,4 +1,5 @@
 using System.IO;
+using SelvaVio.Records.Jupiter;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
 using SelvaVio.Records.Telemetry;
@@ -132,14 +133,15 @@ namespace Tests
             Assert.Equal(6.0, uintParam.ValueConverted);
             Assert.Equal("6", uintParam.GetParamAsString(true));
             uintParam.SetValueConverted(7.9);
-            Assert.Equal(7u, uintParam.ValueUInt32);
+            Assert.Equal(34u, uintParam.ValueUInt32);
+            Assert.Equal(7.8, uintParam.ValueConverted);
 
             SEParam floatParam = new SEParam(2, 1.5f);
             Assert.Equal(0x3FC00000u, floatParam.ValueUInt32);
             floatParam.SetConvertionRate(3f, 1f, 0f);
             Assert.Equal(0.5, floatParam.ValueConverted);
             floatParam.ValueFloat = -1.5f;
-            Assert.Equal(-1.5, floatParam.ValueConverted);
+            Assert.Equal(-0.5, floatParam.ValueConverted);
 
             SEParam intParam = new SEParam(3, "-7", typeof(int));
             Assert.Equal((short)ParamType.INT, intParam.ParameterType);
@@ -148,6 +150,10 @@ namespace Tests
             SEParam copy = intParam.Copy();
             Assert.Equal(-7, copy.ValueInt32);
             Assert.Equal(intParam.ParameterType, copy.ParameterType);
+            intParam.SetConvertionRate(1f, 2f, 3f);
+            Assert.Equal(-11.0, intParam.ValueConverted);
+            intParam.SetValueConverted(-1.0);
+            Assert.Equal(-2, intParam.ValueInt32);
 
             SEParam stringParam = new SEParam(4, "text");
             stringParam.SetConvertionRate(10f, 2f, 1f);
@@ -164,7 +170,18 @@ namespace Tests
             DalvoLinSystemStatus changed = new DalvoLinSystemStatus { Vin = 351f, Power = 900f, InvState = EInvProcessState.INVPROCESS_OPERATION_STATE };
             Assert.True(status.Equals(same));
             Assert.False(status.Equals(changed));
-            Assert.True(status.Equals((DalvoLinSystemStatus)null));
+            Assert.False(status.Equals((DalvoLinSystemStatus)null));
+
+            // Two records built apart, with the same phase readings, are equal; a record
+            // without its phase readings is not.
+            DalvoLinSystemStatusJupiter jupiter = new DalvoLinSystemStatusJupiter { Vin = 700f, Vout = new SEPhaseData { Phase_1 = 230f, Phase_2 = 231f, Phase_3 = 232f }, Power = new SEPhaseData { Phase_1 = 3300f }, Freq = new SEPhaseData { Phase_1 = 50f } };
+            DalvoLinSystemStatusJupiter jupiterSame = new DalvoLinSystemStatusJupiter { Vin = 700f, Vout = new SEPhaseData { Phase_1 = 230f, Phase_2 = 231f, Phase_3 = 232f }, Power = new SEPhaseData { Phase_1 = 3300f }, Freq = new SEPhaseData { Phase_1 = 50f } };
+            Assert.True(jupiter.Equals(jupiterSame));
+            jupiterSame.Vout.Phase_3 = 233f;
+            Assert.False(jupiter.Equals(jupiterSame));
+            jupiterSame.Vout = null;
+            Assert.False(jupiter.Equals(jupiterSame));
+            Assert.False(new SEPhaseData().Equals(null));
         }
     }
 }

@@ -630,9 +630,9 @@ namespace SelvaVio.Upgrade
             JupiterVersionInfo ale = new JupiterVersionInfo() { MajorVersion = nfo.Major, MinorVersion = nfo.Minor };
 
             Action_ReportStatus("Reading state from file", 5);
-            // The state file name uses the power version numbers. It can match a main-firmware
-            // Jupiter state file name when the version numbers coincide, because both use the same
-            // pattern.
+            // The state file name uses the power version numbers and ends in "_power", so it
+            // cannot match a main-firmware Jupiter state file name when the version numbers
+            // coincide.
             _stateData = ReadJupiterPowerUpgradeState(jupiter.Address, newVersion);
             if (_stateData == null)
             {
@@ -916,7 +916,7 @@ namespace SelvaVio.Upgrade
 
         private UpgradeStateData ReadJupiterPowerUpgradeState(uint id, JupiterPowerVersionInfo jupiterPowerVersion)
         {
-            string fileName = id.ToString() + "_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + ".usd";
+            string fileName = id.ToString() + "_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + "_power.usd";
 
             return ReadDeviceUpgradeState(fileName);
         }
@@ -1016,8 +1016,8 @@ namespace SelvaVio.Upgrade
 
         private void WriteJupiterPowerUpgradeState(uint id, JupiterPowerVersionInfo jupiterPowerVersion, UpgradeStateData upgradeStateData)
         {
-            string fileName = id.ToString() + "_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + ".usd";
-            string currentInProgressFileName = "0_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + ".usd";
+            string fileName = id.ToString() + "_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + "_power.usd";
+            string currentInProgressFileName = "0_" + jupiterPowerVersion.MajorVersion + "_" + jupiterPowerVersion.MinorVersion + "_power.usd";
 
             WriteDeviceUpgradeState(fileName, upgradeStateData);
             WriteDeviceUpgradeState(currentInProgressFileName, upgradeStateData);
@@ -1203,7 +1203,7 @@ namespace SelvaVio.Upgrade
             if (status != null)
             {
                 DateTime dt = DateTime.Now;
-                statusAdd = string.Format("[{0:00}:{1:00}:{2:00}] " + status, dt.Hour, dt.Minute, dt.Second);
+                statusAdd = string.Format("[{0:00}:{1:00}:{2:00}] {3}", dt.Hour, dt.Minute, dt.Second, status);
             }
             UpgradeNotifier.UpdateState(statusAdd, incrementSize);
         }

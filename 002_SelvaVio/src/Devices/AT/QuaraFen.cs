@@ -254,10 +254,10 @@ namespace SelvaVio.Devices.AT
                 string[] splitStr = str.Split(new char[] { '-' });
                 if (splitStr == null || splitStr.Length != 2)
                     return null;
-                // The part number must split on '-' into exactly two parts. Characters 2 to 4 of
-                // the first part are read as the version, so "0.63CH" gives 3CH and int.Parse
-                // throws; the second part must match an InterfaceCode name.
-                result.Version = int.Parse(splitStr[0].Substring(2, 3));
+                // The part number must split on '-' into exactly two parts. Characters 2 and 3 of
+                // the first part are read as the version, so "0.63CH" gives 63; the second part
+                // must match an InterfaceCode name.
+                result.Version = int.Parse(splitStr[0].Substring(2, 2));
                 result.InterfaceCode = (InterfaceCode)Enum.Parse(typeof(InterfaceCode), splitStr[1].Trim());
             }
             return result;
@@ -276,10 +276,11 @@ namespace SelvaVio.Devices.AT
                 if (splitStr == null || splitStr.Length != 2)
                     return null;
                 // Fixed positions in the version word: one character at index 1 for the interface
-                // code, three at 2 for the version, one at 5 for the type and the rest from 6 as
-                // the sub version. A word shorter than 7 characters makes Substring throw.
+                // code, the same one at 1 as the major version ("1" of "V1.1BS1"), one at 5 for
+                // the type and the rest from 6 as the sub version. A word shorter than 7
+                // characters makes Substring throw.
                 result.InterfaceCode = (InterfaceCode)Enum.Parse(typeof(InterfaceCode), splitStr[0].Substring(1, 1));
-                result.Version = int.Parse(splitStr[0].Substring(2, 3));
+                result.Version = int.Parse(splitStr[0].Substring(1, 1));
                 result.VersionType = splitStr[0].Substring(5, 1);
                 result.SubVersion = int.Parse(splitStr[0].Substring(6));
 

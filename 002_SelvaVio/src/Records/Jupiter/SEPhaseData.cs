@@ -25,13 +25,13 @@ namespace SelvaVio.Records.Jupiter
 
         /// <summary>
         /// Compares the three phase values exactly as floats, with no tolerance. A null argument
-        /// makes the result true.
+        /// makes the result false.
         /// </summary>
         public bool Equals(SEPhaseData objToCompare)
         {
             bool result = false;
 
-            result = (objToCompare == null) ||
+            result = (objToCompare != null) &&
                       _phase1 == objToCompare.Phase_1 &&
                       _phase2 == objToCompare.Phase_2 &&
                       _phase3 == objToCompare.Phase_3 ;

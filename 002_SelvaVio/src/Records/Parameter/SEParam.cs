@@ -64,9 +64,9 @@ namespace SelvaVio.Records.Parameter
                         break;
                 }
 
-                // Only positive values are scaled and rounded; zero and negative values come back
-                // unchanged. A rate of 0 gives infinity.
-                if (result > 0)
+                // Values of the numeric types are scaled and rounded, whatever their sign; a string
+                // stays 0. A rate of 0 gives infinity.
+                if ((ParamType)ParameterType <= ParamType.INT)
                 {
                     result = _a * (result / _rate) + _b;
                     // 2 digits afte point.
@@ -209,11 +209,12 @@ namespace SelvaVio.Records.Parameter
         }
 
         /// <summary>
-        /// The casts truncate toward zero, and the value is stored exactly as given. A string type
-        /// is left unchanged.
+        /// The value is converted back to raw ((value - b) * rate / a, the inverse of
+        /// ValueConverted), and the casts truncate toward zero. A string type is left unchanged.
         /// </summary>
         public void SetValueConverted(double value)
         {
+            value = (value - _b) * _rate / _a;
             switch ((ParamType)ParameterType)
             {
                 case ParamType.UINT32:

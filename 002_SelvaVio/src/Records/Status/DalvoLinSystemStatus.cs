@@ -106,13 +106,13 @@ namespace SelvaVio.Records.Status
         }
 
         /// <summary>
-        /// A null argument counts as equal. Header, timer, last error, mode and relay bits are left
-        /// out of the comparison, and floats are compared exactly.
+        /// A null argument counts as different. Header, timer, last error, mode and relay bits are
+        /// left out of the comparison, and floats are compared exactly.
         /// </summary>
         public bool Equals(DalvoLinSystemStatus objToCompare)
         {
             bool equals = false;
-            equals = (objToCompare == null) ? true : ((_vin == objToCompare.Vin) &&
+            equals = (objToCompare == null) ? false : ((_vin == objToCompare.Vin) &&
                 (_vout == objToCompare.Vout) && 
                 (_power == objToCompare.Power) &&
                 (_freq == objToCompare.Freq) && 

@@ -101,8 +101,8 @@ namespace SelvaVio.Records.Status
         }
 
         /// <summary>
-        /// A null argument returns true, not false. Vout, Power and Freq are compared by reference,
-        /// so equal copies count as different. Timer, LastErr, ISEMode, RelayStat and Header are
+        /// A null argument returns false. Vout, Power and Freq are compared by their phase values,
+        /// so equal copies count as equal. Timer, LastErr, ISEMode, RelayStat and Header are
         /// ignored.
         /// </summary>
         public bool Equals(DalvoLinSystemStatusJupiter objToCompare)
@@ -111,16 +111,16 @@ namespace SelvaVio.Records.Status
             if (objToCompare != null)
             {
                 retVal = ((_vin == objToCompare.Vin) &&
-                     ((object)_vout == (object)objToCompare.Vout) &&
-                     ((object)_power == (object)objToCompare.Power) &&
-                     ((object)_freq == (object)objToCompare.Freq) &&
+                     ((object)_vout == (object)objToCompare.Vout || _vout != null && _vout.Equals(objToCompare.Vout)) &&
+                     ((object)_power == (object)objToCompare.Power || _power != null && _power.Equals(objToCompare.Power)) &&
+                     ((object)_freq == (object)objToCompare.Freq || _freq != null && _freq.Equals(objToCompare.Freq)) &&
                      (_temp == objToCompare.Temp) &&
                      (_invState == objToCompare.InvState) &&
                      (_onOffSwitch == objToCompare.OnOffSwitch));
             }
             else
             {
-                retVal = true;
+                retVal = false;
             }
             return retVal;
         }

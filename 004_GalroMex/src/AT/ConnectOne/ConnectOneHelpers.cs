@@ -195,7 +195,7 @@ namespace GalroMex.AT.ConnectOne
     };
 
     /// <summary>
-    /// The interface code in the part number ("0.801-CLU1") and in the firmware data.
+    /// The interface code in the part number ("0.63CH-CLU1") and in the firmware data.
     /// </summary>
     public enum InterfaceCode
     {

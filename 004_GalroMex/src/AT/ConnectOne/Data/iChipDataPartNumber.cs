@@ -3,7 +3,7 @@ using System;
 namespace GalroMex.AT.ConnectOne.Data
 {
   /// <summary>
-  /// Holds the part number's version and interface code, as in "0.801-CLU1".
+  /// Holds the part number's version and interface code, as in "0.63CH-CLU1".
   /// </summary>
   public class iChipDataPartNumber
   {
