@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using DalvoDex;
+using DalvoDex.Base;
 using GemBox.Spreadsheet;
 using Xunit;
 
@@ -40,6 +43,68 @@ namespace Tests
         }
 
         /// <summary>
+        /// An item that stores its public fields and properties through StorageItem's serialization.
+        /// </summary>
+        [Serializable]
+        public class StoredItem : StorageItem, ISerializable
+        {
+            public string Name;
+            public int Count { get; set; }
+            public int Twice { get { return Count * 2; } }
+
+            public StoredItem()
+            {
+            }
+
+            public StoredItem(SerializationInfo info, StreamingContext ctxt)
+                : base(info, ctxt)
+            {
+            }
+        }
+
+        /// <summary>
+        /// A stored item whose Limit refuses a value below 1, as a newly made one holds.
+        /// </summary>
+        [Serializable]
+        public class LimitedItem : StorageItem, ISerializable
+        {
+            private int _limit;
+            public int Limit
+            {
+                get { return _limit; }
+                set { if (value < 1) throw new ArgumentOutOfRangeException("value"); _limit = value; }
+            }
+
+            public LimitedItem()
+            {
+            }
+
+            public LimitedItem(SerializationInfo info, StreamingContext ctxt)
+                : base(info, ctxt)
+            {
+            }
+        }
+
+        /// <summary>
+        /// A stored item whose Share cannot be read while Parts is 0.
+        /// </summary>
+        [Serializable]
+        public class SharedItem : StorageItem, ISerializable
+        {
+            public int Parts;
+            public int Share { get { return 100 / Parts; } }
+
+            public SharedItem()
+            {
+            }
+
+            public SharedItem(SerializationInfo info, StreamingContext ctxt)
+                : base(info, ctxt)
+            {
+            }
+        }
+
+        /// <summary>
         /// A workbook that saves, as BraviLia's maker would write it, through DBExcel's own save paths.
         /// </summary>
         private class Workbook : DBExcel
@@ -66,6 +131,45 @@ namespace Tests
 
             Assert.True(File.Exists(path + ".bin"));
             Assert.Equal(new List<int> { 1, 2, 3 }, new BinaryFile().OpenFileAsObject(path + ".bin"));
+        }
+
+        [Fact]
+        public void StorageItemKindsKeepTheirPublicMembersThroughBinaryFile()
+        {
+            string path = Path.Combine(_dir, "item");
+            StoredItem item = new StoredItem { Name = "inverter", Count = 7, FileType = "item" };
+            new BinaryFile().SaveObjectToFile(item, path);
+
+            StoredItem loaded = (StoredItem)new BinaryFile().OpenFileAsObject(path);
+            Assert.Equal("inverter", loaded.Name);
+            Assert.Equal(7, loaded.Count);
+            Assert.Equal(14, loaded.Twice);
+            Assert.Equal("item", loaded.FileType);
+        }
+
+        [Fact]
+        public void BinaryFileLoadsOnlyTheTypesItStores()
+        {
+            string path = Path.Combine(_dir, "file");
+            new BinaryFile().SaveObjectToFile(new FileInfo(path), path);
+
+            Assert.True(File.Exists(path + ".bin"));
+            Assert.Null(new BinaryFile().OpenFileAsObject(path));
+        }
+
+        [Fact]
+        public void StorageFailuresReachTheCaller()
+        {
+            string missing = Path.Combine(_dir, "missing", "settings");
+            Assert.Throws<DirectoryNotFoundException>(() => new BinaryFile().SaveObjectToFile(new List<int> { 1 }, missing));
+            Assert.Throws<DirectoryNotFoundException>(() => new XmlFile().SaveObjectToFile(new List<int> { 1 }, missing));
+
+            Assert.Throws<SerializationException>(() => new BinaryFile().SaveObjectToFile(new SharedItem(), Path.Combine(_dir, "shared")));
+
+            string limited = Path.Combine(_dir, "limited");
+            new BinaryFile().SaveObjectToFile(new LimitedItem(), limited);
+            Assert.True(File.Exists(limited + ".bin"));
+            Assert.Null(new BinaryFile().OpenFileAsObject(limited));
         }
 
         [Fact]
@@ -135,24 +239,36 @@ namespace Tests
             Assert.Null(book.GetRow(-1, 0));
         }
 
-        private string WriteTranslationTable()
+        private string WriteTranslationTable(bool languagesEnd = true, bool translationsEnd = true)
         {
-            string path = Path.Combine(_dir, "translations.xlsx");
+            string path = Path.Combine(_dir, "translations" + languagesEnd + translationsEnd + ".xlsx");
             Workbook book = new Workbook(null, FileTypes.XLSX);
             book.AddWorkSheet("LANGUAGES");
             book.SetRow("LANGUAGES", 0, new object[] { "ID", "LANGUAGE" });
             book.SetCell("LANGUAGES", 1, 1, "English");
             book.SetCell("LANGUAGES", 2, 1, "Italiano");
-            book.SetRow("LANGUAGES", 3, new object[] { "*/", "Deutsch" });
+            if (languagesEnd)
+                book.SetRow("LANGUAGES", 3, new object[] { "*/", "Deutsch" });
             book.AddWorkSheet("TRANSLATIONS");
             book.SetRow("TRANSLATIONS", 0, new object[] { "KEY", "English", "Italiano" });
             book.SetRow("TRANSLATIONS", 1, new object[] { "HELLO", "Hello", "Ciao" });
             book.SetRow("TRANSLATIONS", 2, new object[] { "//NOTE", "a note", "una nota" });
             book.SetRow("TRANSLATIONS", 4, new object[] { "BYE", "Bye", "" });
-            book.SetRow("TRANSLATIONS", 5, new object[] { "*/" });
+            if (translationsEnd)
+                book.SetRow("TRANSLATIONS", 5, new object[] { "*/" });
             book.SetRow("TRANSLATIONS", 6, new object[] { "AFTER", "After", "Dopo" });
             book.Save(path, FileTypes.XLSX);
             return path;
+        }
+
+        /// <summary>
+        /// Makes the table on a worker, failing if it has not finished after a minute (a loop that never ends).
+        /// </summary>
+        private static BraviLia OpenTable(string path)
+        {
+            Task<BraviLia> open = Task.Run(() => new BraviLia(path));
+            Assert.True(open.Wait(TimeSpan.FromMinutes(1)), "the table was still loading");
+            return open.Result;
         }
 
         [Fact]
@@ -184,6 +300,36 @@ namespace Tests
             Assert.Equal("AFTER", table["AFTER"]);
             table.SelectedLanguage = "Italiano";
             Assert.Equal("BYE", table["BYE"]);
+        }
+
+        [Fact]
+        public void BraviLiaReadsSheetsWithoutTheEndMarkerOrMissingToTheirLastRow()
+        {
+            BraviLia table = OpenTable(WriteTranslationTable(languagesEnd: false));
+            table.SelectedLanguage = "Italiano";
+            Assert.Equal(new List<string> { "English", "Italiano" }, table.GetLanguages());
+            Assert.Equal("Ciao", table["HELLO"]);
+
+            table = OpenTable(WriteTranslationTable(translationsEnd: false));
+            table.SelectedLanguage = "Italiano";
+            Assert.Equal("Ciao", table["HELLO"]);
+            Assert.Equal("Dopo", table["AFTER"]);
+
+            string path = Path.Combine(_dir, "languages.xlsx");
+            Workbook book = new Workbook(null, FileTypes.XLSX);
+            book.AddWorkSheet("LANGUAGES");
+            book.SetCell("LANGUAGES", 1, 1, "English");
+            book.Save(path, FileTypes.XLSX);
+            table = OpenTable(path);
+            table.SelectedLanguage = "English";
+            Assert.Equal(new List<string> { "English" }, table.GetLanguages());
+            Assert.Equal("HELLO", table["HELLO"]);
+
+            path = Path.Combine(_dir, "other.xlsx");
+            book = new Workbook(null, FileTypes.XLSX);
+            book.AddWorkSheet("OTHER");
+            book.Save(path, FileTypes.XLSX);
+            Assert.Empty(OpenTable(path).GetLanguages());
         }
 
         [Fact]

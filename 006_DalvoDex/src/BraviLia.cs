@@ -66,7 +66,8 @@ namespace DalvoDex
 
 
             int i = 1;
-            while (true)
+            int rows = GetRowCount(WS_LANGUAGES);
+            while (i < rows)
             {
                 object tmp = GetCell(WS_LANGUAGES, i, 0);
                 object data = GetCell(WS_LANGUAGES, i, 1);
@@ -93,8 +94,9 @@ namespace DalvoDex
 
 
             int i = -1;
+            int rows = GetRowCount(WS_TRANSLATIONS);
 
-            while (true)
+            while (i + 1 < rows)
             {
                 i++;
                 object tmp = GetCell(WS_TRANSLATIONS, i, 0);

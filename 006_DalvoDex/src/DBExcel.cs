@@ -155,6 +155,20 @@ namespace DalvoDex
             return data;
         }
 
+        protected int GetRowCount(string worksheetName)
+        {
+            int count = 0;
+
+            if (_dbFile != null && !string.IsNullOrEmpty(worksheetName))
+            {
+                ExcelWorksheet ws = _dbFile.Worksheets[worksheetName];
+                if (ws != null)
+                    count = ws.Rows.Count;
+            }
+
+            return count;
+        }
+
         public object[] GetRow(int worksheetIndex, int row)
         {
             List<object> retValue = null;

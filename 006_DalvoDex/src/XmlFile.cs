@@ -19,21 +19,27 @@ namespace DalvoDex
 
         protected override void SaveFileProcess(object obj, string path)
         {
+            TextWriter tw = null;
+
             try
             {
                 XmlSerializer serializer = new XmlSerializer(obj.GetType());
-                TextWriter tw = new StreamWriter(path);
+                tw = new StreamWriter(path);
                 serializer.Serialize(tw, obj);
                 tw.Close();
             }
             catch (Exception)
             {
+                if (tw != null)
+                    tw.Close();
+                throw;
             }
         }
 
         protected override object OpenFileProcess(string path, object[] extraData)
         {
             object retValue = null;
+            TextReader tr = null;
 
             try
             {
@@ -46,7 +52,7 @@ namespace DalvoDex
                 if (File.Exists(path) || objectType != null)
                 {
                     XmlSerializer serializer = new XmlSerializer(objectType);
-                    TextReader tr = new StreamReader(path);
+                    tr = new StreamReader(path);
                     XmlReaderSettings settings = new XmlReaderSettings();
                     settings.DtdProcessing = DtdProcessing.Prohibit;
                     settings.XmlResolver = null;
@@ -57,6 +63,8 @@ namespace DalvoDex
             }
             catch (Exception)
             {
+                if (tr != null)
+                    tr.Close();
             }
 
             return retValue;

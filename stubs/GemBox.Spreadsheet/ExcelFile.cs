@@ -202,11 +202,29 @@ namespace GemBox.Spreadsheet
         {
             get { return new ColumnCollection(_sheet.Workbook.SpreadsheetVersion.MaxColumns); }
         }
+
+        /// <summary>
+        /// Rows.Count is the number of rows in use, up to the last one that holds a row (0 for an empty sheet).
+        /// </summary>
+        public RowCollection Rows
+        {
+            get { return new RowCollection((_sheet.PhysicalNumberOfRows > 0) ? _sheet.LastRowNum + 1 : 0); }
+        }
     }
 
     public class ColumnCollection
     {
         internal ColumnCollection(int count)
+        {
+            Count = count;
+        }
+
+        public int Count { get; private set; }
+    }
+
+    public class RowCollection
+    {
+        internal RowCollection(int count)
         {
             Count = count;
         }

@@ -23,6 +23,7 @@ namespace DalvoDex.Base
 
 
         private static BindingFlags _memberBindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetField | BindingFlags.GetProperty;
+        private static BindingFlags _memberSetBindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetField | BindingFlags.SetProperty;
 
         #endregion
 
@@ -51,19 +52,19 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = member.GetType();
+                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
-                if (tMemberType == MemberTypes.Field || tMemberType == MemberTypes.Property)
+                if (tMemberType == MemberTypes.Field || (tMemberType == MemberTypes.Property && ((PropertyInfo)member).GetSetMethod() != null))
                 {
                     try
                     {
                         string name = member.Name;
 
-                        object value = mType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
-                        value = info.GetValue(name, value.GetType());
+                        object value = info.GetValue(name, typeof(object));
+                        mType.InvokeMember(name, _memberSetBindingFlags, MEMBER_BINDER_DEFAULT, this, new object[] { value });
                     }
-                    catch (Exception) { }
+                    catch (Exception ex) { throw new SerializationException(member.Name, ex); }
                 }
             }
         }
@@ -252,7 +253,7 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = member.GetType();
+                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
                 if (tMemberType == MemberTypes.Field || tMemberType == MemberTypes.Property)
@@ -263,7 +264,7 @@ namespace DalvoDex.Base
                         object value = mType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
                         info.AddValue(name, value);
                     }
-                    catch (Exception) { }
+                    catch (Exception ex) { throw new SerializationException(member.Name, ex); }
                 }
             }
         }
