@@ -8,6 +8,7 @@ using BRANORA.Common;
 using BRANORA.Containers;
 using BRANORA.Data;
 using BRANORA.Graphic;
+using BRANORA.ThreadSafeAccess;
 using Xunit;
 
 namespace Tests
@@ -76,7 +77,9 @@ namespace Tests
             SEForm form = new SEForm();
             SEComboBox combo = new SEComboBox();
             combo.Items.Add("only");
-            form.Controls.Add(combo);
+            SETabControl tabs = new SETabControl();
+            tabs.TabPages.Add("page", "Page");
+            form.Controls.AddRange(new Control[] { combo, tabs });
 
             WithShownForm(form, () =>
             {
@@ -84,6 +87,8 @@ namespace Tests
                 Assert.Null(form.TSAccess.Controls[5]);
                 Assert.Equal("only", combo.TSAccess.Items[0]);
                 Assert.Null(combo.TSAccess.Items[9]);
+                Assert.Equal("page", tabs.TSAccess.TabPages[0].Name);
+                Assert.Null(tabs.TSAccess.TabPages[7]);
             });
         }
 
@@ -111,6 +116,18 @@ namespace Tests
 
                 grid.TSAccess.Columns[0].Visible = false;
                 Assert.Equal(new List<int> { 1 }, (List<int>)form.Invoke(new Func<List<int>>(grid.GetIndicesOfVisibleColumns)));
+
+                grid.TSAccess.Columns.Insert(2, new DataGridViewImageColumn { Name = "picture" });
+                grid.TSAccess.Columns[2].ValueType = typeof(Icon);
+                grid.TSAccess.Rows[0].Cells[2].ValueType = typeof(Bitmap);
+                grid.TSAccess.Rows.Insert(2, "2", "two");
+                grid.TSAccess.Rows.Insert(3, new DataGridViewRow());
+
+                Assert.Equal("picture", (string)form.Invoke(new Func<string>(() => grid.Columns[2].Name)));
+                Assert.Equal(typeof(Icon), grid.TSAccess.Columns[2].ValueType);
+                Assert.Equal(typeof(Bitmap), grid.TSAccess.Rows[0].Cells[2].ValueType);
+                Assert.Equal(4, grid.TSAccess.Rows.Count);
+                Assert.Equal("two", grid.TSAccess.Rows[2].Cells["name"].Value);
             });
         }
 
@@ -199,6 +216,10 @@ namespace Tests
             Assert.Same(first[1], box.BackgroundImage);
             box.ImageListBack = second.ToList();
             Assert.Same(second[3], box.BackgroundImage);
+
+            box.ImageListFore = first.ToList();
+            box.SelectedImageFore = 2;
+            Assert.Same(first[2], box.BackgroundImage);
         }
 
         [Fact]
@@ -240,6 +261,86 @@ namespace Tests
                 Assert.Equal(DataGridViewTriState.False, grid.TSAccess.Rows[0].Resizable);
                 Assert.Equal(new Point(9, 4), tabs.TSAccess.Padding);
                 Assert.Equal(new Point(9, 4), (Point)form.Invoke(new Func<Point>(() => tabs.Padding)));
+            });
+        }
+
+        [Fact]
+        public void FormShowAndUpDownDecimalsGoThroughTSAccess()
+        {
+            SEForm form = new SEForm();
+            NumericUpDown upDown = new NumericUpDown();
+            form.Controls.Add(upDown);
+            SENumericUpDownThreadSafeAccess upDownAccess = new SENumericUpDownThreadSafeAccess(upDown);
+
+            WithShownForm(form, () =>
+            {
+                Form[] others = (Form[])form.Invoke(new Func<Form[]>(() =>
+                {
+                    Form[] made = { new Form(), new Form() };
+                    foreach (Form other in made)
+                        other.Handle.ToString();
+                    return made;
+                }));
+                new SEFormThreadSafeAccess(others[0]).Show();
+                new SEFormThreadSafeAccess(others[1]).Show(form);
+                upDownAccess.Maximum = 500;
+                upDownAccess.Minimum = -5;
+                upDownAccess.Increment = 2;
+
+                Assert.True((bool)form.Invoke(new Func<bool>(() => others[0].Visible && others[1].Visible && others[1].Owner == form)));
+                Assert.Equal(new[] { 500m, -5m, 2m }, (decimal[])form.Invoke(new Func<decimal[]>(() => new[] { upDown.Maximum, upDown.Minimum, upDown.Increment })));
+                Assert.Equal(500m, upDownAccess.Maximum);
+                Assert.Equal(-5m, upDownAccess.Minimum);
+                Assert.Equal(2m, upDownAccess.Increment);
+                form.Invoke(new MethodInvoker(others[0].Close));
+            });
+        }
+
+        [Fact]
+        public void TwoWorkersThroughOneWrapperEachGetTheirOwnResult()
+        {
+            SEForm form = new SEForm();
+            SETextBox box = new SETextBox();
+            SEComboBox combo = new SEComboBox();
+            combo.Items.AddRange(new object[] { "first", "second" });
+            form.Controls.AddRange(new Control[] { box, combo });
+
+            WithShownForm(form, () =>
+            {
+                SETextBoxThreadSafeAccess boxAccess = box.TSAccess;
+                SEObjectCollectionThreadSafeAccess items = combo.TSAccess.Items;
+                int[] wrong = new int[2];
+                Thread[] workers = new Thread[2];
+                for (int w = 0; w < 2; w++)
+                {
+                    int worker = w;
+                    workers[w] = new Thread(() =>
+                    {
+                        for (int i = 0; i < 20; i++)
+                        {
+                            try
+                            {
+                                string item = worker == 0 ? "first" : "second";
+                                if (!item.Equals(items[worker]) || items.IndexOf(item) != worker)
+                                    wrong[worker]++;
+                                if (worker == 0)
+                                    boxAccess.Text = "text " + i;
+                                else
+                                    boxAccess.Tag = i;
+                                object written = form.Invoke(new Func<object>(() => worker == 0 ? (object)box.Text : box.Tag));
+                                if (!(worker == 0 ? (object)("text " + i) : i).Equals(written))
+                                    wrong[worker]++;
+                            }
+                            catch (Exception) { wrong[worker]++; }
+                        }
+                    }) { IsBackground = true };
+                }
+                foreach (Thread worker in workers)
+                    worker.Start();
+
+                foreach (Thread worker in workers)
+                    Assert.True(worker.Join(30000));
+                Assert.Equal(new[] { 0, 0 }, wrong);
             });
         }
     }

@@ -51,11 +51,12 @@ namespace BRANORA.Common
                 return _selectedImageFore;
             }
 
-            // Stores the index without a bounds check and without calling SetImage, so the shown
-            // image stays the same until NextImage or the back list changes.
+            // Stores the value even when it is out of range; SetImage then leaves the image as it
+            // is, so the field and the display can disagree.
             set
             {
                 _selectedImageFore = value;
+                SetImage(_selectedImageFore, true);
                 Refresh();
             }
         }

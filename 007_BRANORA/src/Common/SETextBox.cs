@@ -75,7 +75,7 @@ namespace BRANORA.Common
             {
                 // Only Back, Delete and Shift pass here, so this case alone accepts no characters.
                 case DataValidationType.IGNORE:
-                    rslt = (keyValue == (int)System.Windows.Forms.Keys.Back || keyValue == (int)System.Windows.Forms.Keys.Delete || keyValue == (int)System.Windows.Forms.Keys.Shift);
+                    rslt = (keyValue == (int)System.Windows.Forms.Keys.Back || keyValue == (int)System.Windows.Forms.Keys.Delete || keyValue == (int)System.Windows.Forms.Keys.ShiftKey);
                     break;
                 case DataValidationType.DECIMAL:
                     // Builds on IGNORE, so editing keys stay allowed alongside the digits from

@@ -55,6 +55,13 @@ namespace BRANORA.ThreadSafeAccess
         /// </summary>
         private object _retValGet = null;
         private object _retValMethodInvoke = null;
+        /// <summary>
+        /// One worker pass of each operation at a time: the flags and results above are shared by
+        /// every caller of this instance, so a second worker waits until the first has its result.
+        /// </summary>
+        private readonly object _getPassLock = new object();
+        private readonly object _setPassLock = new object();
+        private readonly object _methodPassLock = new object();
         #endregion
 
         #region Private Delegates
@@ -92,21 +99,26 @@ namespace BRANORA.ThreadSafeAccess
         {
             if (_enclosingInvoker.InvokeRequired)
             {
-                _wasGetInvoked = true;
-                // callInvoke makes sure BeginInvoke is queued only once, however many times the
-                // loop polls.
-                for (bool callInvoke = false; !_shouldExitGet; )
+                lock (_getPassLock)
                 {
-                    if (!callInvoke)
+                    _wasGetInvoked = true;
+                    // callInvoke makes sure BeginInvoke is queued only once, however many times the
+                    // loop polls.
+                    for (bool callInvoke = false; !_shouldExitGet; )
                     {
-                        callInvoke = true;
-                        _enclosingInvoker.BeginInvoke(new GetDelegate(Get), new object[] { propertyName, index });
+                        if (!callInvoke)
+                        {
+                            callInvoke = true;
+                            _enclosingInvoker.BeginInvoke(new GetDelegate(Get), new object[] { propertyName, index });
+                        }
+                        System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
                     }
-                    System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
+                    // Resets the flag so the next worker-thread call waits again and is not released
+                    // at once.
+                    _shouldExitGet = false;
+                    _wasGetInvoked = false;
+                    return _retValGet;
                 }
-                // Resets the flag so the next worker-thread call waits again and is not released
-                // at once.
-                _shouldExitGet = false;
             }
             else
             {
@@ -137,17 +149,22 @@ namespace BRANORA.ThreadSafeAccess
         {
             if (_enclosingInvoker.InvokeRequired)
             {
-                _wasSetInvoked = true;
-                for (bool callInvoke = false; !_shouldExitSet; )
+                lock (_setPassLock)
                 {
-                    if (!callInvoke)
+                    _wasSetInvoked = true;
+                    for (bool callInvoke = false; !_shouldExitSet; )
                     {
-                        callInvoke = true;
-                        _enclosingInvoker.BeginInvoke(new SetDelegate(Set), new object[] { propertyName, properyValue, index });
+                        if (!callInvoke)
+                        {
+                            callInvoke = true;
+                            _enclosingInvoker.BeginInvoke(new SetDelegate(Set), new object[] { propertyName, properyValue, index });
+                        }
+                        System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
                     }
-                    System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
+                    _shouldExitSet = false;
+                    _wasSetInvoked = false;
+                    return;
                 }
-                _shouldExitSet = false;
             }
             else
             {
@@ -167,17 +184,22 @@ namespace BRANORA.ThreadSafeAccess
         {
             if (_enclosingInvoker.InvokeRequired)
             {
-                _wasMethodInvoked = true;
-                for (bool callInvoke = false; !_shouldExitMethodInvoke; )
+                lock (_methodPassLock)
                 {
-                    if (!callInvoke)
+                    _wasMethodInvoked = true;
+                    for (bool callInvoke = false; !_shouldExitMethodInvoke; )
                     {
-                        callInvoke = true;
-                        _enclosingInvoker.BeginInvoke(new InvokeMethodDelegate(InvokeMethod), new object[] { methodName, parameters });
+                        if (!callInvoke)
+                        {
+                            callInvoke = true;
+                            _enclosingInvoker.BeginInvoke(new InvokeMethodDelegate(InvokeMethod), new object[] { methodName, parameters });
+                        }
+                        System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
                     }
-                    System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
+                    _shouldExitMethodInvoke = false;
+                    _wasMethodInvoked = false;
+                    return _retValMethodInvoke;
                 }
-                _shouldExitMethodInvoke = false;
             }
             else
             {
