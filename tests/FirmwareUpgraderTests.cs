@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
+using BellaZa.Common;
 using GalroMex.SDP;
 using SelvaVio.Devices;
 using SelvaVio.Upgrade;
@@ -264,6 +265,38 @@ namespace Tests
                 JupiterPowerUpgradeScript = new JupiterPowerUpgradeScript { JupiterPowerVersion = new JupiterPowerVersionInfo { MajorVersion = 2, MinorVersion = 5 } }
             }, upgrader.UpgradeFileName);
             Assert.Null(upgrader.ReadUpgradeStateData(JUPITER));
+        }
+
+        [Fact]
+        public void AnUpgradeChecksThePowerVersionsTheCallerGave()
+        {
+            // the Venus's power stage runs 1.4, the one package's compatible version
+            Notifier notifier = new Notifier();
+            SEVenus venus = new SEVenus(VENUS, _commManager, null, _venus.DeviceSWVersion, new SWVersion(1, 3));
+            FirmwareUpgrader upgrader = Upgrader(notifier, _portia, venus);
+            upgrader.UpgradeFileName = Path.Combine(_folder, "venus.suf");
+            upgrader.WriteSufFile(VenusPackage(Image(100), 3, 2), upgrader.UpgradeFileName);
+            Assert.Equal("Upgrade file is not compatible to ISE version - (1.3)", Run(upgrader, notifier));
+
+            // the three-phase inverter's power processor runs 1.9
+            notifier = new Notifier();
+            SEJupiter jupiter = new SEJupiter(JUPITER, _commManager, null, null, new SWVersion(1, 8));
+            upgrader = Upgrader(notifier, _portia, jupiter);
+            upgrader.UpgradeFileName = Path.Combine(_folder, "jupiter.suf");
+            upgrader.WriteSufFile(new UpgradeXmlData
+            {
+                SoftwareType = SoftwareType.Jupiter,
+                UpgradeData = new UpgradeRawData { Data = new byte[100] },
+                JupiterUpgradeScript = new JupiterUpgradeScript
+                {
+                    JupiterVersion = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 6 },
+                    JupiterPowerCompatability = new List<JupiterPowerCompatibilityItem>
+                    {
+                        new JupiterPowerCompatibilityItem { JupiterPowerVersions = new List<JupiterPowerVersionInfo> { new JupiterPowerVersionInfo { MajorVersion = 1, MinorVersion = 9 } } }
+                    }
+                }
+            }, upgrader.UpgradeFileName);
+            Assert.Equal("Upgrade file is not compatible to DSP2 version - (1.8)", Run(upgrader, notifier));
         }
 
         [Fact]

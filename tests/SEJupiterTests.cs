@@ -6,7 +6,6 @@ using GalroMex.SDP;
 using SelvaVio.Devices;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
-using SelvaVio.Upgrade;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Compatibility;
@@ -153,37 +152,6 @@ namespace Tests
             // the file can be written again, for the next image
             File.WriteAllLines(file, new[] { "00" });
             File.Delete(file);
-        }
-
-        [Fact]
-        public void AnUpgradeChecksThePowerVersionTheCallerGave()
-        {
-            SEJupiter given = new SEJupiter(ADDRESS, _commManager, null, _jupiter.DeviceSWVersion, new SWVersion(1, 9));
-            UpgradeXmlData package = new UpgradeXmlData
-            {
-                SoftwareType = SoftwareType.Jupiter,
-                UpgradeData = new UpgradeRawData { Data = new byte[100] },
-                JupiterUpgradeScript = new JupiterUpgradeScript
-                {
-                    JupiterVersion = new JupiterVersionInfo { MajorVersion = 2, MinorVersion = 6 },
-                    JupiterPowerCompatability = new List<JupiterPowerCompatibilityItem>
-                    {
-                        new JupiterPowerCompatibilityItem { JupiterPowerVersions = new List<JupiterPowerVersionInfo> { new JupiterPowerVersionInfo { MajorVersion = 2, MinorVersion = 0 } } }
-                    }
-                }
-            };
-            FirmwareUpgraderTests.Notifier notifier = new FirmwareUpgraderTests.Notifier();
-            FirmwareUpgrader upgrader = new FirmwareUpgrader();
-            upgrader.UpgradeNotifier = notifier;
-            upgrader.CommDevices = new ObneViaDevice[] { new SEPortia(_commManager, PORTIA_ADDRESS, null, new SWVersion(2, 39)), given };
-            upgrader.UpgradeFileName = Path.GetTempFileName();
-            upgrader.WriteSufFile(package, upgrader.UpgradeFileName);
-            upgrader.Action_SetUpgradeStatus(true);
-            Assert.True(notifier.Finished.WaitOne(90000));
-            File.Delete(upgrader.UpgradeFileName);
-
-            // the package is refused for the power processor's version given
-            Assert.Equal("Upgrade file is not compatible to DSP2 version - (1.9)", notifier.Message);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using BellaZa.Common;
 using GalroMex.SDP;
@@ -7,7 +6,6 @@ using SelvaVio.Devices;
 using SelvaVio.Records.Extra;
 using SelvaVio.Records.Parameter;
 using SelvaVio.Records.Status;
-using SelvaVio.Upgrade;
 using SelvaVio.Upgrade.Data;
 using SelvaVio.Upgrade.DeviceVersions.Base;
 using SelvaVio.Upgrade.DeviceVersions.Compatibility;
@@ -248,37 +246,6 @@ namespace Tests
             portiaState.PortiaCompatibiltyItem = new PortiaCompatibilityItem { RestoreParams = new List<int>() };
             portia.UpgradeState_SaveParameters(portiaState, new List<DeviceVersionInfo> { new PortiaVersionInfo { MajorVersion = 2, MinorVersion = 41 } }, null);
             Assert.Equal(UpgradeState.VerifyCompliance, portiaState.UpgradeState);
-        }
-
-        [Fact]
-        public void AnUpgradeChecksThePowerVersionTheCallerGave()
-        {
-            SEVenus given = new SEVenus(ADDRESS, _commManager, null, _venus.DeviceSWVersion, new SWVersion(1, 4));
-            UpgradeXmlData package = new UpgradeXmlData
-            {
-                SoftwareType = SoftwareType.Venus,
-                UpgradeData = new UpgradeRawData { Data = new byte[100] },
-                VenusUpgradeScript = new VenusUpgradeScript
-                {
-                    VenusVersion = new VenusVersionInfo { MajorVersion = 3, MinorVersion = 3, Checksum = 4660 },
-                    IseCompatability = new List<IseCompatibilityItem>
-                    {
-                        new IseCompatibilityItem { IseVersions = new List<IseVersionInfo> { new IseVersionInfo { MajorVersion = 1, MinorVersion = 5 } } }
-                    }
-                }
-            };
-            FirmwareUpgraderTests.Notifier notifier = new FirmwareUpgraderTests.Notifier();
-            FirmwareUpgrader upgrader = new FirmwareUpgrader();
-            upgrader.UpgradeNotifier = notifier;
-            upgrader.CommDevices = new ObneViaDevice[] { new SEPortia(_commManager, 0x7FFFFF, null, new SWVersion(2, 40)), given };
-            upgrader.UpgradeFileName = Path.GetTempFileName();
-            upgrader.WriteSufFile(package, upgrader.UpgradeFileName);
-            upgrader.Action_SetUpgradeStatus(true);
-            Assert.True(notifier.Finished.WaitOne(90000));
-            File.Delete(upgrader.UpgradeFileName);
-
-            // the package is refused for the power stage's version given
-            Assert.Equal("Upgrade file is not compatible to ISE version - (1.4)", notifier.Message);
         }
 
         [Fact]
