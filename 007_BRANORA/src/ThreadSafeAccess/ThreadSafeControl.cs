@@ -128,11 +128,13 @@ namespace BRANORA.ThreadSafeAccess
                 }
                 catch (Exception) { _retValGet = null; }
                 // This releases a worker only when the call came through BeginInvoke. A direct
-                // call from the UI thread leaves the flag false.
-                _shouldExitGet = _wasGetInvoked;
+                // call from the UI thread leaves the flag false. The invoked flag is cleared before
+                // the worker is released, so that it cannot wipe the flag of the next worker.
+                bool wasGetInvoked = _wasGetInvoked;
+                _wasGetInvoked = false;
+                _shouldExitGet = wasGetInvoked;
             }
 
-            _wasGetInvoked = false;
             return _retValGet;
         }
 
@@ -170,10 +172,10 @@ namespace BRANORA.ThreadSafeAccess
             {
                 try { SetUnsafe(propertyName, properyValue, index); }
                 catch (Exception) { }
-                _shouldExitSet = _wasSetInvoked;
+                bool wasSetInvoked = _wasSetInvoked;
+                _wasSetInvoked = false;
+                _shouldExitSet = wasSetInvoked;
             }
-
-            _wasSetInvoked = false;
         }
 
         /// <summary>
@@ -208,9 +210,10 @@ namespace BRANORA.ThreadSafeAccess
                     _retValMethodInvoke = InvokeMethodUnsafe(methodName, parameters);
                 }
                 catch (Exception) { _retValMethodInvoke = null; }
-                _shouldExitMethodInvoke = _wasMethodInvoked;
+                bool wasMethodInvoked = _wasMethodInvoked;
+                _wasMethodInvoked = false;
+                _shouldExitMethodInvoke = wasMethodInvoked;
             }
-            _wasMethodInvoked = false;
 
             return _retValMethodInvoke;
         }
