@@ -116,7 +116,6 @@ namespace BRANORA.ThreadSafeAccess
                     // Resets the flag so the next worker-thread call waits again and is not released
                     // at once.
                     _shouldExitGet = false;
-                    _wasGetInvoked = false;
                     return _retValGet;
                 }
             }
@@ -164,7 +163,6 @@ namespace BRANORA.ThreadSafeAccess
                         System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
                     }
                     _shouldExitSet = false;
-                    _wasSetInvoked = false;
                     return;
                 }
             }
@@ -199,7 +197,6 @@ namespace BRANORA.ThreadSafeAccess
                         System.Threading.Thread.Sleep(THREAD_SLEEP_TIME_MS);
                     }
                     _shouldExitMethodInvoke = false;
-                    _wasMethodInvoked = false;
                     return _retValMethodInvoke;
                 }
             }
