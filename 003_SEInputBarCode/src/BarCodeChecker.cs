@@ -34,18 +34,18 @@ namespace SEInput.BarCode
  
             // Characters are collected before and after the prefix is seen and across scans until
             // Reset, so stray keystrokes end up in the split text.
-            if ((KeyDataValue >= 65 &&
-                    KeyDataValue <= 90) || // letters
-                    (KeyDataValue >= 48 &&
-                    KeyDataValue <= 57) || // Numbers
-                    (KeyDataValue >= 96 &&
-                    KeyDataValue <= 105) || // numpad
-                    (KeyDataValue == 189))
+            if ((KeyDataRecieved >= Keys.A &&
+                    KeyDataRecieved <= Keys.Z) || // letters
+                    (KeyDataRecieved >= Keys.D0 &&
+                    KeyDataRecieved <= Keys.D9) || // Numbers
+                    (KeyDataRecieved >= Keys.NumPad0 &&
+                    KeyDataRecieved <= Keys.NumPad9) || // numpad
+                    (KeyDataRecieved == Keys.OemMinus))
             {
 
                 // Numpad codes 96 to 105 become the digits '0' to '9'; 189 is replaced by a dash.
-                String valChar = Convert.ToChar(KeyDataValue >= 96 ? KeyDataValue - 48 : KeyDataValue).ToString();
-                if (KeyDataValue == 189)
+                String valChar = Convert.ToChar(KeyDataRecieved >= Keys.NumPad0 ? KeyDataValue - 48 : KeyDataValue).ToString();
+                if (KeyDataRecieved == Keys.OemMinus)
                 {
                     valChar = "-";
                 }
