@@ -94,11 +94,8 @@ namespace SEInput.BarCode
                     // finished; callers check ParsingDone.
                     _didCodeCheckInitialized = false;
 
-                    String rfidStr = _accumulatedText;
-
                     char[] splitter = { '-' };
-                    String[] dataSplitted = rfidStr.Split(splitter);
-                    int dataSplittedLen = dataSplitted.Length;
+                    String[] dataSplitted = _accumulatedText.Split(splitter);
 
                     // Element 0 is whatever was typed before the first dash, so the identifier is
                     // the text between the first and second dash. A scan with no dash before Enter
