@@ -58,8 +58,8 @@ namespace SEInput.BarCode
                 {
             
                     // Matching needs one more key after the whole prefix: with a single Shift
-                    // entry, the key after Shift only sets the initialized flag and is not checked
-                    // for dashes or Enter.
+                    // entry, the key after Shift sets the initialized flag and is then checked
+                    // for dashes and Enter in the same call.
                     if (KeyDataRecieved == _keys[_numOfKeysRetreived])
                     {
 
