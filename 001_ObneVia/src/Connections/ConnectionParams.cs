@@ -3,13 +3,13 @@ using System;
 namespace ObneVia.Connections
 {
     /// <summary>
-    /// Defines how a <see cref="ConnectionBase"/> should behave regarding
+    /// Defines how a <see cref="Connection"/> should behave regarding
     /// parameter input.
     /// <para>
     /// This class is not strictly meaningful, but can be used to
     /// organise some type of (guideline)methodology to construct
     /// objects at runtime involving "special" methods in
-    /// <see cref="ConnectionBase"/>.
+    /// <see cref="Connection"/>.
     /// </para>
     /// </summary>
     [Serializable]
