@@ -34,18 +34,18 @@ namespace SEInput.BarCode
  
             // Characters are collected before and after the prefix is seen and across scans until
             // Reset, so stray keystrokes end up in the split text.
-            if ((KeyDataValue >= 65 &&
-                    KeyDataValue <= 90) || // letters
-                    (KeyDataValue >= 48 &&
-                    KeyDataValue <= 57) || // Numbers
-                    (KeyDataValue >= 96 &&
-                    KeyDataValue <= 105) || // numpad
-                    (KeyDataValue == 189))
+            if ((KeyDataRecieved >= Keys.A &&
+                    KeyDataRecieved <= Keys.Z) || // letters
+                    (KeyDataRecieved >= Keys.D0 &&
+                    KeyDataRecieved <= Keys.D9) || // Numbers
+                    (KeyDataRecieved >= Keys.NumPad0 &&
+                    KeyDataRecieved <= Keys.NumPad9) || // numpad
+                    (KeyDataRecieved == Keys.OemMinus))
             {
 
                 // Numpad codes 96 to 105 become the digits '0' to '9'; 189 is replaced by a dash.
-                String valChar = Convert.ToChar(KeyDataValue >= 96 ? KeyDataValue - 48 : KeyDataValue).ToString();
-                if (KeyDataValue == 189)
+                String valChar = Convert.ToChar(KeyDataRecieved >= Keys.NumPad0 ? KeyDataValue - 48 : KeyDataValue).ToString();
+                if (KeyDataRecieved == Keys.OemMinus)
                 {
                     valChar = "-";
                 }
@@ -58,8 +58,8 @@ namespace SEInput.BarCode
                 {
             
                     // Matching needs one more key after the whole prefix: with a single Shift
-                    // entry, the key after Shift only sets the initialized flag and is not checked
-                    // for dashes or Enter.
+                    // entry, the key after Shift sets the initialized flag and is then checked
+                    // for dashes and Enter in the same call.
                     if (KeyDataRecieved == _keys[_numOfKeysRetreived])
                     {
 
@@ -94,11 +94,8 @@ namespace SEInput.BarCode
                     // finished; callers check ParsingDone.
                     _didCodeCheckInitialized = false;
 
-                    String rfidStr = _accumulatedText;
-
                     char[] splitter = { '-' };
-                    String[] dataSplitted = rfidStr.Split(splitter);
-                    int dataSplittedLen = dataSplitted.Length;
+                    String[] dataSplitted = _accumulatedText.Split(splitter);
 
                     // Element 0 is whatever was typed before the first dash, so the identifier is
                     // the text between the first and second dash. A scan with no dash before Enter
