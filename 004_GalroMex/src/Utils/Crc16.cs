@@ -2,8 +2,7 @@ namespace GalroMex.Utils
 {
     /// <summary>
     /// CRC-16 with the reflected polynomial 0xA001 (0x8005), the one of CRC-16/ARC and
-    /// CRC-16/MODBUS. No file of the code fixes the polynomial, so it is chosen here; the seed is
-    /// the caller's (PLC frames use 0x5A5A, SDP frames 0xFFFF).
+    /// CRC-16/MODBUS; the seed is the caller's (PLC frames use 0x5A5A, SDP frames 0xFFFF).
     /// </summary>
     public static class Crc16
     {

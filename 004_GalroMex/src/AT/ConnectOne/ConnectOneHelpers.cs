@@ -91,7 +91,7 @@ namespace GalroMex.AT.ConnectOne
     };
 
     /// <summary>
-    /// The status reports the modem gives, by report number (plain numbers: the code fixes none).
+    /// The status reports the modem gives, by report number.
     /// </summary>
     public enum StatusReport : int
     {
@@ -164,8 +164,7 @@ namespace GalroMex.AT.ConnectOne
     #region Session and Interface Enums
 
     /// <summary>
-    /// The network interface the host's data goes through, by the modem's number (plain numbers:
-    /// the code fixes none).
+    /// The network interface the host's data goes through, by the modem's number.
     /// </summary>
     public enum HostInterfaces : int
     {

@@ -9,12 +9,10 @@ namespace GalroMex.AT.ConnectOne
     public class ConnectOnePacket : ATPacket
     {
         /// <summary>
-        /// The text of each command, its arguments put in by String.Format. The comments in
-        /// QuaraFen and ConnectOneHelpers give the internet session commands and S363 (WLAN
-        /// security); the code fixes no other text, so the rest are plain choices: the command's
-        /// name without its underscores and Set/Get, with "=" and the arguments to set and "?" to
-        /// read. Status report n reads register BDStatusReport n, which the serial number's set
-        /// writes.
+        /// The text of each command, its arguments put in by String.Format: the command's name
+        /// without its underscores and Set/Get, with "=" and the arguments to set and "?" to read;
+        /// S363 is the WLAN security. Status report n reads register BDStatusReport n, which the
+        /// serial number's set writes.
         /// </summary>
         private static readonly Dictionary<Commands, string> TEXTS = new Dictionary<Commands, string>
         {

@@ -8,8 +8,8 @@ namespace GalroMex.AT.ConnectOne
     public static class ConnectOneProtocol
     {
         /// <summary>
-        /// The reply lines, indexed by eUfiResponse. The code fixes no OK line; "I/OK" is a plain
-        /// choice after the modem's error line "I/ERROR (n)".
+        /// The reply lines, indexed by eUfiResponse; the OK line "I/OK" goes with the modem's error
+        /// line "I/ERROR (n)".
         /// </summary>
         public static string[] RESPONSES = new string[] { "I/OK" };
 

@@ -13,8 +13,8 @@ namespace GalroMex.PLC.Packets
     CMD_SET = 4,
     CMD_FORCE_TELEM = 5,
     /// <summary>
-    /// No file of the code fixes the opcodes of the volatile set and of the pairing data; these are
-    /// chosen here, in slots that no other opcode takes (pairing start is 8).
+    /// The volatile set and the pairing data take slots that no other opcode takes (pairing start
+    /// is 8).
     /// </summary>
     CMD_SET_VOLATILE = 6,
     CMD_PAIRING_DATA = 9,

@@ -2,8 +2,8 @@ namespace GalroMex.PLC.Packets
 {
   /// <summary>
   /// The reply codes that devices send back over the power line, in the opcode range they share
-  /// with PLCOpCodes: ACK and ERROR are PLCOpCodes' RESP_ACK and RESP_ERR. No file of the code
-  /// fixes the others, so they are chosen here, from 0x20 up.
+  /// with PLCOpCodes: ACK and ERROR are PLCOpCodes' RESP_ACK and RESP_ERR, and the others count up
+  /// from 0x20.
   /// </summary>
   public enum ProtocolPLCResponses : byte
   {

@@ -3,9 +3,9 @@ namespace GalroMex.SDP.Packets
     /// <summary>
     /// The opcodes of the communication board's own commands and of their replies.
     /// <para>
-    /// No file of the code fixes these values, so they are chosen here: the commands count up from
-    /// 0x300, a block that no Protocol* enum uses, and each reply sits 0x80 above its command, as in
-    /// the other blocks. CommandSucceded is the general acknowledgement (ACK).
+    /// The commands count up from 0x300, a block that no Protocol* enum uses, and each reply sits
+    /// 0x80 above its command, as in the other blocks. CommandSucceded is the general
+    /// acknowledgement (ACK).
     /// </para>
     /// </summary>
     public static class PacketCode

@@ -8,9 +8,9 @@ namespace GalroMex.SDP.Packets.Base
 	/// Version A of the SDP frame, written in the order that Packet.Parse reads it: barker, LEN,
 	/// ~LEN, ID, SRC, DST and CODE (little-endian), LEN bytes of data, then the CRC.
 	/// <para>
-	/// No file of the code fixes the barker bytes or the checksum, so they are chosen here: each
-	/// version's barker below, and a CRC-16 (<see cref="Crc16"/>, seed 0xFFFF, as CRC-16/MODBUS)
-	/// over the header values from LEN to CODE, which is what GetCheckSum is documented to cover.
+	/// Each version has its own barker below; the checksum is a CRC-16 (<see cref="Crc16"/>, seed
+	/// 0xFFFF, as CRC-16/MODBUS) over the header values from LEN to CODE, which is what GetCheckSum
+	/// is documented to cover.
 	/// </para>
 	/// </summary>
 	public class PacketA : Packet

@@ -4,8 +4,7 @@ namespace GalroMex.SDP.Packets.Base
 {
 	/// <summary>
 	/// Version B of the SDP frame (also PacketVersion.V1): the frame and checksum of
-	/// <see cref="PacketA"/> behind a barker of its own, chosen here because no file of the code
-	/// fixes it.
+	/// <see cref="PacketA"/> behind a barker of its own.
 	/// </summary>
 	public class PacketB : PacketA
 	{

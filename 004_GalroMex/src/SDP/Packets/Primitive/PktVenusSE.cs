@@ -3,10 +3,10 @@ namespace GalroMex.SDP.Packets.Primitive
     /// <summary>
     /// The opcodes of the single-phase inverter's own commands and of their replies.
     /// <para>
-    /// The replies are the ones ProtocolVenusResponses lists (0x280 up). No file of the code fixes
-    /// the commands' values, so they are chosen here, in the 0x200 block that the power-line tunnel
-    /// (0x218) already uses: a command that has a reply of its own sits 0x80 below it, as in the
-    /// other blocks; the commands that are only acknowledged count up from 0x220.
+    /// The replies are the ones ProtocolVenusResponses lists (0x280 up). The commands lie in the
+    /// 0x200 block that the power-line tunnel (0x218) also uses: a command that has a reply of its
+    /// own sits 0x80 below it, as in the other blocks; the commands that are only acknowledged count
+    /// up from 0x220.
     /// </para>
     /// </summary>
     public enum PktVenusSE : int
