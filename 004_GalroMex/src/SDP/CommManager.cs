@@ -496,7 +496,7 @@ namespace GalroMex.SDP
         {
             // A single parse buffer of 512 is reused for every incoming packet, one byte at a
             // time.
-            Packet recievingPacket = Packet.GetNewPacket(PacketVersion.B, 512u);
+            Packet recievingPacket = Packet.GetNewPacket(PacketVersion.B, Packet.LENGTH_DATA_BUFFER_DEFAULT);
 
             while (_shouldCommRecieveListenerBeActive)
             {

@@ -17,7 +17,7 @@ namespace GalroMex.PLC.Packets
     }
 
     public PLCPacketReset(uint maxDataBufferLength, uint dst)
-      : base(0x2, maxDataBufferLength)
+      : base((ushort)PLCOpCodes.CMD_RESET, maxDataBufferLength)
     {
       _dst = dst;
     }

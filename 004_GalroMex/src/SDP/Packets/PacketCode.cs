@@ -41,17 +41,17 @@ namespace GalroMex.SDP.Packets
         public const ushort CommandPortiaSetRTC = 0x31A;
         public const ushort CommandPortiaSetZB = 0x31B;
 
-        public const ushort GeneralResponePortiaPingTest = CommandPortiaPingTest + 0x80;
-        public const ushort GeneralResponsePortiaGetMacAddr = CommandPortiaGetMacAddr + 0x80;
-        public const ushort GeneralResponsePortiaGetLANStatus = CommandPortiaGetLANStatus + 0x80;
-        public const ushort GeneralResponeCommandPortiaEthernetStatus = CommandPortiaEthernetStatus + 0x80;
-        public const ushort GeneralResponeCommandPortiaFlashFifoStatus = CommandPortiaFlashFifoStatus + 0x80;
-        public const ushort GeneralResponeCommandPortiaSlaveDetectStatus = CommandPortiaSlaveDetectStatus + 0x80;
-        public const ushort GeneralResponeCommandPortiaSlaveDetectStatusGemini = CommandPortiaSlaveDetectStatusGemini + 0x80;
-        public const ushort GeneralResponeCommandPortiaGet_P_OK = CommandPortiaGet_P_OK + 0x80;
-        public const ushort GeneralResponeCommandPortiaGet_S_OK = CommandPortiaGet_S_OK + 0x80;
-        public const ushort GeneralResponeCommandPortiaGet_EnergyStatus = CommandPortiaGet_EnergyStatus + 0x80;
-        public const ushort GeneralResponeCommandPortiaGemini_Get_GF_Detected = CommandPortiaGemini_Get_GF_Detected + 0x80;
-        public const ushort GeneralResponeCommandPortiaIsLocked = CommandPortiaIsLocked + 0x80;
+        public const ushort GeneralResponePortiaPingTest = CommandPortiaPingTest + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponsePortiaGetMacAddr = CommandPortiaGetMacAddr + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponsePortiaGetLANStatus = CommandPortiaGetLANStatus + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaEthernetStatus = CommandPortiaEthernetStatus + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaFlashFifoStatus = CommandPortiaFlashFifoStatus + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaSlaveDetectStatus = CommandPortiaSlaveDetectStatus + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaSlaveDetectStatusGemini = CommandPortiaSlaveDetectStatusGemini + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaGet_P_OK = CommandPortiaGet_P_OK + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaGet_S_OK = CommandPortiaGet_S_OK + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaGet_EnergyStatus = CommandPortiaGet_EnergyStatus + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaGemini_Get_GF_Detected = CommandPortiaGemini_Get_GF_Detected + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
+        public const ushort GeneralResponeCommandPortiaIsLocked = CommandPortiaIsLocked + (ushort)ProtocolResponseBit.PROT_RESP_BIT;
     }
 }
