@@ -153,7 +153,7 @@ namespace GalroMex.AT
               Byte chr = _connectionAccess.ReadByte(timeOut);
               chars.Add(chr);
 
-              if (chr == (Byte)13)
+              if (chr == 13)
               {
                 cr = true;
               }
