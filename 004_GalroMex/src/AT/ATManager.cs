@@ -168,10 +168,8 @@ namespace GalroMex.AT
             int count = chars.Count;
             for (int i = 0; i < count; ++i)
             {
-              Byte b = chars[i];
               // Each byte maps straight to one char, so only single-byte text reads correctly.
-              char c = (char)b;
-              sb.Append(c);
+              sb.Append((char)chars[i]);
             }
 
             String res = sb.ToString();

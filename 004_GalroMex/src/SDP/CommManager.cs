@@ -409,15 +409,11 @@ namespace GalroMex.SDP
 
         private bool DoesResponseMatchCommand(Packet response, Packet command)
         {
-            bool doesMatch = false;
-
             // A NACK with the same ID and a valid source matches any command, whatever its
             // ExpectedOpCode. This lets a rejected command wake its waiter instead of timing out.
-            doesMatch = ((command != null) && (command.ID == response.ID) &&
+            return ((command != null) && (command.ID == response.ID) &&
                 (IsDestinationValid(response, command)) &&
                 (command.ExpectedOpCode == response.OpCode || response.OpCode == OPCODE_NACK));
-
-            return doesMatch;
         }
 
         private bool IsDestinationValid(Packet response, Packet command)

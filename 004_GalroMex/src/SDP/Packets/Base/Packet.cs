@@ -704,8 +704,7 @@ namespace GalroMex.SDP.Packets.Base
 
 		protected void StateMoveTo( ReceivePacketState newState )
 		{
-			int innerState = (int)(newState);
-			StateMoveTo( innerState );
+			StateMoveTo( (int)(newState) );
 		}
 
 		protected void StateSkip( int numOfStateToSkip )
@@ -758,8 +757,7 @@ namespace GalroMex.SDP.Packets.Base
 					{
 						// Barker bytes must match in sequence, and any mismatch restarts the
 						// search at the first barker byte.
-						byte myChar = Barker[ InternalBarkerState ];
-						if ( b == myChar )
+						if ( b == Barker[ InternalBarkerState ] )
 						{
 							if ( InternalBarkerState == BarkerLength - 1 )
 							{
