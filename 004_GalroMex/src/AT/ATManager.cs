@@ -153,7 +153,7 @@ namespace GalroMex.AT
               Byte chr = _connectionAccess.ReadByte(timeOut);
               chars.Add(chr);
 
-              if (chr == (Byte)13)
+              if (chr == 13)
               {
                 cr = true;
               }
@@ -168,10 +168,8 @@ namespace GalroMex.AT
             int count = chars.Count;
             for (int i = 0; i < count; ++i)
             {
-              Byte b = chars[i];
               // Each byte maps straight to one char, so only single-byte text reads correctly.
-              char c = (char)b;
-              sb.Append(c);
+              sb.Append((char)chars[i]);
             }
 
             String res = sb.ToString();
