@@ -52,7 +52,6 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
                 if (tMemberType == MemberTypes.Field || (tMemberType == MemberTypes.Property && ((PropertyInfo)member).GetSetMethod() != null))
@@ -62,7 +61,7 @@ namespace DalvoDex.Base
                         string name = member.Name;
 
                         object value = info.GetValue(name, typeof(object));
-                        mType.InvokeMember(name, _memberSetBindingFlags, MEMBER_BINDER_DEFAULT, this, new object[] { value });
+                        thisType.InvokeMember(name, _memberSetBindingFlags, MEMBER_BINDER_DEFAULT, this, new object[] { value });
                     }
                     catch (Exception ex) { throw new SerializationException(member.Name, ex); }
                 }
@@ -253,7 +252,6 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
                 if (tMemberType == MemberTypes.Field || tMemberType == MemberTypes.Property)
@@ -261,7 +259,7 @@ namespace DalvoDex.Base
                     try
                     {
                         string name = member.Name;
-                        object value = mType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
+                        object value = thisType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
                         info.AddValue(name, value);
                     }
                     catch (Exception ex) { throw new SerializationException(member.Name, ex); }
