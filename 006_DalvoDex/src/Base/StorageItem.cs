@@ -96,8 +96,7 @@ namespace DalvoDex.Base
             _sfd.Title = title;
             _sfd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
-            DialogResult retValue = _sfd.ShowDialog();
-            return retValue;
+            return _sfd.ShowDialog();
         }
 
         private DialogResult ShowOpenFileDialog(string title, string fileTypeDescription)
@@ -109,8 +108,7 @@ namespace DalvoDex.Base
             _ofd.Title = title;
             _ofd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
-            DialogResult retValue = _ofd.ShowDialog();
-            return retValue;
+            return _ofd.ShowDialog();
         }
 
         #endregion
@@ -137,8 +135,7 @@ namespace DalvoDex.Base
 
         protected virtual object OpenFileProcess(string path, object[] extraData)
         {
-            object retValue = null;
-            return retValue;
+            return null;
         }
         #endregion
 
