@@ -125,8 +125,7 @@ namespace DalvoDex
 
         public bool AddWorkSheet(string worksheetName)
         {
-            ExcelWorksheet ws = _dbFile.Worksheets.Add(worksheetName);
-            return (ws != null);
+            return (_dbFile.Worksheets.Add(worksheetName) != null);
         }
 
         public object GetCell(int worksheetIndex, int row, int column)
@@ -175,8 +174,6 @@ namespace DalvoDex
 
             if (_dbFile != null && worksheetIndex >= 0 && worksheetIndex < _dbFile.Worksheets.Count)
             {
-                ExcelWorksheet ws = _dbFile.Worksheets[worksheetIndex];
-
                 int column = 0;
                 object tmp = null;
 
@@ -200,8 +197,6 @@ namespace DalvoDex
 
             if (_dbFile != null && !string.IsNullOrEmpty(worksheetName))
             {
-                ExcelWorksheet ws = _dbFile.Worksheets[worksheetName];
-
                 int column = 0;
                 object tmp = null;
 
