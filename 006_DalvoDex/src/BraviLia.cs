@@ -69,15 +69,15 @@ namespace DalvoDex
             int rows = GetRowCount(WS_LANGUAGES);
             while (i < rows)
             {
-                object tmp = GetCell(WS_LANGUAGES, i, 0);
-                object data = GetCell(WS_LANGUAGES, i, 1);
+                object firstCell = GetCell(WS_LANGUAGES, i, 0);
+                object language = GetCell(WS_LANGUAGES, i, 1);
 
-                if (tmp != null && tmp.ToString().StartsWith(EOF))
+                if (firstCell != null && firstCell.ToString().StartsWith(EOF))
                     break;
 
-                if (data != null && !string.IsNullOrEmpty(data.ToString()) && !_langToColumnTable.ContainsKey(data.ToString()))
+                if (language != null && !string.IsNullOrEmpty(language.ToString()) && !_langToColumnTable.ContainsKey(language.ToString()))
                 {
-                    _langToColumnTable.Add(data.ToString(), i);
+                    _langToColumnTable.Add(language.ToString(), i);
                 }
                 i++;
             }
@@ -99,11 +99,11 @@ namespace DalvoDex
             while (i + 1 < rows)
             {
                 i++;
-                object tmp = GetCell(WS_TRANSLATIONS, i, 0);
+                object keyCell = GetCell(WS_TRANSLATIONS, i, 0);
 
-                if (tmp != null)
+                if (keyCell != null)
                 {
-                    string key = tmp.ToString();
+                    string key = keyCell.ToString();
 
                     //EOF-End Of File
                     if (key.StartsWith(EOF))
@@ -145,11 +145,11 @@ namespace DalvoDex
 
             int row = _keyToRowTable[key];
 
-            object tmpValue = GetCell(WS_TRANSLATIONS, row, column);
+            object cell = GetCell(WS_TRANSLATIONS, row, column);
 
-            if (tmpValue == null || string.IsNullOrEmpty(tmpValue.ToString()))
+            if (cell == null || string.IsNullOrEmpty(cell.ToString()))
                 return value;
-            value = tmpValue.ToString();
+            value = cell.ToString();
             return value;
         }
 

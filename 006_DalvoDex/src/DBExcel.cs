@@ -175,14 +175,14 @@ namespace DalvoDex
             if (_dbFile != null && worksheetIndex >= 0 && worksheetIndex < _dbFile.Worksheets.Count)
             {
                 int column = 0;
-                object tmp = null;
+                object cell = null;
 
-                while ((tmp = GetCell(worksheetIndex, row, column)) != null)
+                while ((cell = GetCell(worksheetIndex, row, column)) != null)
                 {
                     if (retValue == null)
                         retValue = new List<object>(0);
 
-                    retValue.Add(tmp);
+                    retValue.Add(cell);
                     column++;
                 }
             }
@@ -198,14 +198,14 @@ namespace DalvoDex
             if (_dbFile != null && !string.IsNullOrEmpty(worksheetName))
             {
                 int column = 0;
-                object tmp = null;
+                object cell = null;
 
-                while ((tmp = GetCell(worksheetName, row, column)) != null)
+                while ((cell = GetCell(worksheetName, row, column)) != null)
                 {
                     if (retValue == null)
                         retValue = new List<object>(0);
 
-                    retValue.Add(tmp);
+                    retValue.Add(cell);
                     column++;
                 }
             }
