@@ -72,26 +72,26 @@ namespace DalvoDex
         {
             BinaryFile sf = new BinaryFile();
             sf.FileType = "us";
-            RenbeDor object_data = (RenbeDor)sf.OpenFileAsObject(_dataSourcePath + "\\" + USER_SETTINGS_FILE_NAME);
-            if (object_data != null)
+            RenbeDor storedSettings = (RenbeDor)sf.OpenFileAsObject(_dataSourcePath + "\\" + USER_SETTINGS_FILE_NAME);
+            if (storedSettings != null)
             {
                 if (_dataTable != null)
                 {
-                    foreach (string key in object_data._dataTable.Keys)
+                    foreach (string key in storedSettings._dataTable.Keys)
                     {
                         if (_dataTable.ContainsKey(key))
                         {
-                            _dataTable[key] = object_data[key];
+                            _dataTable[key] = storedSettings[key];
                         }
                         else
                         {
-                            _dataTable.Add(key, object_data[key]);
+                            _dataTable.Add(key, storedSettings[key]);
                         }
                     }
                 }
                 else
                 {
-                    _dataTable = object_data._dataTable;
+                    _dataTable = storedSettings._dataTable;
                 }
             }
         }
