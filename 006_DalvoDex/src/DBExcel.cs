@@ -125,8 +125,7 @@ namespace DalvoDex
 
         public bool AddWorkSheet(string worksheetName)
         {
-            ExcelWorksheet ws = _dbFile.Worksheets.Add(worksheetName);
-            return (ws != null);
+            return (_dbFile.Worksheets.Add(worksheetName) != null);
         }
 
         public object GetCell(int worksheetIndex, int row, int column)
@@ -175,17 +174,15 @@ namespace DalvoDex
 
             if (_dbFile != null && worksheetIndex >= 0 && worksheetIndex < _dbFile.Worksheets.Count)
             {
-                ExcelWorksheet ws = _dbFile.Worksheets[worksheetIndex];
-
                 int column = 0;
-                object tmp = null;
+                object cell = null;
 
-                while ((tmp = GetCell(worksheetIndex, row, column)) != null)
+                while ((cell = GetCell(worksheetIndex, row, column)) != null)
                 {
                     if (retValue == null)
                         retValue = new List<object>(0);
 
-                    retValue.Add(tmp);
+                    retValue.Add(cell);
                     column++;
                 }
             }
@@ -200,17 +197,15 @@ namespace DalvoDex
 
             if (_dbFile != null && !string.IsNullOrEmpty(worksheetName))
             {
-                ExcelWorksheet ws = _dbFile.Worksheets[worksheetName];
-
                 int column = 0;
-                object tmp = null;
+                object cell = null;
 
-                while ((tmp = GetCell(worksheetName, row, column)) != null)
+                while ((cell = GetCell(worksheetName, row, column)) != null)
                 {
                     if (retValue == null)
                         retValue = new List<object>(0);
 
-                    retValue.Add(tmp);
+                    retValue.Add(cell);
                     column++;
                 }
             }

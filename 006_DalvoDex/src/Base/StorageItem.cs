@@ -52,7 +52,6 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
                 if (tMemberType == MemberTypes.Field || (tMemberType == MemberTypes.Property && ((PropertyInfo)member).GetSetMethod() != null))
@@ -62,7 +61,7 @@ namespace DalvoDex.Base
                         string name = member.Name;
 
                         object value = info.GetValue(name, typeof(object));
-                        mType.InvokeMember(name, _memberSetBindingFlags, MEMBER_BINDER_DEFAULT, this, new object[] { value });
+                        thisType.InvokeMember(name, _memberSetBindingFlags, MEMBER_BINDER_DEFAULT, this, new object[] { value });
                     }
                     catch (Exception ex) { throw new SerializationException(member.Name, ex); }
                 }
@@ -97,8 +96,7 @@ namespace DalvoDex.Base
             _sfd.Title = title;
             _sfd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
-            DialogResult retValue = _sfd.ShowDialog();
-            return retValue;
+            return _sfd.ShowDialog();
         }
 
         private DialogResult ShowOpenFileDialog(string title, string fileTypeDescription)
@@ -110,8 +108,7 @@ namespace DalvoDex.Base
             _ofd.Title = title;
             _ofd.Filter = fileTypeDescription + DATA_SOURCE_FILE_EXT_CONNECTOR + DATA_SOURCE_FILE_EXT_WILDCARD + STRING_DOT + FileType;
 
-            DialogResult retValue = _ofd.ShowDialog();
-            return retValue;
+            return _ofd.ShowDialog();
         }
 
         #endregion
@@ -138,8 +135,7 @@ namespace DalvoDex.Base
 
         protected virtual object OpenFileProcess(string path, object[] extraData)
         {
-            object retValue = null;
-            return retValue;
+            return null;
         }
         #endregion
 
@@ -253,7 +249,6 @@ namespace DalvoDex.Base
             for (int i = 0; i < mLen; i++)
             {
                 MemberInfo member = members[i];
-                Type mType = thisType;
                 MemberTypes tMemberType = member.MemberType;
 
                 if (tMemberType == MemberTypes.Field || tMemberType == MemberTypes.Property)
@@ -261,7 +256,7 @@ namespace DalvoDex.Base
                     try
                     {
                         string name = member.Name;
-                        object value = mType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
+                        object value = thisType.InvokeMember(name, _memberBindingFlags, MEMBER_BINDER_DEFAULT, this, _memberArgs);
                         info.AddValue(name, value);
                     }
                     catch (Exception ex) { throw new SerializationException(member.Name, ex); }
