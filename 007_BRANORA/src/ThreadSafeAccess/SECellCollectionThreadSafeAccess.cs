@@ -26,8 +26,7 @@ namespace BRANORA.ThreadSafeAccess
                 SECellThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.DataGridViewCell dgvCell = (System.Windows.Forms.DataGridViewCell)TSControl.Get("Item", new object[] { columnIndex });
-                    retVal = new SECellThreadSafeAccess(dgvCell);
+                    retVal = new SECellThreadSafeAccess((System.Windows.Forms.DataGridViewCell)TSControl.Get("Item", new object[] { columnIndex }));
                 }
                 catch (Exception) { }
                 return retVal;
@@ -44,8 +43,7 @@ namespace BRANORA.ThreadSafeAccess
                 SECellThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.DataGridViewCell dgvCell = (System.Windows.Forms.DataGridViewCell)TSControl.Get("Item", new object[] { columnName });
-                    retVal = new SECellThreadSafeAccess(dgvCell);
+                    retVal = new SECellThreadSafeAccess((System.Windows.Forms.DataGridViewCell)TSControl.Get("Item", new object[] { columnName }));
                 }
                 catch (Exception) { }
                 return retVal;

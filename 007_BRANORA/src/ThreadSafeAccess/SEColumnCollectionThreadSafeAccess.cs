@@ -32,9 +32,8 @@ namespace BRANORA.ThreadSafeAccess
                 SEColumnThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.DataGridViewColumn dgvCol = (System.Windows.Forms.DataGridViewColumn)TSControl.Get("Item", new object[] { index });
                     // The column wrapper is built without an invoker argument.
-                    retVal = new SEColumnThreadSafeAccess(dgvCol);
+                    retVal = new SEColumnThreadSafeAccess((System.Windows.Forms.DataGridViewColumn)TSControl.Get("Item", new object[] { index }));
                 }
                 catch (Exception) { }
 
@@ -52,8 +51,7 @@ namespace BRANORA.ThreadSafeAccess
                 SEColumnThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.DataGridViewColumn dgvCol = (System.Windows.Forms.DataGridViewColumn)TSControl.Get("Item", new object[] { columnName });
-                    retVal = new SEColumnThreadSafeAccess(dgvCol);
+                    retVal = new SEColumnThreadSafeAccess((System.Windows.Forms.DataGridViewColumn)TSControl.Get("Item", new object[] { columnName }));
                 }
                 catch (Exception) { }
 

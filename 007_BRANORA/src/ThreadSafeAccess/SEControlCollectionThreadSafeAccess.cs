@@ -47,8 +47,7 @@ namespace BRANORA.ThreadSafeAccess
                 SEControlThreadSafeAccess ctrl=null;
                 try
                 {
-                    Control ctl = (Control)TSControl.Get("Item", new object[] { index });
-                    ctrl = new SEControlThreadSafeAccess(ctl);
+                    ctrl = new SEControlThreadSafeAccess((Control)TSControl.Get("Item", new object[] { index }));
                 }
                 catch (System.Exception)
                 {
@@ -69,8 +68,7 @@ namespace BRANORA.ThreadSafeAccess
                 SEControlThreadSafeAccess ctrl = null;
                 try
                 {
-                    Control ctl = (Control)TSControl.Get("Item", new object[] { key });
-                    ctrl = new SEControlThreadSafeAccess(ctl);
+                    ctrl = new SEControlThreadSafeAccess((Control)TSControl.Get("Item", new object[] { key }));
                 }
                 catch(System.Exception)
                 {

@@ -23,8 +23,7 @@ namespace BRANORA.ThreadSafeAccess
                 SERowThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.DataGridViewRow dgvRow = (System.Windows.Forms.DataGridViewRow)TSControl.Get("Item", new object[] { rowIndex });
-                    retVal = new SERowThreadSafeAccess(dgvRow);
+                    retVal = new SERowThreadSafeAccess((System.Windows.Forms.DataGridViewRow)TSControl.Get("Item", new object[] { rowIndex }));
                 }
                 catch (Exception) { }
                 return retVal;

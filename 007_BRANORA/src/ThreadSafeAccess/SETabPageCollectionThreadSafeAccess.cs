@@ -41,8 +41,7 @@ namespace BRANORA.ThreadSafeAccess
                 SETabPageThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.TabPage tbcPage = (System.Windows.Forms.TabPage)TSControl.Get("Item", new object[] { index });
-                    retVal = new SETabPageThreadSafeAccess(tbcPage, (System.Windows.Forms.TabControl)TSControl.Invoker);
+                    retVal = new SETabPageThreadSafeAccess((System.Windows.Forms.TabPage)TSControl.Get("Item", new object[] { index }), (System.Windows.Forms.TabControl)TSControl.Invoker);
                 }
                 catch (Exception) { }
                 return retVal;
@@ -59,8 +58,7 @@ namespace BRANORA.ThreadSafeAccess
                 SETabPageThreadSafeAccess retVal = null;
                 try
                 {
-                    System.Windows.Forms.TabPage tbcPage = (System.Windows.Forms.TabPage)TSControl.Get("Item", new object[] { key });
-                    retVal = new SETabPageThreadSafeAccess(tbcPage, (System.Windows.Forms.TabControl)TSControl.Invoker);
+                    retVal = new SETabPageThreadSafeAccess((System.Windows.Forms.TabPage)TSControl.Get("Item", new object[] { key }), (System.Windows.Forms.TabControl)TSControl.Invoker);
                 }
                 catch (Exception) { }
                 return retVal;
