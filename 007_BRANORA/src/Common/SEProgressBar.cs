@@ -192,8 +192,7 @@ namespace BRANORA.Common
         private bool ShouldLightPanel(int currentValue) 
         {
             // With _endVal 50 the threshold is 45, so the end panel lights from 46 upward.
-            bool shouldLightPanel = currentValue > (int)(_endVal * BAR_AMOUNT_TO_SHOW_LIT_PANEL);
-            return shouldLightPanel;
+            return currentValue > (int)(_endVal * BAR_AMOUNT_TO_SHOW_LIT_PANEL);
         }
         /*
          * 각 메소드들은 UI 이벤트 처리 쓰레드에서 처리된다고 하더라도 다른 이벤트들에 의해 UI 갱신이 바로 되지 않을 수 있음.
@@ -253,7 +252,6 @@ namespace BRANORA.Common
             Image bar = this.pbProgressBar.BackgroundImage;
             Graphics g = Graphics.FromImage(bar);
 
-            int width = bar.Size.Width;
             int height = bar.Size.Height;
             // _currentVal is a float, so this is float division, e.g. 30 of 120 is 0.25.
             double percentTotal = IsDone() ? 1.0d : (double)(_currentVal / _endVal);
@@ -290,11 +288,9 @@ namespace BRANORA.Common
             Graphics g = e.Graphics;
 
             Image bar = this.pbProgressBar.BackgroundImage;
-            int width = bar.Size.Width;
             int height = bar.Size.Height;
             double percentTotal = IsDone() ? 1.0d : (double)(_currentVal / _endVal);
             float percent = bar.Size.Width * (float)percentTotal;
-            Rectangle drawBox = new Rectangle(0, 0, (int)percent, height);
             // The bar image is not redrawn here; the control is shrunk so only the filled width
             // shows, e.g. 0.25 of a 220 px bar leaves 55 px.
             this.pbProgressBar.Size = new Size((int)percent, height);

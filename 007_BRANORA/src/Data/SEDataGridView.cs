@@ -52,9 +52,7 @@ namespace BRANORA.Data
             {
                 for (int i = 0, j = Columns.Count; i < j; i++)
                 {
-                    DataGridViewColumn column = Columns[i];
-
-                    if (column.Visible)
+                    if (Columns[i].Visible)
                     {
                         returnIndices.Add(i);
                     }

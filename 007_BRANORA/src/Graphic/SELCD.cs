@@ -173,8 +173,7 @@ namespace BRANORA.Graphic
 			int lineCount = null != _lines ? _lines.Count : 0;
 			for (int lineNum = 0; lineNum < lineCount; lineNum++)
 			{
-				string currLine = _lines[lineNum];
-				char[] letters = currLine.ToCharArray();
+				char[] letters = _lines[lineNum].ToCharArray();
 				int lenLetters = letters.Length;
 				for (int letterNum = 0; letterNum < lenLetters; letterNum++)
 				{
@@ -199,12 +198,10 @@ namespace BRANORA.Graphic
 			{
 				c = ' ';
 			}
-			string s = c.ToString();
 			StringFormat format = new StringFormat();
 			format.Alignment = StringAlignment.Near;
 			format.LineAlignment = StringAlignment.Center;
-			RectangleF rF = new RectangleF(_nextDrawingX, _nextDrawingY, _letterWidth, _letterHeight);
-			_textG.DrawString(s, _font, _textBrush, rF, format);
+			_textG.DrawString(c.ToString(), _font, _textBrush, new RectangleF(_nextDrawingX, _nextDrawingY, _letterWidth, _letterHeight), format);
 			_nextDrawingX += (_letterWidth + 1);
 		}
 
