@@ -272,7 +272,7 @@ namespace BRANORA.Common
             g.DrawString(_text, this.Font, transparentBrush, x, y);
 
             // Truncated, so 33.9 of 100 shows "33 %".
-            string percentage = ((int)((float)_currentVal / _endVal * 100.0f)).ToString() + " %";
+            string percentage = ((int)(_currentVal / _endVal * 100.0f)).ToString() + " %";
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Font f = new Font(this.Font.FontFamily, 10f, FontStyle.Bold);
             textSize = g.MeasureString(percentage, f);
