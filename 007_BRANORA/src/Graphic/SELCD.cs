@@ -202,7 +202,7 @@ namespace BRANORA.Graphic
 			format.Alignment = StringAlignment.Near;
 			format.LineAlignment = StringAlignment.Center;
 			_textG.DrawString(c.ToString(), _font, _textBrush, new RectangleF(_nextDrawingX, _nextDrawingY, _letterWidth, _letterHeight), format);
-			_nextDrawingX += (_letterWidth + 1);
+			_nextDrawingX += (_letterWidth + LETTER_SPACING);
 		}
 
 		private void Flip(Graphics g)
