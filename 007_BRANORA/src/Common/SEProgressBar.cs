@@ -78,7 +78,7 @@ namespace BRANORA.Common
 
         private void StartThreadControl()
         {
-            _thNotifyCallback = new SEThread("Progress Form Update Thread", UpdateListenerThreadFunc, 200, 0u, 1u, true, true, true);
+            _thNotifyCallback = new SEThread("Progress Form Update Thread", UpdateListenerThreadFunc, 200, SEThread.TICK_TIME_NONE, 1u, SEThread.PRIORITY_BACKGROUND, SEThread.RUN_NOW, SEThread.THREAD_PAUSE);
         }
 
         private void StopThreadControl()
