@@ -202,11 +202,11 @@ namespace BRANORA.ThreadSafeAccess
             TSControl.InvokeMethod("Add", value);
         }
         
-        public void AddRange(object[] controls)
+        public void AddRange(object[] items)
         {
             // The array is wrapped in another array so it reaches AddRange as one argument instead
             // of being spread into many.
-            TSControl.InvokeMethod("AddRange", new object[] { controls });
+            TSControl.InvokeMethod("AddRange", new object[] { items });
         }
 
         public void Clear()

@@ -66,7 +66,7 @@ namespace BRANORA.ThreadSafeAccess
 
         #region Private Delegates
         private delegate object GetDelegate(string propertyName, object[] index);
-        private delegate object InvokeMethodDelegate(string propertyName, params object[] parameters);
+        private delegate object InvokeMethodDelegate(string methodName, params object[] parameters);
         private delegate void SetDelegate(string propertyName, object propertyValue, object[] index);
         #endregion
 
