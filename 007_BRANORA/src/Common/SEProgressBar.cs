@@ -78,7 +78,7 @@ namespace BRANORA.Common
 
         private void StartThreadControl()
         {
-            _thNotifyCallback = new SEThread("Progress Form Update Thread", UpdateListenerThreadFunc, 200, 0u, 1u, true, true, true);
+            _thNotifyCallback = new SEThread("Progress Form Update Thread", UpdateListenerThreadFunc, 200, SEThread.TICK_TIME_NONE, 1u, SEThread.PRIORITY_BACKGROUND, SEThread.RUN_NOW, SEThread.THREAD_PAUSE);
         }
 
         private void StopThreadControl()
@@ -192,8 +192,7 @@ namespace BRANORA.Common
         private bool ShouldLightPanel(int currentValue) 
         {
             // With _endVal 50 the threshold is 45, so the end panel lights from 46 upward.
-            bool shouldLightPanel = currentValue > (int)(_endVal * BAR_AMOUNT_TO_SHOW_LIT_PANEL);
-            return shouldLightPanel;
+            return currentValue > (int)(_endVal * BAR_AMOUNT_TO_SHOW_LIT_PANEL);
         }
         /*
          * 각 메소드들은 UI 이벤트 처리 쓰레드에서 처리된다고 하더라도 다른 이벤트들에 의해 UI 갱신이 바로 되지 않을 수 있음.
@@ -253,7 +252,6 @@ namespace BRANORA.Common
             Image bar = this.pbProgressBar.BackgroundImage;
             Graphics g = Graphics.FromImage(bar);
 
-            int width = bar.Size.Width;
             int height = bar.Size.Height;
             // _currentVal is a float, so this is float division, e.g. 30 of 120 is 0.25.
             double percentTotal = IsDone() ? 1.0d : (double)(_currentVal / _endVal);
@@ -274,7 +272,7 @@ namespace BRANORA.Common
             g.DrawString(_text, this.Font, transparentBrush, x, y);
 
             // Truncated, so 33.9 of 100 shows "33 %".
-            string percentage = ((int)((float)_currentVal / _endVal * 100.0f)).ToString() + " %";
+            string percentage = ((int)(_currentVal / _endVal * 100.0f)).ToString() + " %";
             SolidBrush blackBrush = new SolidBrush(Color.Black);
             Font f = new Font(this.Font.FontFamily, 10f, FontStyle.Bold);
             textSize = g.MeasureString(percentage, f);
@@ -290,11 +288,9 @@ namespace BRANORA.Common
             Graphics g = e.Graphics;
 
             Image bar = this.pbProgressBar.BackgroundImage;
-            int width = bar.Size.Width;
             int height = bar.Size.Height;
             double percentTotal = IsDone() ? 1.0d : (double)(_currentVal / _endVal);
             float percent = bar.Size.Width * (float)percentTotal;
-            Rectangle drawBox = new Rectangle(0, 0, (int)percent, height);
             // The bar image is not redrawn here; the control is shrunk so only the filled width
             // shows, e.g. 0.25 of a 220 px bar leaves 55 px.
             this.pbProgressBar.Size = new Size((int)percent, height);
