@@ -241,7 +241,7 @@ namespace BellaZa.Common
                     // The remaining count is restarted, so setting this property while paused on a
                     // finished run lets the same number run again after unpausing. For example,
                     // Iterations = 3 with Pause = false gives three more calls.
-                    _iterationsDone = _numOfIterations;
+                    _iterationsLeft = _numOfIterations;
                 }
             }
         }
@@ -297,7 +297,7 @@ namespace BellaZa.Common
         /// <summary>
         /// How many iterations of the iterated function (callback) passed into the constructor are left?
         /// </summary>
-        private uint _iterationsDone = 0;
+        private uint _iterationsLeft = 0;
 
         /// <summary>
         /// .net Event Handle used to wait out the tick time between iterations.
@@ -496,7 +496,7 @@ namespace BellaZa.Common
 
                         //If the service is requested to pause or the the number of iterations has been exceded, 
                         //  go into a waiting state until the pause flag is dropped.
-                        if (Pause || ((Iterations > ITERATION_INFINITE) && (_iterationsDone == ITERATION_INFINITE)))
+                        if (Pause || ((Iterations > ITERATION_INFINITE) && (_iterationsLeft == ITERATION_INFINITE)))
                         {
                             // The event is reset before waiting, so a Set from an earlier unpause
                             // cannot skip this wait. The flag is raised and the event reset under
@@ -511,8 +511,8 @@ namespace BellaZa.Common
                         }
 
                         //Reduce the iterations remaining to do by 1 if there are any left.
-                        if (_iterationsDone != ITERATION_INFINITE)
-                            _iterationsDone--;
+                        if (_iterationsLeft != ITERATION_INFINITE)
+                            _iterationsLeft--;
 
                         // Check if we are to call a method with parameters or one without and make the call
                         // to said function.  The call will run based on the tick time & iterations, if it is to 
