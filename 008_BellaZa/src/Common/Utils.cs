@@ -343,10 +343,10 @@ namespace BellaZa.Common
         public static bool IsTextOnly(string strToCheck)
         {
             bool fRet = true;
-            int ACity = Convert.ToInt32('A');
-            int ZCity = Convert.ToInt32('Z');
-            int aCity = Convert.ToInt32('a');
-            int zCity = Convert.ToInt32('z');
+            int upperACode = Convert.ToInt32('A');
+            int upperZCode = Convert.ToInt32('Z');
+            int lowerACode = Convert.ToInt32('a');
+            int lowerZCode = Convert.ToInt32('z');
 
             if (string.IsNullOrEmpty(strToCheck)) return false;
             char[] items = strToCheck.ToCharArray();
@@ -356,9 +356,9 @@ namespace BellaZa.Common
                 char c = items[i];
                 int charVal = Convert.ToInt32(c);
                 if (
-                    (charVal < ACity || charVal > ZCity)
+                    (charVal < upperACode || charVal > upperZCode)
                     &&
-                    (charVal < aCity || charVal > zCity)
+                    (charVal < lowerACode || charVal > lowerZCode)
                     )
                 {
                     fRet = false;
@@ -375,8 +375,8 @@ namespace BellaZa.Common
         public static bool IsNumerical(string strToCheck)
         {
             bool fRet = true;
-            int _0City = Convert.ToInt32('0');
-            int _9City = Convert.ToInt32('9');
+            int zeroCode = Convert.ToInt32('0');
+            int nineCode = Convert.ToInt32('9');
 
             if (string.IsNullOrEmpty(strToCheck)) return false;
             char[] items = strToCheck.ToCharArray();
@@ -386,7 +386,7 @@ namespace BellaZa.Common
                 char c = items[i];
                 int charVal = Convert.ToInt32(c);
                 if (
-                    charVal < _0City || charVal > _9City
+                    charVal < zeroCode || charVal > nineCode
                     )
                 {
                     fRet = false;
