@@ -89,8 +89,7 @@ namespace BellaZa.Common
                 string hex = null;
                 if(this._checkSum.HasValue)
                 {
-                    uint value = this._checkSum.Value;
-                    hex = Convert.ToString(value, 16).ToUpper();
+                    hex = Convert.ToString(this._checkSum.Value, 16).ToUpper();
                 }
                 return hex;
             }
@@ -172,8 +171,7 @@ namespace BellaZa.Common
                     {
                         try
                         {
-                            string stringNumber = majorValues[j];
-                            uint number = uint.Parse(stringNumber);
+                            uint number = uint.Parse(majorValues[j]);
                             // Indexes past REVISION_ENUM match no case, so a fifth dotted number
                             // is ignored. Unparsable numbers leave their field at 0.
                             switch((FieldEnums)j)
@@ -219,8 +217,7 @@ namespace BellaZa.Common
                         uint number = 0;
                         if(isHex)
                         {
-                            string hexStr = verPart.Substring(2);
-                            number = Convert.ToUInt32(hexStr, 16);
+                            number = Convert.ToUInt32(verPart.Substring(2), 16);
                         }
                         else
                         {
@@ -268,24 +265,18 @@ namespace BellaZa.Common
 
         public static bool operator !=(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
-            ret = CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM) != 0;
-            return ret;
+            return CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM) != 0;
         }
 
         public static bool operator <(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
-            ret = (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM)==-1);
-            return ret;
+            return (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM)==-1);
         }
         
         public static bool operator <=(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
             int retVal = CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM);
-            ret = retVal == -1 || retVal == 0;
-            return ret;
+            return retVal == -1 || retVal == 0;
         }
 
         /// <summary>
@@ -294,24 +285,18 @@ namespace BellaZa.Common
         /// </summary>
         public static bool operator ==(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
-            ret = (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM) == 0);
-            return ret;
+            return (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM) == 0);
         }
 
         public static bool operator >(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
-            ret = (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM)==1);
-            return ret;
+            return (CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM)==1);
         }
         
         public static bool operator >=(SWVersion v1, SWVersion v2)
         {
-            bool ret = true;
             int retVal = CheckVersions(v1, v2, FieldEnums.MAJOR_ENUM);
-            ret = retVal == 1 || retVal==0;
-            return ret;
+            return retVal == 1 || retVal==0;
         }
 
 
@@ -334,8 +319,7 @@ namespace BellaZa.Common
         /// </summary>
         public int CompareTo(object version)
         {
-            SWVersion tmpVersion = (SWVersion)version;
-            return CheckVersions(this, tmpVersion, FieldEnums.MAJOR_ENUM);
+            return CheckVersions(this, (SWVersion)version, FieldEnums.MAJOR_ENUM);
         }
 
         public int CompareTo(SWVersion value)
@@ -354,11 +338,7 @@ namespace BellaZa.Common
         /// </summary>
         public override bool Equals(object obj)
         {
-            bool ret = true;
-            SWVersion ver = null;
-            ver = (SWVersion)obj;
-            ret = CheckVersions(this, ver, FieldEnums.MAJOR_ENUM) == 0;
-            return ret;
+            return CheckVersions(this, (SWVersion)obj, FieldEnums.MAJOR_ENUM) == 0;
         }
         #endregion
 
@@ -457,8 +437,7 @@ namespace BellaZa.Common
             {
                 try
                 {
-                    string verPart  = verParts[i];
-                    int number      = int.Parse(verPart);
+                    int number      = int.Parse(verParts[i]);
                     if(number == 0)
                     {
                         verParts[i] = null;
