@@ -65,8 +65,7 @@ namespace BellaZa.Common
             // The writer leaves the shared stream at position 4, so it must be rewound before the
             // reader can read the same bytes.
             binWr.Position = 0;
-            UInt32 read = br.ReadUInt32();
-            return read;
+            return br.ReadUInt32();
         }
 
         public static float UInt32AsFloat(uint n)
@@ -79,8 +78,7 @@ namespace BellaZa.Common
 
             bw.Write(n);
             binWr.Position = 0;
-            Single read = br.ReadSingle();
-            return read;
+            return br.ReadSingle();
         }
 
         public static UInt32 Int32AsUInt32(Int32 i)
@@ -93,8 +91,7 @@ namespace BellaZa.Common
 
             bw.Write(i);
             binWr.Position = 0;
-            UInt32 read = br.ReadUInt32();
-            return read;
+            return br.ReadUInt32();
         }
 
         public static Int32 UInt32AsInt32(UInt32 n)
@@ -107,8 +104,7 @@ namespace BellaZa.Common
 
             bw.Write(n);
             binWr.Position = 0;
-            Int32 read = br.ReadInt32();
-            return read;
+            return br.ReadInt32();
         }
 
         /// <summary>
@@ -117,9 +113,7 @@ namespace BellaZa.Common
         /// </summary>
         public static uint FloatToQ(float f, int Q)
         {
-            uint N = (uint)(Math.Pow(2, Q) * f);
-
-            return N;
+            return (uint)(Math.Pow(2, Q) * f);
         }
 
         /// <summary>
@@ -139,29 +133,25 @@ namespace BellaZa.Common
         {
             // DateTime subtraction ignores Kind, and the cast drops fractional seconds.
             var span = Date - TIMESTAMP_BASE_1970;
-            uint ts = (uint)(span.TotalSeconds);
-            return ts;
+            return (uint)(span.TotalSeconds);
         }
 
         public static DateTime Timestamp1970ToDate(uint Ts)
         {
-            var date = TIMESTAMP_BASE_1970 + TimeSpan.FromSeconds(Ts);
-            return date;
+            return TIMESTAMP_BASE_1970 + TimeSpan.FromSeconds(Ts);
         }
 
         public static DateTime TimestampToDate(uint Ts)
         {
             // Seconds are counted from TIMESTAMP_BASE. For example, 86400 gives the following day
             // at midnight.
-            var date = TIMESTAMP_BASE + TimeSpan.FromSeconds(Ts);
-            return date;
+            return TIMESTAMP_BASE + TimeSpan.FromSeconds(Ts);
         }
 
         public static uint DateToTimestamp(DateTime Date)
         {
             var span = Date - TIMESTAMP_BASE;
-            uint ts = (uint)(span.TotalSeconds);
-            return ts;
+            return (uint)(span.TotalSeconds);
         }
 
         /// <summary>
@@ -208,8 +198,6 @@ namespace BellaZa.Common
 
         public static string GetDateString(DateTime date, bool withDate, bool withTime)
         {
-            string fRet = "";
-
             // Day and month are not zero-padded, while hour, minute and second always take two
             // digits. For example, 9:07:03 is written "09:07:03".
             string dStr = date.Day + "-" + date.Month + "-" + date.Year;
@@ -219,9 +207,7 @@ namespace BellaZa.Common
 
             string tStr = hStr + ":" + mStr + ":" + sStr;
 
-            fRet = (withDate == true ? dStr : "") + ((withDate == true && withTime == true) ? " " : "") + (withTime == true ? tStr : "");
-
-            return fRet;
+            return (withDate == true ? dStr : "") + ((withDate == true && withTime == true) ? " " : "") + (withTime == true ? tStr : "");
         }
 
         public static Byte GetChecksum(UInt32 uiValue)
@@ -239,8 +225,7 @@ namespace BellaZa.Common
         {
             // The hex string has no leading zeros, so a small serial gives fewer than eight
             // digits.
-            string serialHex = Convert.ToString(serial, 16).ToUpper();
-            return GetCheckSum(serialHex);
+            return GetCheckSum(Convert.ToString(serial, 16).ToUpper());
         }
 
         public static string GetCheckSum(string serial)
@@ -277,11 +262,9 @@ namespace BellaZa.Common
             UInt32 total = 0;
             for (int i = 0; i < count; i++)
             {
-                string strPair = sectionsOfTwo[i];
                 // Each group is read as hex. This throws on a non-hex character. In the example,
                 // the sum is 0xBC+0x4A+0x23+0x01 = 0x12A.
-                UInt32 idx = UInt32.Parse(strPair, System.Globalization.NumberStyles.HexNumber);
-                total += idx;
+                total += UInt32.Parse(sectionsOfTwo[i], System.Globalization.NumberStyles.HexNumber);
             }
             string hex = Convert.ToString(total, 16).ToUpper();
             // Keeps the last two hex digits, so 0x12A gives "2A". A total below 0x10 stays a
@@ -302,9 +285,7 @@ namespace BellaZa.Common
 
             TimeSpan ts = new TimeSpan(0, 0, seconds);
 
-            DateTime total = dt.Add(ts);
-
-            return total;
+            return dt.Add(ts);
         }
 
         public static double DegreesToRadians(double degrees)
@@ -353,8 +334,7 @@ namespace BellaZa.Common
             int count = items.Length;
             for (int i = 0; i < count; i++)
             {
-                char c = items[i];
-                int charVal = Convert.ToInt32(c);
+                int charVal = Convert.ToInt32(items[i]);
                 if (
                     (charVal < upperACode || charVal > upperZCode)
                     &&
@@ -383,8 +363,7 @@ namespace BellaZa.Common
             int count = items.Length;
             for (int i = 0; i < count; i++)
             {
-                char c = items[i];
-                int charVal = Convert.ToInt32(c);
+                int charVal = Convert.ToInt32(items[i]);
                 if (
                     charVal < zeroCode || charVal > nineCode
                     )
@@ -412,8 +391,7 @@ namespace BellaZa.Common
             int count = toReverse.Length;
             for (int i = 0; i < count; i++)
             {
-                char c = toReverse[i];
-                fRet += c.ToString();
+                fRet += toReverse[i].ToString();
             }
 
             return fRet;
@@ -421,8 +399,7 @@ namespace BellaZa.Common
 
         public static string ConvertToIPString(uint ip)
         {
-            string fRet = (ip >> 24 & 0xFF) + "." + (ip >> 16 & 0xFF) + "." + (ip >> 8 & 0xFF) + "." + (ip & 0xFF);
-            return fRet;
+            return (ip >> 24 & 0xFF) + "." + (ip >> 16 & 0xFF) + "." + (ip >> 8 & 0xFF) + "." + (ip & 0xFF);
         }
 
         /// <summary>
