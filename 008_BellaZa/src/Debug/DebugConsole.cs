@@ -66,8 +66,7 @@ namespace BellaZa.Debug
             }
             sb.Append("]");
 
-            String result = sb.ToString();
-            WriteLine(result);
+            WriteLine(sb.ToString());
         }
 
         /// <summary>
@@ -109,8 +108,7 @@ namespace BellaZa.Debug
             sb.Append(" - ");
             sb.Append(action);
 
-            String result = sb.ToString();
-            WriteLine(result);
+            WriteLine(sb.ToString());
         }
         #endregion
 

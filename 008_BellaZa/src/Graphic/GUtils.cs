@@ -57,8 +57,7 @@ namespace BellaZa.Graphic
         public static ImageAttributes GetTransparentAttributes(Bitmap img, int x, int y)
         {
             // An invalid point gives Color.Empty as the key colour.
-            Color transparentColor = GetTransparentColor(img, x, y);
-            return (GetTransparentAttributes(transparentColor));
+            return (GetTransparentAttributes(GetTransparentColor(img, x, y)));
         }
 
         /// <summary>
