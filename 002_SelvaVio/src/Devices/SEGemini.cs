@@ -332,7 +332,7 @@ namespace SelvaVio.Devices
         /// </summary> 
         public override SEParam Command_Params_Get(ushort index)
         {
-            return Command_Params_Get((GeminiParams)(int)index);
+            return Command_Params_Get((GeminiParams)index);
         }
 
         /// <summary>
@@ -360,7 +360,7 @@ namespace SelvaVio.Devices
                 paramToRet = Command_Params_Get_Real((ushort)realIndex);
 
                 if (null != paramToRet)
-                    paramToRet.Index = (ushort)(int)param;
+                    paramToRet.Index = (ushort)param;
             }
 
             return paramToRet;
@@ -381,7 +381,7 @@ namespace SelvaVio.Devices
             List<GeminiParams> paramList = new List<GeminiParams>(0);
             for (int idx = 0, length = indices.Length; idx < length; idx++)
             {
-                paramList.Add((GeminiParams)(int)indices[idx]);
+                paramList.Add((GeminiParams)indices[idx]);
             }
 
             return Command_Params_Get(paramList.ToArray());
@@ -408,7 +408,7 @@ namespace SelvaVio.Devices
             {
                 GeminiParams vIndex = paramList[idx];
 
-                int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)(int)vIndex, DeviceType.GEMINI, this.DeviceSWVersion);
+                int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)vIndex, DeviceType.GEMINI, this.DeviceSWVersion);
 
                 // A parameter this firmware lacks (-1) has no type in the paged get, which leaves
                 // it out.
@@ -425,7 +425,7 @@ namespace SelvaVio.Devices
                 SEParam param = paramArray[idx];
 
                 if (null != param)
-                    param.Index = (ushort)(int)askedList[indices.IndexOf(param.Index)];
+                    param.Index = (ushort)askedList[indices.IndexOf(param.Index)];
             }
 
 
@@ -437,7 +437,7 @@ namespace SelvaVio.Devices
         /// </summary> 
         public override string Command_Params_Get_Name(ushort index)
         {
-            return Command_Params_Get_Name((GeminiParams)(int)index);
+            return Command_Params_Get_Name((GeminiParams)index);
         }
 
         /// <summary>
@@ -446,7 +446,7 @@ namespace SelvaVio.Devices
         /// <param name="param">The <see cref="GeminiParams">enum</see> value of the param to retrieve from the device.</param>
         public string Command_Params_Get_Name(GeminiParams param)
         {
-            int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)(int)param, DeviceType.GEMINI, this.DeviceSWVersion);
+            int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.GEMINI, this.DeviceSWVersion);
 
             return Command_Params_Get_Name_Real((ushort)realIndex);
         }
@@ -456,7 +456,7 @@ namespace SelvaVio.Devices
         /// </summary> 
         public override SEParamInfo Command_Params_Get_Info(ushort index)
         {
-            return Command_Params_Get_Info((GeminiParams)(int)index);
+            return Command_Params_Get_Info((GeminiParams)index);
         }
 
         /// <summary>
@@ -465,7 +465,7 @@ namespace SelvaVio.Devices
         /// <param name="param">The <see cref="GeminiParams">enum</see> value of the param to retrieve from the device.</param>
         public SEParamInfo Command_Params_Get_Info(GeminiParams param)
         {
-            int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)(int)param, DeviceType.GEMINI, this.DeviceSWVersion);
+            int realIndex = Data.DBParameterVersion.Instance.GetParamRealIndex((ushort)param, DeviceType.GEMINI, this.DeviceSWVersion);
 
             return Command_Params_Get_Info_Real((ushort)realIndex);
         }
@@ -508,7 +508,7 @@ namespace SelvaVio.Devices
                     // the unit is back before the next command.
                     Command_Device_Reset(0);
 
-                    System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)DeviceResetDelay);
+                    System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)DeviceResetDelay);
                 }
             }
         }
@@ -557,7 +557,7 @@ namespace SelvaVio.Devices
             // it. An empty list returns before the reset.
             Command_Device_Reset(0);
 
-            System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)DeviceResetDelay);
+            System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)DeviceResetDelay);
 
         }
 

@@ -129,7 +129,7 @@ namespace SelvaVio.Devices
 
                 // Puts the caller's index back, so the result is keyed the way it was asked for
                 // and not by the device index.
-                if (retval != null) retval.Index = (ushort)((int)param);
+                if (retval != null) retval.Index = (ushort)param;
             }
             return retval;
         }
@@ -143,7 +143,7 @@ namespace SelvaVio.Devices
 
             for (int i = 0, len = indices.Length; i < len; i++)
             {
-                jupiterParams.Add((JupiterParams)(int)indices[i]);
+                jupiterParams.Add((JupiterParams)indices[i]);
             }
 
             return Command_Params_Get(jupiterParams.ToArray());

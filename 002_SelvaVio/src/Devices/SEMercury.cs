@@ -540,7 +540,7 @@ namespace SelvaVio.Devices
             uint DBMinorSW =0;
             SEParam param = Command_Params_Get(MercuryParams.VERSION_MINOR);
             // A failed read gives version 0, so the version lookup then uses minor version 0.
-            DBMinorSW = (uint)(param != null ? (int)param.ValueUInt32 : 0);
+            DBMinorSW = param != null ? param.ValueUInt32 : 0;
 
             SWVersion sw = new SWVersion(DBMinorSW);
 

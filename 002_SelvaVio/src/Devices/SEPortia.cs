@@ -228,7 +228,7 @@ namespace SelvaVio.Devices
             cmdData.Add((byte)(isStart ? 1 : 0));
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaConfToolStart, cmdData);
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
         }
 
@@ -239,7 +239,7 @@ namespace SelvaVio.Devices
         {
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaFlashFifoReset, null);
             // Flash FIFO reset waits up to 10 s for confirmation.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, 10 * 1000U, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, 10 * 1000U, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace SelvaVio.Devices
         {
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaFlashReset, null);
             // A full device reset may take up to 30 s before the success reply arrives.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, (30 * 1000U), this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, (30 * 1000U), this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace SelvaVio.Devices
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaFlashFifoEraseFast, null);
             // Fast erase runs for tens of seconds, and the success reply is the only completion
             // signal, hence the 30 s timeout.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, (30 * 1000U), this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, (30 * 1000U), this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace SelvaVio.Devices
             List<object> cmdData = new List<object>(0);
             cmdData.Add(miliSecs);
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaTimeAdvance, cmdData);
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace SelvaVio.Devices
         {
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaRAMTest, null);
             // RAM test is allowed up to 600 s (10 minutes) before timing out.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, 600 * 1000, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, 600 * 1000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace SelvaVio.Devices
         {
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaFlashTest, null);
             // Flash test is allowed up to 600 s (10 minutes) before timing out.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, 600 * 1000, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, 600 * 1000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace SelvaVio.Devices
             cmdData.Add(retries);
             cmdData.Add(ip);
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaPingTest, cmdData);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponePortiaPingTest, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponePortiaPingTest, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
             // No reply leaves the default PR_NO_REPLY result.
             if (res != null)
                 retPingResult = (PING_RESULT)res.RetrieveInt16();
@@ -329,7 +329,7 @@ namespace SelvaVio.Devices
             List<object> cmdData = new List<object>(0);
             cmdData.Add((byte)(isStart ? 1 : 0));
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaLcdTest, cmdData);
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -601,7 +601,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGetMacAddr, null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponsePortiaGetMacAddr, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponsePortiaGetMacAddr, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
             if (res != null)
             {
                 // The MAC arrives as two 32-bit words, high word first; e.g. 0x00000012 then
@@ -623,7 +623,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGetLANStatus, null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponsePortiaGetLANStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponsePortiaGetLANStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
             if (res != null)
             {
                 status = new DalvoLinLANStatus();
@@ -672,7 +672,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaEthernetStatus, null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaEthernetStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaEthernetStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -692,7 +692,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaFlashFifoStatus, null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaFlashFifoStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaFlashFifoStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -732,7 +732,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSlaveDetect, cmdData);
 
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -747,7 +747,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSlaveDetectStatus,null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaSlaveDetectStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaSlaveDetectStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -791,7 +791,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSlaveDetectGemini, cmdData);
 
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -806,7 +806,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSlaveDetectStatusGemini, null);
 
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaSlaveDetectStatusGemini, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaSlaveDetectStatusGemini, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -845,7 +845,7 @@ namespace SelvaVio.Devices
                 return null;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGet_P_OK, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaGet_P_OK, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaGet_P_OK, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -870,7 +870,7 @@ namespace SelvaVio.Devices
                 return ret;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGet_S_OK, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaGet_S_OK, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaGet_S_OK, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -894,7 +894,7 @@ namespace SelvaVio.Devices
                 return ret;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGet_EnergyStatus, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaGet_EnergyStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaGet_EnergyStatus, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -923,7 +923,7 @@ namespace SelvaVio.Devices
                 return false;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGemini_Get_GF_Detected, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaGemini_Get_GF_Detected, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaGemini_Get_GF_Detected, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -1026,7 +1026,7 @@ namespace SelvaVio.Devices
                 return ret;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaGet_ZB_Exists, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             // No response - No Zigbee
             ret = (res != null);
@@ -1097,7 +1097,7 @@ namespace SelvaVio.Devices
             cmdData.Add(lockVal);
             // Second lock field is fixed at uint.MaxValue - 4 (0xFFFFFFFB); it is sent with every
             // lock and unlock request.
-            cmdData.Add((uint)(uint.MaxValue - 4));
+            cmdData.Add(uint.MaxValue - 4);
             cmdData.Add(blockingTimeoutInMiliSec);
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaLock, cmdData);
@@ -1114,7 +1114,7 @@ namespace SelvaVio.Devices
             bool isLocked = false;
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaIsLocked, null);
-            Packet res = this.Transcieve(cmd, (uint)PacketCode.GeneralResponeCommandPortiaIsLocked, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet res = this.Transcieve(cmd, PacketCode.GeneralResponeCommandPortiaIsLocked, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
             if (res != null)
             {
@@ -1156,7 +1156,7 @@ namespace SelvaVio.Devices
             cmdData.Add(gmtOffsetSigned);
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSetRTC, cmdData);
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         public void Command_Portia_SetZB(ushort panID, uint scanChannel)
@@ -1168,7 +1168,7 @@ namespace SelvaVio.Devices
 
             Packet cmd = this.BuildCommand(PacketCode.CommandPortiaSetZB, cmdData);
             // Zigbee settings wait up to 10 s for confirmation.
-            this.Transcieve(cmd, (uint)PacketCode.CommandSucceded, 10 * 1000, this.DeviceDefaultRetries);
+            this.Transcieve(cmd, PacketCode.CommandSucceded, 10 * 1000, this.DeviceDefaultRetries);
         }
 
         #endregion Private Commands

@@ -185,7 +185,7 @@ namespace SelvaVio.Devices
 
             // In transmit-only mode no response flag is set, so the call does not wait for a
             // reply.
-            ushort flags = (isTransmitOnly ? (ushort)0 : (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE);
+            ushort flags = (isTransmitOnly ? (ushort)0 : SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE);
             SDP.Packets.Base.Packet pkt = BuildCommand(0x218, data);
             Transcieve(pkt, flags, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
@@ -215,7 +215,7 @@ namespace SelvaVio.Devices
 
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_INVERTER, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace SelvaVio.Devices
             data.Add(Convert.ToUInt16(isFixed));
             data.Add(frequency);
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_ISE_DUTY_CYCLE, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
         }
 
@@ -246,7 +246,7 @@ namespace SelvaVio.Devices
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_START_MODEM, null);
             // Modem start is given a fixed 8000 ms timeout instead of the default.
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace SelvaVio.Devices
             }
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_SEND, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_CurrentModemSendPairing()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_PAIRING, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_CurrentModemEndPairing()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_END_PAIRING, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
 
@@ -293,7 +293,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_StartSupervise()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_SUPERVISE, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_PlcRxTestInit()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_RX_TEST_INIT, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace SelvaVio.Devices
             List<object> data = new List<object>(0);
             data.Add(freq);
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_TEST_START, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_PlcTxTestStop()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_TEST_STOP, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_TestModeEnableIseWD()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_TEST_MODE_ENABLE_ISE_WD, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_TestModeDisableIseWD()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_TEST_MODE_DISABLE_ISE_WD, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
 
@@ -447,7 +447,7 @@ namespace SelvaVio.Devices
             int lengthTemp = indices.Length;
             for (int i = 0; i < lengthTemp; i++)
             {
-                venParams.Add((VenusParams)((int)indices[i]));
+                venParams.Add((VenusParams)indices[i]);
             }
 
             paramList = Command_Params_Get(venParams.ToArray());
@@ -577,7 +577,7 @@ namespace SelvaVio.Devices
                     // The wait covers the default post-reset time plus the reset delay. With
                     // DeviceResetDelay at 0xC8 (200), it is SLEEP_TIME_AFTER_RESET_DEFAULT + 200
                     // ms.
-                    System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
+                    System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
                 }
             }
         }
@@ -621,7 +621,7 @@ namespace SelvaVio.Devices
             Command_Params_Set_Real(listedParams);
             Command_Device_Reset(this.DeviceResetDelay);
 
-            System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
+            System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
         }
         #endregion
 
@@ -712,7 +712,7 @@ namespace SelvaVio.Devices
             if (null != pktRsp)
             {
                 telemSysStat = new DalvoLinSystemStatus();
-                telemSysStat.Header.Code = (ETelemCodes)((uint)pktRsp.RetrieveUInt16());
+                telemSysStat.Header.Code = (ETelemCodes)pktRsp.RetrieveUInt16();
                 telemSysStat.Header.DataSize = pktRsp.RetrieveUInt16();
                 telemSysStat.Header.Id = pktRsp.RetrieveUInt32();
                 telemSysStat.Vin = pktRsp.RetrieveSingle();
@@ -721,7 +721,7 @@ namespace SelvaVio.Devices
                 telemSysStat.Freq = pktRsp.RetrieveSingle();
                 telemSysStat.Temp = pktRsp.RetrieveSingle();
                 telemSysStat.Timer = pktRsp.RetrieveUInt32();
-                telemSysStat.InvState = (EInvProcessState)((uint)pktRsp.RetrieveUInt16());
+                telemSysStat.InvState = (EInvProcessState)pktRsp.RetrieveUInt16();
                 telemSysStat.OnOffSwitch = pktRsp.RetrieveUInt16();
                 telemSysStat.LastErr = (EVenusEventCodes)pktRsp.RetrieveInt16();
                 telemSysStat.ISEMode = (EInvProtInverterMode)pktRsp.RetrieveInt16();
@@ -751,7 +751,7 @@ namespace SelvaVio.Devices
                 return ETelemCodes.NO_TELEM;
 
 
-            header.Code = (ETelemCodes)((uint)pktRsp.RetrieveUInt16());
+            header.Code = (ETelemCodes)pktRsp.RetrieveUInt16();
             header.DataSize = pktRsp.RetrieveUInt16();
             header.Id = pktRsp.RetrieveUInt32();
 
@@ -993,7 +993,7 @@ namespace SelvaVio.Devices
             data.Add(isEnabled ? (ushort)1 : (ushort)0);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_ENABLE, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1002,7 +1002,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_EnablePriviledgedMode()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_ENABLE_PRIVILEDGED_MODE, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1018,7 +1018,7 @@ namespace SelvaVio.Devices
             data.Add(val);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PRIVILEDGED_SET_PARAM, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace SelvaVio.Devices
             data.Add(countryIndex);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_SET_COUNTRY, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1045,7 +1045,7 @@ namespace SelvaVio.Devices
             data.Add((ushort)model);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_SET_INVERTER_MODEL, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
         #endregion
 
@@ -1086,7 +1086,7 @@ namespace SelvaVio.Devices
             }
             else
             {
-                uint buildFromXML = uint.Parse(strBuild.ToString());
+                uint buildFromXML = uint.Parse(strBuild);
                 vDevVersion.Build = buildFromXML;
             }
             return vDevVersion;
@@ -1481,7 +1481,7 @@ namespace SelvaVio.Devices
                 {
                     foreach (UPGRADE.ParamaeterPair pair in stateData.VenusCompatibiltyItem.ParamatersToSet)
                     {
-                        UPGRADE.ParamaeterPair extraPair = (UPGRADE.ParamaeterPair)pair;
+                        UPGRADE.ParamaeterPair extraPair = pair;
 
                         ushort index = (ushort)extraPair.Index;
                         Type t = DBParameterVersion.Instance.GetTypeOfParamVenus(index);
