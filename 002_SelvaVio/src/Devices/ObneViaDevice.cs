@@ -3,6 +3,7 @@ using System.Data;
 using System.Collections.Generic;
 using System.Threading;
 using GalroMex.SDP;
+using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 using BellaZa.Common;
 using SelvaVio.Records.Parameter;
@@ -407,16 +408,16 @@ namespace SelvaVio.Devices {
         /// Resets all the parameters to their default values
         /// </summary>
         public virtual void Command_Params_Reset() {
-            Packet packet = BuildCommand(16, null);
-            Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_RESET, null);
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /// <summary>
         /// Saves the parameters from RAM to FLASH
         /// </summary>
         public virtual void Command_Params_Save() {
-            Packet packet = BuildCommand(25, null);
-            Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_SAVE, null);
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
         #endregion //Parameter Table SDP Commands
 
@@ -443,7 +444,7 @@ namespace SelvaVio.Devices {
             // delay, so the device is expected to be back when this returns. Shorter delays are
             // sent without waiting for a reply, since the device may reset before it can answer.
             if (delay > 5) {
-                Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+                Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
                 // The delay is cast to int; values above int.MaxValue become negative and
                 // Thread.Sleep throws.
                 Thread.Sleep((int)delay);
@@ -457,7 +458,7 @@ namespace SelvaVio.Devices {
         /// </summary>
         public virtual void Command_Device_Stop() {
             Packet packet = BuildCommand(49, null);
-            Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -706,8 +707,8 @@ namespace SelvaVio.Devices {
         public virtual void Command_Upgrade_Start(ushort bank) {
             List<object> data = new List<object>(0);
             data.Add(bank);
-            Packet packet = BuildCommand(32, data);
-            Transcieve(packet, 128, 10000, 3);
+            Packet packet = BuildCommand((ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_START, data);
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, 10000, 3);
         }
 
         /**
@@ -720,8 +721,8 @@ namespace SelvaVio.Devices {
             byte[] downloadData = new byte[size];
             Array.Copy(data, dataOffset, downloadData, 0, size);
             args.Add(downloadData);
-            Packet packet = BuildCommand(33, args);
-            Transcieve(packet, 128, this.DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_WRITE, args);
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, this.DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /**
@@ -733,8 +734,8 @@ namespace SelvaVio.Devices {
             args.Add(offset);                   // Data offset
             args.Add(size);                     // Data size
 
-            Packet packet = BuildCommand(35, args);
-            Packet response = Transcieve(packet, 160, this.DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_DATA, args);
+            Packet response = Transcieve(packet, (ushort)ProtocolUpgradeResponses.PROT_RESP_UPGRADE_DATA, this.DeviceDefaultTimeout, DeviceDefaultRetries);
             if (response != null) {
                 returnData = new byte[size];
                 Array.Copy(response.Data, returnData, size);
@@ -747,8 +748,8 @@ namespace SelvaVio.Devices {
          */
         public virtual uint Command_Upgrade_Read_Size() {
             uint returnData = 0;
-            Packet packet = BuildCommand(36, null);
-            Packet response = Transcieve(packet, 161, this.DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_READ_SIZE, null);
+            Packet response = Transcieve(packet, (ushort)ProtocolUpgradeResponses.PROT_RESP_UPGRADE_SIZE, this.DeviceDefaultTimeout, DeviceDefaultRetries);
             if (response != null) {
                 returnData = response.RetrieveUInt32();
             }
@@ -761,7 +762,7 @@ namespace SelvaVio.Devices {
         public virtual void Command_Upgrade_Finish(uint checksum) {
             List<object> args = new List<object>(0);
             args.Add(checksum);
-            Packet packet = BuildCommand(34, args);
+            Packet packet = BuildCommand((ushort)ProtocolUpgradeCommands.PROT_CMD_UPGRADE_FINISH, args);
             // Finish is sent without waiting for a reply, so a checksum mismatch on the device is
             // not reported back here.
             Transmit(packet, DeviceDefaultTimeout, DeviceDefaultRetries);
@@ -778,9 +779,9 @@ namespace SelvaVio.Devices {
         protected SEParam Command_Params_Get_Real(ushort realIndex) {
             List<object> args = new List<object>(0);
             args.Add(realIndex);
-            Packet packet = BuildCommand(18, args);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_SINGLE, args);
 
-            Packet response = Transcieve(packet, 144, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet response = Transcieve(packet, (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_SINGLE, DeviceDefaultTimeout, DeviceDefaultRetries);
             SEParam param = null;
             if (response != null) {
                 UInt32 index = response.RetrieveUInt32();
@@ -862,9 +863,9 @@ namespace SelvaVio.Devices {
                 // empty request.
                 if (bLastIndex && size == 0) break; //abort, nothing to get!
 
-                Packet packet = BuildCommand(18, args);
+                Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_SINGLE, args);
 
-                Packet response = Transcieve(packet, 144, DeviceDefaultTimeout, DeviceDefaultRetries);
+                Packet response = Transcieve(packet, (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_SINGLE, DeviceDefaultTimeout, DeviceDefaultRetries);
                 // A NACK for a batch adds nothing for its indices, so the result silently drops
                 // them.
                 if (response != null) {
@@ -906,8 +907,8 @@ namespace SelvaVio.Devices {
         /// </summary>
         /// <returns>Parameter's count</returns>
         protected Int32 Command_Params_Get_Count_Real() {
-            Packet packet = BuildCommand(21, null);
-            Packet response = Transcieve(packet, 147, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_NUM, null);
+            Packet response = Transcieve(packet, (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_NUM, DeviceDefaultTimeout, DeviceDefaultRetries);
             
             Int32 count = 0;
             if (response != null)
@@ -921,9 +922,9 @@ namespace SelvaVio.Devices {
         protected string Command_Params_Get_Name_Real(ushort realIndex) {
             List<object> args = new List<object>(0);
             args.Add(realIndex);
-            Packet packet = BuildCommand(20, args);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_NAME, args);
 
-            Packet response = Transcieve(packet, 146, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet response = Transcieve(packet, (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_NAME, DeviceDefaultTimeout, DeviceDefaultRetries);
             string retName = "";
             if (response != null)
                 retName = response.RetrieveString();
@@ -937,9 +938,9 @@ namespace SelvaVio.Devices {
         protected SEParamInfo Command_Params_Get_Info_Real(ushort realIndex) {
             List<object> args = new List<object>(0);
             args.Add(realIndex);
-            Packet packet = BuildCommand(19, args);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_GET_INFO, args);
 
-            Packet response = Transcieve(packet, 145, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet response = Transcieve(packet, (ushort)ProtocolParametersResponses.PROT_RESP_PARAMS_INFO, DeviceDefaultTimeout, DeviceDefaultRetries);
             // A NACK reply gives no info.
             if (response == null)
                 return null;
@@ -975,8 +976,8 @@ namespace SelvaVio.Devices {
             if (param.ValueString != null)
                 args.Add(param.ValueString);
 
-            Packet packet = BuildCommand(17, args);            
-            Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_SET_SINGLE, args);            
+            Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1064,8 +1065,8 @@ namespace SelvaVio.Devices {
                     cntList++;
                 }//run "param_set" paged commands list
 
-                Packet packet = BuildCommand(17, args);
-                Transcieve(packet, 128, DeviceDefaultTimeout, DeviceDefaultRetries);
+                Packet packet = BuildCommand((ushort)ProtocolParametersCommands.PROT_CMD_PARAMS_SET_SINGLE, args);
+                Transcieve(packet, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
             }
         }
         #endregion
@@ -1134,10 +1135,9 @@ namespace SelvaVio.Devices {
             if (response == null && !fBroadcast)
                 throw new TimeoutException("No response was recieved");
 
-            // Opcode 129 is treated as a negative acknowledgement: the caller gets null instead of
-            // the packet, so callers that read fields must check for null even though a reply
-            // arrived.
-            if ((response != null) && (response.OpCode == 129)) {
+            // On a negative acknowledgement the caller gets null instead of the packet, so callers
+            // that read fields must check for null even though a reply arrived.
+            if ((response != null) && (response.OpCode == (ushort)ProtocolGeneralResponses.PROT_RESP_NACK)) {
                 response = null;
             }
             return response;

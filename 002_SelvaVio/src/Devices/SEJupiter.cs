@@ -6,6 +6,7 @@ using System.Diagnostics;
 
 using BellaZa.Common;
 using GalroMex.SDP;
+using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 using GalroMex.PLC;
 using SelvaVio.Records.Jupiter;
@@ -83,7 +84,7 @@ namespace SelvaVio.Devices
 
             // Passed as the expected reply code: 0 when no answer is awaited, 0x80 when an
             // acknowledge is expected.
-            ushort isTransmitOnlyValue = isTransmitOnly ? (ushort)0 : (ushort)0x80;
+            ushort isTransmitOnlyValue = isTransmitOnly ? (ushort)0 : (ushort)ProtocolGeneralResponses.PROT_RESP_ACK;
 
             Packet lengthPacket = BuildCommand(0x0218, length);
             Transcieve(lengthPacket, isTransmitOnlyValue, DeviceDefaultTimeout, DeviceDefaultRetries);
@@ -277,8 +278,8 @@ namespace SelvaVio.Devices
 
             // Status request with reply code 0x0886 and a longer 8000 ms timeout. The fields below
             // must be read in exactly the order the device packs them.
-            Packet request = BuildCommand(0x0806, null);
-            Packet reply = Transcieve(request, 0x0886, 8000, DeviceDefaultRetries);
+            Packet request = BuildCommand((ushort)ProtocolJupiterCommands.PROT_CMD_JUPMNGR_GET_SYS_STATUS, null);
+            Packet reply = Transcieve(request, (ushort)ProtocolJupiterResponses.PROT_RESP_JUPMNGR_GET_SYS_STATUS, 8000, DeviceDefaultRetries);
             if (reply != null)
             {
                 retVal = new DalvoLinSystemStatusJupiter();
@@ -317,9 +318,9 @@ namespace SelvaVio.Devices
             List<object> setCountryObj = new List<object>(0);
             setCountryObj.Add(countryIndex);
 
-            Packet setRequest = BuildCommand(0x0809, setCountryObj);
+            Packet setRequest = BuildCommand((ushort)ProtocolJupiterCommands.PROT_CMD_JUPMNGR_SET_COUNTRY, setCountryObj);
             // The country is set through its own command, not as a plain parameter write.
-            Transcieve(setRequest, 0x80, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Transcieve(setRequest, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 using SDP = GalroMex.SDP;
 using GalroMex.SDP.Packets.Primitive;
@@ -326,10 +327,9 @@ namespace SelvaVio.Devices
             data.Add(waitTime);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_RX_TEST, data);
-            // 0x285 is passed where other calls pass the expected response code. The timeout grows
-            // with the test length. For example, 100 ms × 10 iterations gives 1000 ms plus the
-            // default timeout.
-            Packet rsp = Transcieve(pkt, 0x285, (uint)(waitTime * iterNum) + this.DeviceDefaultTimeout , this.DeviceDefaultRetries);
+            // The timeout grows with the test length. For example, 100 ms × 10 iterations gives
+            // 1000 ms plus the default timeout.
+            Packet rsp = Transcieve(pkt, (ushort)ProtocolVenusResponses.PROT_RESP_VENUSMNGR_RX_TEST, (uint)(waitTime * iterNum) + this.DeviceDefaultTimeout , this.DeviceDefaultRetries);
 
             if (null != rsp)
             {
@@ -638,7 +638,7 @@ namespace SelvaVio.Devices
             Packet pktReq = BuildCommand((ushort)PktVenusSE._CMD_VENUS_RD_SE_MEAS, null);
 
 
-            Packet pktRsp = Transcieve(pktReq, 0x282, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet pktRsp = Transcieve(pktReq, (ushort)ProtocolVenusResponses.PROT_RESP_VENUSMNGR_READ_SE_MEAS, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
             if (null != pktRsp)
                 telemStat = ReadSEmeasFromResponse(pktRsp);
 
