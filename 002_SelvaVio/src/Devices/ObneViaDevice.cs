@@ -315,10 +315,10 @@ namespace SelvaVio.Devices {
             if (this.Parameters == null) BuildParametersTable();
             
             DataRowCollection rows = this.Parameters.Rows;
-            DataRow tmp = rows.Add(index, name, type, value, defaultVal, minVal, maxVal, access);
+            DataRow row = rows.Add(index, name, type, value, defaultVal, minVal, maxVal, access);
             // Dictionary.Add throws on a duplicate index, but only after the row has been added to
             // the table, which leaves the two out of step.
-            _parameterTableExistData.Add(index, tmp);
+            _parameterTableExistData.Add(index, row);
             
             return;
         }
@@ -328,11 +328,11 @@ namespace SelvaVio.Devices {
             if (this.Parameters == null) return;
             // The indexer throws KeyNotFoundException for an unknown index, so the null check
             // below only covers a stored null row.
-            DataRow keyValue = _parameterTableExistData[index];
+            DataRow row = _parameterTableExistData[index];
 
-            if (keyValue == null) return;
+            if (row == null) return;
 
-            keyValue[(int)ParameterColumns.COL_PARAM_VALUE] = value;
+            row[(int)ParameterColumns.COL_PARAM_VALUE] = value;
         }
         #endregion //Parameter Table Functions
 
@@ -558,10 +558,10 @@ namespace SelvaVio.Devices {
 
                 // Initial state
                 DateTime now = DateTime.Now;
-                string tmp = "Copy: started";
-                string str1 = string.Format("[{0:00}:{1:00}:{2:00}] " + tmp, now.Hour, now.Minute, now.Second);
+                string stage = "Copy: started";
+                string stateText = string.Format("[{0:00}:{1:00}:{2:00}] " + stage, now.Hour, now.Minute, now.Second);
                 int Progress = 50;
-                notifier.UpdateState(str1, Progress);
+                notifier.UpdateState(stateText, Progress);
 
                 for (int bytesSent = startOffset; bytesSent < progBytes; ) {
                     //data cannot >65000 bytes on MCU platform
@@ -582,19 +582,19 @@ namespace SelvaVio.Devices {
 
                 // We're complete
                 now = DateTime.Now;
-                tmp = "Copy: completed";
-                str1 = string.Format("[{0:00}:{1:00}:{2:00}] " + tmp, now.Hour, now.Minute, now.Second);
+                stage = "Copy: completed";
+                stateText = string.Format("[{0:00}:{1:00}:{2:00}] " + stage, now.Hour, now.Minute, now.Second);
                 Progress = 60;
-                notifier.UpdateState(str1, Progress);
+                notifier.UpdateState(stateText, Progress);
 
                 // Tell the device it's all over
                 Command_Upgrade_Finish(checksum);
 
                 now = DateTime.Now;
-                tmp = "Copy: verified";
-                str1 = string.Format("[{0:00}:{1:00}:{2:00}] " + tmp, now.Hour, now.Minute, now.Second);
+                stage = "Copy: verified";
+                stateText = string.Format("[{0:00}:{1:00}:{2:00}] " + stage, now.Hour, now.Minute, now.Second);
                 Progress = 70;
-                notifier.UpdateState(str1, Progress);
+                notifier.UpdateState(stateText, Progress);
             } catch (Exception e) {
                 // Data.Add throws if the key is already present, so an exception that passes
                 // through here twice fails on the second pass.
@@ -992,13 +992,13 @@ namespace SelvaVio.Devices {
                 throw new Exception("Parameter List to set is empty!");
 
             List<Object> args = null; //empty list the that will contains the bulk of param_set \ parameters           
-            // Both counters start at -1 and point at the last parameter already handled; debug_cnt
+            // Both counters start at -1 and point at the last parameter already handled; paramPos
             // is pre-incremented to fetch the next one.
             int cntList = -1;//counter of index indicates how many indexes were sent \ handled
             // cntAllParams holds the last valid position, not the count; e.g. for 3 parameters the
             // loop runs while cntList < 2, handling positions 0, 1 and 2.
             int cntAllParams = paramList.Length - 1;//counter of items in "paramList" list   
-            int debug_cnt = -1;
+            int paramPos = -1;
 
 
             while (cntList < cntAllParams) {//run whole realIndexes loop, iterate on indexes per packet
@@ -1015,7 +1015,7 @@ namespace SelvaVio.Devices {
                 while (size < MaxSize && cntList < cntAllParams) {//run "param_set" paged commands list, on loop is calculated single param_set command     
                     //get parameter from paramList
                     
-                    SEParam param = paramList[++debug_cnt];
+                    SEParam param = paramList[++paramPos];
                     // Null entries (parameters with no known type) are passed over.
                     if (param == null) {
                         cntList++;
@@ -1034,7 +1034,7 @@ namespace SelvaVio.Devices {
 
                     //if adding another parameter to the list will exceed the device max limit -->we end. else we will build the command added paramLIst with one another param_set command
                     if (size + length >= MaxSize) {
-                        debug_cnt--;
+                        paramPos--;
                         break;
                     }
 

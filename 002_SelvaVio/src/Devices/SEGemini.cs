@@ -161,9 +161,9 @@ namespace SelvaVio.Devices
 
             for (int idx = 0, length = binaryActiveStringBits.Length; idx < length; idx++)
             {
-                int index = (int)Math.Pow(2, idx);
+                int bit = (int)Math.Pow(2, idx);
 
-                bool check = ((index & activeStrings) > 0);
+                bool check = ((bit & activeStrings) > 0);
                 if (check)
                 {
                     if (null == indices)
@@ -189,9 +189,9 @@ namespace SelvaVio.Devices
 
             for (int idx = 0, length = 16; idx < length; idx++)
             {
-                int index = 1 << idx;
+                int bit = 1 << idx;
 
-                bool check = ((index & activeStrings) > 0);
+                bool check = ((bit & activeStrings) > 0);
                 if (!check)
                 {
                     if (null == indices)
@@ -228,9 +228,9 @@ namespace SelvaVio.Devices
 
             for (int idx = 0, length = binaryActiveStringBits.Length; idx < length; idx++)
             {
-                int index = (int)Math.Pow(2, idx);
+                int bit = (int)Math.Pow(2, idx);
 
-                bool check = ((index & assembledStrings) > 0);
+                bool check = ((bit & assembledStrings) > 0);
                 if (check)
                 {
                     if (null == indices)
@@ -256,8 +256,8 @@ namespace SelvaVio.Devices
             if (StringIndex.COUNT == index || (int)index >= length)
                 return false;
 
-            int idx = (int)Math.Pow(2, (int)index);
-            return ((idx & activeStrings) > 0);
+            int bit = (int)Math.Pow(2, (int)index);
+            return ((bit & activeStrings) > 0);
         }
 
         public static bool IsStringAssembled(StringIndex index, int assembledStrings)
@@ -268,8 +268,8 @@ namespace SelvaVio.Devices
             if (StringIndex.COUNT == index || (int)index >= length)
                 return false;
 
-            int idx = (int)Math.Pow(2, (int)index);
-            return ((idx & assembledStrings) > 0);
+            int bit = (int)Math.Pow(2, (int)index);
+            return ((bit & assembledStrings) > 0);
         }
 
         #endregion Telemetry Information Parsing Methods
@@ -753,11 +753,11 @@ namespace SelvaVio.Devices
                 // index later.
                 if (null == sufVersion)
                 {
-                    int? realIndex = SelvaVio.Data.DBParameterVersion.Instance.GetParamVirtualIndex(toRetVIndex, SelvaVio.Data.DeviceType.GEMINI, this.DeviceSWVersion);
+                    int? virtualIndex = SelvaVio.Data.DBParameterVersion.Instance.GetParamVirtualIndex(toRetVIndex, SelvaVio.Data.DeviceType.GEMINI, this.DeviceSWVersion);
 
-                    if (null != realIndex)
+                    if (null != virtualIndex)
                     {
-                        toRetVIndex = (int)realIndex;
+                        toRetVIndex = (int)virtualIndex;
                     }
                 }
 

@@ -77,17 +77,17 @@ namespace SelvaVio.Devices
         {
             if (dataToSend == null) return;
 
-            List<object> length = new List<object>(0);
+            List<object> data = new List<object>(0);
             int len = dataToSend.Length;
-            length.Add((ushort)len);
-            length.Add(dataToSend);
+            data.Add((ushort)len);
+            data.Add(dataToSend);
 
             // Passed as the expected reply code: 0 when no answer is awaited, 0x80 when an
             // acknowledge is expected.
-            ushort isTransmitOnlyValue = isTransmitOnly ? (ushort)0 : (ushort)ProtocolGeneralResponses.PROT_RESP_ACK;
+            ushort expectedResponse = isTransmitOnly ? (ushort)0 : (ushort)ProtocolGeneralResponses.PROT_RESP_ACK;
 
-            Packet lengthPacket = BuildCommand(0x0218, length);
-            Transcieve(lengthPacket, isTransmitOnlyValue, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand(0x0218, data);
+            Transcieve(packet, expectedResponse, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         // ISEPLCCommandable INTERFACE IMPLEMENTATION /////////////////////////

@@ -304,8 +304,8 @@ namespace SelvaVio.Devices
             // shorter than the request and positions no longer line up with paramList.
             for (int i = 0; i < length; i++)
             {
-                MercuryParams temp = paramList[i];
-                int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)temp, DeviceType.MERCURY, DeviceSWVersion);
+                MercuryParams mercuryParam = paramList[i];
+                int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)mercuryParam, DeviceType.MERCURY, DeviceSWVersion);
                 if (realIndex >= 0)
                 {
                     indices.Add((ushort)realIndex);

@@ -1182,11 +1182,11 @@ namespace SelvaVio.Devices
             // Reads raw device indices 1 and 2 without mapping, since the mapping itself needs the
             // version; uint.Parse throws on a non-numeric value and a missing parameter leaves
             // that part at 0.
-            SEParam param1 = Command_Params_Get_Real((ushort)1);
-            SEParam param2 = Command_Params_Get_Real((ushort)2);
+            SEParam major = Command_Params_Get_Real((ushort)1);
+            SEParam minor = Command_Params_Get_Real((ushort)2);
 
-            string majorVer = param1 != null ? param1.GetParamAsString() : null;
-            string minorVer = param2 != null ? param2.GetParamAsString() : null;
+            string majorVer = major != null ? major.GetParamAsString() : null;
+            string minorVer = minor != null ? minor.GetParamAsString() : null;
             if (majorVer != null)
                 retVersion.Major = uint.Parse(majorVer);
             if (minorVer != null)
@@ -1319,12 +1319,12 @@ namespace SelvaVio.Devices
                     ushort paramIndex = (ushort)pp.Index;
 
                     Type paramType = DBParameterVersion.Instance.GetTypeOfParamPortia(paramIndex);
-                    ParamType paramTypeEnum1 = SEParam.GetParamTypeByType(paramType);
+                    ParamType paramTypeEnum = SEParam.GetParamTypeByType(paramType);
 
                     SEParam newParam = null;
                     // Any other parameter type leaves newParam null, and null entries are skipped
                     // by the batch set.
-                    switch (paramTypeEnum1)
+                    switch (paramTypeEnum)
                     {
                         case ParamType.UINT32:
                             newParam = new SEParam(paramIndex, uint.Parse(pp.Value));
@@ -1510,10 +1510,10 @@ namespace SelvaVio.Devices
                 {
                     ushort paramIndex = (ushort)pp.Index;
                     Type paramType = DBParameterVersion.Instance.GetTypeOfParamPortia(paramIndex);
-                    ParamType paramTypeEnum1 = SEParam.GetParamTypeByType(paramType);
+                    ParamType paramTypeEnum = SEParam.GetParamTypeByType(paramType);
 
                     SEParam newParam = null;
-                    switch (paramTypeEnum1)
+                    switch (paramTypeEnum)
                     {
                         case ParamType.UINT32:
                             newParam = new SEParam(paramIndex, uint.Parse(pp.Value));

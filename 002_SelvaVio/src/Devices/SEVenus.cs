@@ -412,20 +412,20 @@ namespace SelvaVio.Devices
             // VENUS_NULL is sent unmapped. Every other parameter is mapped to the real index for
             // the running firmware, and the returned parameter gets its virtual index back so
             // callers see the index they asked for.
-            SEParam params1 = null;
+            SEParam result = null;
             int paramIndex = (int)param;
             if (paramIndex == (int)VenusParams.VENUS_NULL)
             {
-                params1 = Command_Params_Get_Real((ushort)paramIndex);
+                result = Command_Params_Get_Real((ushort)paramIndex);
             }
             else
             {
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)paramIndex, DeviceType.VENUS, DeviceSWVersion);
-                params1 = Command_Params_Get_Real((ushort)realIndex);
-                if (params1 != null)
-                    params1.Index = (ushort)param;
+                result = Command_Params_Get_Real((ushort)realIndex);
+                if (result != null)
+                    result.Index = (ushort)param;
             }
-            return params1;
+            return result;
         }
         #endregion
         #region Commands Parameter Management - Multi
@@ -1416,28 +1416,28 @@ namespace SelvaVio.Devices
                             }
                         }
                         uint val = 0;
-                        bool flag = false;
+                        bool countryCodeFound = false;
                         foreach (UPGRADE.ParamaeterPair pair in stateData.SavedParameters)
                         {
                             UPGRADE.ParamaeterPair paramPair = pair;
                             if (paramPair.Index == (int)VenusParams.BASE_COUNTRY_CODE)
                             {
                                 val = Convert.ToUInt32(paramPair.Value);
-                                flag = true;
+                                countryCodeFound = true;
                                 break;
                             }
                         }
                         // The saved BASE_COUNTRY_CODE is preferred. Without a saved code, the
                         // country the device reports in INV_COUNTRY_CODE is written back through
                         // the set-country command.
-                        if (flag)
+                        if (countryCodeFound)
                             this.Command_Venus_SetCountry(val);
                         else
-                        { //else for flag
+                        { //else for countryCodeFound
                             SEParam countryCodeActual = this.Command_Params_Get(VenusParams.INV_COUNTRY_CODE);
                             uint countryCodeVal = countryCodeActual.ValueUInt32;
                             this.Command_Venus_SetCountry(countryCodeVal);
-                        }//end else for flag
+                        }//end else for countryCodeFound
 
                     }
 

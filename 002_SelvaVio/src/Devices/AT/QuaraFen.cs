@@ -114,10 +114,10 @@ namespace SelvaVio.Devices.AT
 
             if (packResponse != null && packResponse.Length == 2)
             {
-                string str1 = packResponse[0];
-                string str2 = packResponse[1];
-                if (str2.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
-                    result = str1;
+                string value = packResponse[0];
+                string status = packResponse[1];
+                if (status.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                    result = value;
             }
 
             return result;
@@ -161,8 +161,8 @@ namespace SelvaVio.Devices.AT
             bool result = false;
             if(packResponse != null && packResponse.Length == 1)
             {
-                string str1 = packResponse[0];
-                if (str1.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                string reply = packResponse[0];
+                if (reply.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
                 {
                     result = true; 
                 }
@@ -170,7 +170,7 @@ namespace SelvaVio.Devices.AT
                 {
                     // A non-OK reply is decoded into an error code and handed to the protocol's
                     // error handler before false is returned.
-                    ConnectOneProtocol.HandleError(GetError(str1));
+                    ConnectOneProtocol.HandleError(GetError(reply));
                     result = false;
                 }
             }
@@ -201,14 +201,14 @@ namespace SelvaVio.Devices.AT
             bool result = false;
             if (packResponse != null && packResponse.Length == 1)
             {
-                string str1 = packResponse[0];
-                if (str1.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                string reply = packResponse[0];
+                if (reply.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
                 {
                     result = true;
                 }
                 else
                 {
-                    ConnectOneProtocol.HandleError(GetError(str1));
+                    ConnectOneProtocol.HandleError(GetError(reply));
                     result = false;
                 }
             }
@@ -227,10 +227,10 @@ namespace SelvaVio.Devices.AT
             string[] packResponse = Transcieve(pack);
             if (packResponse != null && packResponse.Length == 2)
             {
-                string str1 = packResponse[0];
-                string str2 = packResponse[1];
-                if (str2.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
-                    result = str1;
+                string value = packResponse[0];
+                string status = packResponse[1];
+                if (status.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                    result = value;
             }
             return result;
         }
