@@ -1,5 +1,3 @@
-using SelvaVio;
-
 namespace SelvaVio.Devices
 {
     /// <summary>

@@ -586,7 +586,6 @@ namespace SelvaVio.Devices
                 {
                     if ((bool)stateData.JupiterCompatibiltyItem.SetCountry)
                     {
-                        List<SEParam> paramsToRemove = new List<SEParam>(0);
                         //First Grid Setup
                         foreach (ParamaeterPair pair in stateData.SavedParameters)
                         {

@@ -287,8 +287,6 @@ namespace SelvaVio.Devices
 
         public SEParam[] Command_Params_Get(MercuryParams[] paramList)
         {
-            SEParam[] param = null;
-            
             // included here because the documentation says so!
             if (paramList == null)
                 throw new NullReferenceException("Parameter List to set is null!");
@@ -363,7 +361,6 @@ namespace SelvaVio.Devices
             if (param == null)
                 throw new NullReferenceException("No Parameter to send!");
 
-            bool shouldSend = false;
             int realIndex = -1;
 
             if (param.Index == (ushort)MercuryParams.MODEL_TYPE    ||
@@ -415,7 +412,6 @@ namespace SelvaVio.Devices
             if (param == null)
                 throw new NullReferenceException("No Parameter to send!");
 
-            bool shouldSend = false;
             int realIndex = -1;
 
             if (param.Index == (ushort)MercuryParams.MODEL_TYPE ||

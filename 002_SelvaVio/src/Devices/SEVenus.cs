@@ -1401,8 +1401,6 @@ namespace SelvaVio.Devices
 
                     if (stateData.VenusCompatibiltyItem.SetCountry == true)
                     {
-                        List<SEParam> restoreCountryParam = new List<SEParam>(0);
-
                         //first set the BASE_COUNTRY_SOURCE in case Venus defaults the country programmed by the DSP
                         foreach (UPGRADE.ParamaeterPair pair in stateData.SavedParameters)
                         {

@@ -1,4 +1,3 @@
-using SelvaVio.Devices.AT;
 using GalroMex.AT.ConnectOne;
 using GalroMex.AT.ConnectOne.Data;
 using GalroMex.AT.Base;
@@ -128,8 +127,6 @@ namespace SelvaVio.Devices.AT
         /// </summary>
         public bool Command_BD_RestoreFactoryDefault()
         {
-            bool result = false;
-
             ConnectOnePacket pack = new ConnectOnePacket(Commands.BD_RestoreFactoryDefaults, new string[]{});
 
             string[] packResponse = Transcieve(pack);
