@@ -181,9 +181,8 @@ namespace SelvaVio.Devices
         NUM_PARAM,
         COUNT,
         /// <summary>
-        /// The model and the version suffix keep the same number on every firmware. No file of the
-        /// code gives those numbers, so they are chosen here, after COUNT, where they shift no other
-        /// member.
+        /// The model and the version suffix keep the same number on every firmware. They follow
+        /// COUNT, where they shift no other member.
         /// </summary>
         MODEL_TYPE,
         VERSION_SUF

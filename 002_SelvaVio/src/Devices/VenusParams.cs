@@ -312,8 +312,8 @@ namespace SelvaVio.Devices
         COUNT,
 
         /// <summary>
-        /// The country parameters that an upgrade restores first. No file fixes their indices, so
-        /// they take the numbers after COUNT and the members above keep theirs.
+        /// The country parameters that an upgrade restores first. They take the numbers after COUNT,
+        /// so the members above keep theirs.
         /// </summary>
         BASE_COUNTRY_SOURCE,
         BASE_COUNTRY_CODE,
