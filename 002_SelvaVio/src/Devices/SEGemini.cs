@@ -802,12 +802,12 @@ namespace SelvaVio.Devices
             SEPortia device = (SEPortia)extraCommDevice;
             device.Command_Device_Reset();
 
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             // Up to 50 retries cover the unit coming back after the upgrade. The previous retry
             // count is restored after the version read.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersion = this.Command_Device_Version();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
 
             SWVersion swv = this.DeviceSWVersion;
             // Only the major and minor versions come from the device. The other fields of entry 0

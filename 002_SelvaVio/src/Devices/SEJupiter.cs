@@ -538,12 +538,12 @@ namespace SelvaVio.Devices
             SEPortia portia = (SEPortia)extraCommDevice;
             portia.Command_Device_Reset(500);
 
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             // Retries are raised to 50 so the version reads keep trying while the device restarts.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
             
             Trace.WriteLine("D");
             SWVersion version = this.DeviceSWVersion;
@@ -752,12 +752,12 @@ namespace SelvaVio.Devices
             SEPortia portia = (SEPortia)extraCommDevice;
             portia.Command_Device_Reset(500);
 
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             // As for the main processor, retries are raised while both devices restart. Only major
             // and minor are compared, because the power processor reports no build or checksum.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
 
             SWVersion version = this.DeviceSWVersionPower;
             deviceVersion.MajorVersion = version.Major;

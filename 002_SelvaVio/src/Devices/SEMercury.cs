@@ -221,10 +221,10 @@ namespace SelvaVio.Devices
             // These four settings keep the same number on every firmware, so they skip the version
             // lookup. VERSION_MINOR must be among them because Command_Device_Version reads it
             // before any version is known.
-            if ((int)param == (int)MercuryParams.MODEL_TYPE ||
-                (int)param == (int)MercuryParams.VERSION_MINOR ||
-                (int)param == (int)MercuryParams.VERSION_SUF ||
-                (int)param == (int)MercuryParams.TELEM_AVG_TIME_SEC)
+            if (param == MercuryParams.MODEL_TYPE ||
+                param == MercuryParams.VERSION_MINOR ||
+                param == MercuryParams.VERSION_SUF ||
+                param == MercuryParams.TELEM_AVG_TIME_SEC)
             {// just use the param in PL
                 List<ushort> indices = new List<ushort>(0);
                 indices.Add((ushort)param);

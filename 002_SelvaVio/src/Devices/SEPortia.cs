@@ -1417,12 +1417,12 @@ namespace SelvaVio.Devices
                 this.SetSinglecast();
             this.Command_Device_Reset(0);
 
-            int orgRetry = (int)DeviceDefaultRetries;
+            uint orgRetry = DeviceDefaultRetries;
             // Up to 50 retries give the device time to boot before the version read; the original
             // count is restored after it.
             DeviceDefaultRetries = 50;
             this._deviceSWVersion = this.Command_Device_Version();
-            DeviceDefaultRetries = (uint)orgRetry;
+            DeviceDefaultRetries = orgRetry;
             // Update virtual device
             currentVersion.MajorVersion = this.DeviceSWVersion.Major;
             currentVersion.MinorVersion = this.DeviceSWVersion.Minor;

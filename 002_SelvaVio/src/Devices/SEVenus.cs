@@ -1340,14 +1340,14 @@ namespace SelvaVio.Devices
             // The current retry count is kept here so it can be written back after the version
             // reads. The count is raised to 50 so the version reads below keep retrying while the
             // device restarts after the reset.
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             this.DeviceDefaultRetries = 50;
 
             // Both cached versions are refreshed from the device. Later parameter lookups use
             // DeviceSWVersion to map indices, so they must see the firmware that is now running.
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
 
             SWVersion vSWVersion = DeviceSWVersion;
 
