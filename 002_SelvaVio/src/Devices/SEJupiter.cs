@@ -6,6 +6,7 @@ using System.Diagnostics;
 
 using BellaZa.Common;
 using GalroMex.SDP;
+using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 using GalroMex.PLC;
 using SelvaVio.Records.Jupiter;
@@ -76,17 +77,17 @@ namespace SelvaVio.Devices
         {
             if (dataToSend == null) return;
 
-            List<object> length = new List<object>(0);
+            List<object> data = new List<object>(0);
             int len = dataToSend.Length;
-            length.Add((ushort)len);
-            length.Add(dataToSend);
+            data.Add((ushort)len);
+            data.Add(dataToSend);
 
             // Passed as the expected reply code: 0 when no answer is awaited, 0x80 when an
             // acknowledge is expected.
-            ushort isTransmitOnlyValue = isTransmitOnly ? (ushort)0 : (ushort)0x80;
+            ushort expectedResponse = isTransmitOnly ? (ushort)0 : (ushort)ProtocolGeneralResponses.PROT_RESP_ACK;
 
-            Packet lengthPacket = BuildCommand(0x0218, length);
-            Transcieve(lengthPacket, isTransmitOnlyValue, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Packet packet = BuildCommand(0x0218, data);
+            Transcieve(packet, expectedResponse, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         // ISEPLCCommandable INTERFACE IMPLEMENTATION /////////////////////////
@@ -129,7 +130,7 @@ namespace SelvaVio.Devices
 
                 // Puts the caller's index back, so the result is keyed the way it was asked for
                 // and not by the device index.
-                if (retval != null) retval.Index = (ushort)((int)param);
+                if (retval != null) retval.Index = (ushort)param;
             }
             return retval;
         }
@@ -143,7 +144,7 @@ namespace SelvaVio.Devices
 
             for (int i = 0, len = indices.Length; i < len; i++)
             {
-                jupiterParams.Add((JupiterParams)(int)indices[i]);
+                jupiterParams.Add((JupiterParams)indices[i]);
             }
 
             return Command_Params_Get(jupiterParams.ToArray());
@@ -277,8 +278,8 @@ namespace SelvaVio.Devices
 
             // Status request with reply code 0x0886 and a longer 8000 ms timeout. The fields below
             // must be read in exactly the order the device packs them.
-            Packet request = BuildCommand(0x0806, null);
-            Packet reply = Transcieve(request, 0x0886, 8000, DeviceDefaultRetries);
+            Packet request = BuildCommand((ushort)ProtocolJupiterCommands.PROT_CMD_JUPMNGR_GET_SYS_STATUS, null);
+            Packet reply = Transcieve(request, (ushort)ProtocolJupiterResponses.PROT_RESP_JUPMNGR_GET_SYS_STATUS, 8000, DeviceDefaultRetries);
             if (reply != null)
             {
                 retVal = new DalvoLinSystemStatusJupiter();
@@ -317,9 +318,9 @@ namespace SelvaVio.Devices
             List<object> setCountryObj = new List<object>(0);
             setCountryObj.Add(countryIndex);
 
-            Packet setRequest = BuildCommand(0x0809, setCountryObj);
+            Packet setRequest = BuildCommand((ushort)ProtocolJupiterCommands.PROT_CMD_JUPMNGR_SET_COUNTRY, setCountryObj);
             // The country is set through its own command, not as a plain parameter write.
-            Transcieve(setRequest, 0x80, DeviceDefaultTimeout, DeviceDefaultRetries);
+            Transcieve(setRequest, (ushort)ProtocolGeneralResponses.PROT_RESP_ACK, DeviceDefaultTimeout, DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -537,12 +538,12 @@ namespace SelvaVio.Devices
             SEPortia portia = (SEPortia)extraCommDevice;
             portia.Command_Device_Reset(500);
 
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             // Retries are raised to 50 so the version reads keep trying while the device restarts.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
             
             Trace.WriteLine("D");
             SWVersion version = this.DeviceSWVersion;
@@ -585,7 +586,6 @@ namespace SelvaVio.Devices
                 {
                     if ((bool)stateData.JupiterCompatibiltyItem.SetCountry)
                     {
-                        List<SEParam> paramsToRemove = new List<SEParam>(0);
                         //First Grid Setup
                         foreach (ParamaeterPair pair in stateData.SavedParameters)
                         {
@@ -752,12 +752,12 @@ namespace SelvaVio.Devices
             SEPortia portia = (SEPortia)extraCommDevice;
             portia.Command_Device_Reset(500);
 
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             // As for the main processor, retries are raised while both devices restart. Only major
             // and minor are compared, because the power processor reports no build or checksum.
             this.DeviceDefaultRetries = 50;
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
 
             SWVersion version = this.DeviceSWVersionPower;
             deviceVersion.MajorVersion = version.Major;

@@ -221,10 +221,10 @@ namespace SelvaVio.Devices
             // These four settings keep the same number on every firmware, so they skip the version
             // lookup. VERSION_MINOR must be among them because Command_Device_Version reads it
             // before any version is known.
-            if ((int)param == (int)MercuryParams.MODEL_TYPE ||
-                (int)param == (int)MercuryParams.VERSION_MINOR ||
-                (int)param == (int)MercuryParams.VERSION_SUF ||
-                (int)param == (int)MercuryParams.TELEM_AVG_TIME_SEC)
+            if (param == MercuryParams.MODEL_TYPE ||
+                param == MercuryParams.VERSION_MINOR ||
+                param == MercuryParams.VERSION_SUF ||
+                param == MercuryParams.TELEM_AVG_TIME_SEC)
             {// just use the param in PL
                 List<ushort> indices = new List<ushort>(0);
                 indices.Add((ushort)param);
@@ -287,8 +287,6 @@ namespace SelvaVio.Devices
 
         public SEParam[] Command_Params_Get(MercuryParams[] paramList)
         {
-            SEParam[] param = null;
-            
             // included here because the documentation says so!
             if (paramList == null)
                 throw new NullReferenceException("Parameter List to set is null!");
@@ -304,8 +302,8 @@ namespace SelvaVio.Devices
             // shorter than the request and positions no longer line up with paramList.
             for (int i = 0; i < length; i++)
             {
-                MercuryParams temp = paramList[i];
-                int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)temp, DeviceType.MERCURY, DeviceSWVersion);
+                MercuryParams mercuryParam = paramList[i];
+                int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)mercuryParam, DeviceType.MERCURY, DeviceSWVersion);
                 if (realIndex >= 0)
                 {
                     indices.Add((ushort)realIndex);
@@ -363,7 +361,6 @@ namespace SelvaVio.Devices
             if (param == null)
                 throw new NullReferenceException("No Parameter to send!");
 
-            bool shouldSend = false;
             int realIndex = -1;
 
             if (param.Index == (ushort)MercuryParams.MODEL_TYPE    ||
@@ -415,7 +412,6 @@ namespace SelvaVio.Devices
             if (param == null)
                 throw new NullReferenceException("No Parameter to send!");
 
-            bool shouldSend = false;
             int realIndex = -1;
 
             if (param.Index == (ushort)MercuryParams.MODEL_TYPE ||
@@ -540,7 +536,7 @@ namespace SelvaVio.Devices
             uint DBMinorSW =0;
             SEParam param = Command_Params_Get(MercuryParams.VERSION_MINOR);
             // A failed read gives version 0, so the version lookup then uses minor version 0.
-            DBMinorSW = (uint)(param != null ? (int)param.ValueUInt32 : 0);
+            DBMinorSW = param != null ? param.ValueUInt32 : 0;
 
             SWVersion sw = new SWVersion(DBMinorSW);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalroMex.SDP.Packets;
 using GalroMex.SDP.Packets.Base;
 using SDP = GalroMex.SDP;
 using GalroMex.SDP.Packets.Primitive;
@@ -185,7 +186,7 @@ namespace SelvaVio.Devices
 
             // In transmit-only mode no response flag is set, so the call does not wait for a
             // reply.
-            ushort flags = (isTransmitOnly ? (ushort)0 : (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE);
+            ushort flags = (isTransmitOnly ? (ushort)0 : SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE);
             SDP.Packets.Base.Packet pkt = BuildCommand(0x218, data);
             Transcieve(pkt, flags, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
@@ -215,7 +216,7 @@ namespace SelvaVio.Devices
 
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_INVERTER, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -235,7 +236,7 @@ namespace SelvaVio.Devices
             data.Add(Convert.ToUInt16(isFixed));
             data.Add(frequency);
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_ISE_DUTY_CYCLE, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
 
         }
 
@@ -246,7 +247,7 @@ namespace SelvaVio.Devices
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_START_MODEM, null);
             // Modem start is given a fixed 8000 ms timeout instead of the default.
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -265,7 +266,7 @@ namespace SelvaVio.Devices
             }
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_SEND, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -274,7 +275,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_CurrentModemSendPairing()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_PAIRING, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -283,7 +284,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_CurrentModemEndPairing()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_HOST_END_PAIRING, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
 
@@ -293,7 +294,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_StartSupervise()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_START_SUPERVISE, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -302,7 +303,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_PlcRxTestInit()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_RX_TEST_INIT, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -326,10 +327,9 @@ namespace SelvaVio.Devices
             data.Add(waitTime);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_RX_TEST, data);
-            // 0x285 is passed where other calls pass the expected response code. The timeout grows
-            // with the test length. For example, 100 ms × 10 iterations gives 1000 ms plus the
-            // default timeout.
-            Packet rsp = Transcieve(pkt, 0x285, (uint)(waitTime * iterNum) + this.DeviceDefaultTimeout , this.DeviceDefaultRetries);
+            // The timeout grows with the test length. For example, 100 ms × 10 iterations gives
+            // 1000 ms plus the default timeout.
+            Packet rsp = Transcieve(pkt, (ushort)ProtocolVenusResponses.PROT_RESP_VENUSMNGR_RX_TEST, (uint)(waitTime * iterNum) + this.DeviceDefaultTimeout , this.DeviceDefaultRetries);
 
             if (null != rsp)
             {
@@ -363,7 +363,7 @@ namespace SelvaVio.Devices
             List<object> data = new List<object>(0);
             data.Add(freq);
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_TEST_START, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_PlcTxTestStop()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_TEST_STOP, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_TestModeEnableIseWD()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_TEST_MODE_ENABLE_ISE_WD, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_TestModeDisableIseWD()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_TEST_MODE_DISABLE_ISE_WD, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
 
@@ -412,20 +412,20 @@ namespace SelvaVio.Devices
             // VENUS_NULL is sent unmapped. Every other parameter is mapped to the real index for
             // the running firmware, and the returned parameter gets its virtual index back so
             // callers see the index they asked for.
-            SEParam params1 = null;
+            SEParam result = null;
             int paramIndex = (int)param;
             if (paramIndex == (int)VenusParams.VENUS_NULL)
             {
-                params1 = Command_Params_Get_Real((ushort)paramIndex);
+                result = Command_Params_Get_Real((ushort)paramIndex);
             }
             else
             {
                 int realIndex = DBParameterVersion.Instance.GetParamRealIndex((ushort)paramIndex, DeviceType.VENUS, DeviceSWVersion);
-                params1 = Command_Params_Get_Real((ushort)realIndex);
-                if (params1 != null)
-                    params1.Index = (ushort)param;
+                result = Command_Params_Get_Real((ushort)realIndex);
+                if (result != null)
+                    result.Index = (ushort)param;
             }
-            return params1;
+            return result;
         }
         #endregion
         #region Commands Parameter Management - Multi
@@ -447,7 +447,7 @@ namespace SelvaVio.Devices
             int lengthTemp = indices.Length;
             for (int i = 0; i < lengthTemp; i++)
             {
-                venParams.Add((VenusParams)((int)indices[i]));
+                venParams.Add((VenusParams)indices[i]);
             }
 
             paramList = Command_Params_Get(venParams.ToArray());
@@ -577,7 +577,7 @@ namespace SelvaVio.Devices
                     // The wait covers the default post-reset time plus the reset delay. With
                     // DeviceResetDelay at 0xC8 (200), it is SLEEP_TIME_AFTER_RESET_DEFAULT + 200
                     // ms.
-                    System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
+                    System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
                 }
             }
         }
@@ -621,7 +621,7 @@ namespace SelvaVio.Devices
             Command_Params_Set_Real(listedParams);
             Command_Device_Reset(this.DeviceResetDelay);
 
-            System.Threading.Thread.Sleep((int)SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
+            System.Threading.Thread.Sleep(SLEEP_TIME_AFTER_RESET_DEFAULT + (int)this.DeviceResetDelay);
         }
         #endregion
 
@@ -638,7 +638,7 @@ namespace SelvaVio.Devices
             Packet pktReq = BuildCommand((ushort)PktVenusSE._CMD_VENUS_RD_SE_MEAS, null);
 
 
-            Packet pktRsp = Transcieve(pktReq, 0x282, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Packet pktRsp = Transcieve(pktReq, (ushort)ProtocolVenusResponses.PROT_RESP_VENUSMNGR_READ_SE_MEAS, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
             if (null != pktRsp)
                 telemStat = ReadSEmeasFromResponse(pktRsp);
 
@@ -712,7 +712,7 @@ namespace SelvaVio.Devices
             if (null != pktRsp)
             {
                 telemSysStat = new DalvoLinSystemStatus();
-                telemSysStat.Header.Code = (ETelemCodes)((uint)pktRsp.RetrieveUInt16());
+                telemSysStat.Header.Code = (ETelemCodes)pktRsp.RetrieveUInt16();
                 telemSysStat.Header.DataSize = pktRsp.RetrieveUInt16();
                 telemSysStat.Header.Id = pktRsp.RetrieveUInt32();
                 telemSysStat.Vin = pktRsp.RetrieveSingle();
@@ -721,7 +721,7 @@ namespace SelvaVio.Devices
                 telemSysStat.Freq = pktRsp.RetrieveSingle();
                 telemSysStat.Temp = pktRsp.RetrieveSingle();
                 telemSysStat.Timer = pktRsp.RetrieveUInt32();
-                telemSysStat.InvState = (EInvProcessState)((uint)pktRsp.RetrieveUInt16());
+                telemSysStat.InvState = (EInvProcessState)pktRsp.RetrieveUInt16();
                 telemSysStat.OnOffSwitch = pktRsp.RetrieveUInt16();
                 telemSysStat.LastErr = (EVenusEventCodes)pktRsp.RetrieveInt16();
                 telemSysStat.ISEMode = (EInvProtInverterMode)pktRsp.RetrieveInt16();
@@ -751,7 +751,7 @@ namespace SelvaVio.Devices
                 return ETelemCodes.NO_TELEM;
 
 
-            header.Code = (ETelemCodes)((uint)pktRsp.RetrieveUInt16());
+            header.Code = (ETelemCodes)pktRsp.RetrieveUInt16();
             header.DataSize = pktRsp.RetrieveUInt16();
             header.Id = pktRsp.RetrieveUInt32();
 
@@ -993,7 +993,7 @@ namespace SelvaVio.Devices
             data.Add(isEnabled ? (ushort)1 : (ushort)0);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PLC_TX_ENABLE, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1002,7 +1002,7 @@ namespace SelvaVio.Devices
         public void Command_Venus_EnablePriviledgedMode()
         {
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_ENABLE_PRIVILEDGED_MODE, null);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, 8000, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1018,7 +1018,7 @@ namespace SelvaVio.Devices
             data.Add(val);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_PRIVILEDGED_SET_PARAM, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace SelvaVio.Devices
             data.Add(countryIndex);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_SET_COUNTRY, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
 
         /// <summary>
@@ -1045,7 +1045,7 @@ namespace SelvaVio.Devices
             data.Add((ushort)model);
 
             SDP.Packets.Base.Packet pkt = BuildCommand((ushort)PktVenusSE._CMD_VENUS_SET_INVERTER_MODEL, data);
-            Transcieve(pkt, (ushort)SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
+            Transcieve(pkt, SDP.CommManager.CMD_FLAG_EXPECTS_RESPONSE, this.DeviceDefaultTimeout, this.DeviceDefaultRetries);
         }
         #endregion
 
@@ -1086,7 +1086,7 @@ namespace SelvaVio.Devices
             }
             else
             {
-                uint buildFromXML = uint.Parse(strBuild.ToString());
+                uint buildFromXML = uint.Parse(strBuild);
                 vDevVersion.Build = buildFromXML;
             }
             return vDevVersion;
@@ -1340,14 +1340,14 @@ namespace SelvaVio.Devices
             // The current retry count is kept here so it can be written back after the version
             // reads. The count is raised to 50 so the version reads below keep retrying while the
             // device restarts after the reset.
-            int retries = (int)this.DeviceDefaultRetries;
+            uint retries = this.DeviceDefaultRetries;
             this.DeviceDefaultRetries = 50;
 
             // Both cached versions are refreshed from the device. Later parameter lookups use
             // DeviceSWVersion to map indices, so they must see the firmware that is now running.
             this._deviceSWVersion = Command_Device_Version();
             this._deviceSWVersionPwr = Command_Device_Version_Pwr();
-            this.DeviceDefaultRetries = (uint)retries;
+            this.DeviceDefaultRetries = retries;
 
             SWVersion vSWVersion = DeviceSWVersion;
 
@@ -1401,8 +1401,6 @@ namespace SelvaVio.Devices
 
                     if (stateData.VenusCompatibiltyItem.SetCountry == true)
                     {
-                        List<SEParam> restoreCountryParam = new List<SEParam>(0);
-
                         //first set the BASE_COUNTRY_SOURCE in case Venus defaults the country programmed by the DSP
                         foreach (UPGRADE.ParamaeterPair pair in stateData.SavedParameters)
                         {
@@ -1416,28 +1414,28 @@ namespace SelvaVio.Devices
                             }
                         }
                         uint val = 0;
-                        bool flag = false;
+                        bool countryCodeFound = false;
                         foreach (UPGRADE.ParamaeterPair pair in stateData.SavedParameters)
                         {
                             UPGRADE.ParamaeterPair paramPair = pair;
                             if (paramPair.Index == (int)VenusParams.BASE_COUNTRY_CODE)
                             {
                                 val = Convert.ToUInt32(paramPair.Value);
-                                flag = true;
+                                countryCodeFound = true;
                                 break;
                             }
                         }
                         // The saved BASE_COUNTRY_CODE is preferred. Without a saved code, the
                         // country the device reports in INV_COUNTRY_CODE is written back through
                         // the set-country command.
-                        if (flag)
+                        if (countryCodeFound)
                             this.Command_Venus_SetCountry(val);
                         else
-                        { //else for flag
+                        { //else for countryCodeFound
                             SEParam countryCodeActual = this.Command_Params_Get(VenusParams.INV_COUNTRY_CODE);
                             uint countryCodeVal = countryCodeActual.ValueUInt32;
                             this.Command_Venus_SetCountry(countryCodeVal);
-                        }//end else for flag
+                        }//end else for countryCodeFound
 
                     }
 
@@ -1481,7 +1479,7 @@ namespace SelvaVio.Devices
                 {
                     foreach (UPGRADE.ParamaeterPair pair in stateData.VenusCompatibiltyItem.ParamatersToSet)
                     {
-                        UPGRADE.ParamaeterPair extraPair = (UPGRADE.ParamaeterPair)pair;
+                        UPGRADE.ParamaeterPair extraPair = pair;
 
                         ushort index = (ushort)extraPair.Index;
                         Type t = DBParameterVersion.Instance.GetTypeOfParamVenus(index);

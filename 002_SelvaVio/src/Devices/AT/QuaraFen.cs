@@ -1,4 +1,3 @@
-using SelvaVio.Devices.AT;
 using GalroMex.AT.ConnectOne;
 using GalroMex.AT.ConnectOne.Data;
 using GalroMex.AT.Base;
@@ -114,10 +113,10 @@ namespace SelvaVio.Devices.AT
 
             if (packResponse != null && packResponse.Length == 2)
             {
-                string str1 = packResponse[0];
-                string str2 = packResponse[1];
-                if (str2.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
-                    result = str1;
+                string value = packResponse[0];
+                string status = packResponse[1];
+                if (status.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                    result = value;
             }
 
             return result;
@@ -128,8 +127,6 @@ namespace SelvaVio.Devices.AT
         /// </summary>
         public bool Command_BD_RestoreFactoryDefault()
         {
-            bool result = false;
-
             ConnectOnePacket pack = new ConnectOnePacket(Commands.BD_RestoreFactoryDefaults, new string[]{});
 
             string[] packResponse = Transcieve(pack);
@@ -161,8 +158,8 @@ namespace SelvaVio.Devices.AT
             bool result = false;
             if(packResponse != null && packResponse.Length == 1)
             {
-                string str1 = packResponse[0];
-                if (str1.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                string reply = packResponse[0];
+                if (reply.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
                 {
                     result = true; 
                 }
@@ -170,7 +167,7 @@ namespace SelvaVio.Devices.AT
                 {
                     // A non-OK reply is decoded into an error code and handed to the protocol's
                     // error handler before false is returned.
-                    ConnectOneProtocol.HandleError(GetError(str1));
+                    ConnectOneProtocol.HandleError(GetError(reply));
                     result = false;
                 }
             }
@@ -201,14 +198,14 @@ namespace SelvaVio.Devices.AT
             bool result = false;
             if (packResponse != null && packResponse.Length == 1)
             {
-                string str1 = packResponse[0];
-                if (str1.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                string reply = packResponse[0];
+                if (reply.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
                 {
                     result = true;
                 }
                 else
                 {
-                    ConnectOneProtocol.HandleError(GetError(str1));
+                    ConnectOneProtocol.HandleError(GetError(reply));
                     result = false;
                 }
             }
@@ -227,10 +224,10 @@ namespace SelvaVio.Devices.AT
             string[] packResponse = Transcieve(pack);
             if (packResponse != null && packResponse.Length == 2)
             {
-                string str1 = packResponse[0];
-                string str2 = packResponse[1];
-                if (str2.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
-                    result = str1;
+                string value = packResponse[0];
+                string status = packResponse[1];
+                if (status.Equals(ConnectOneProtocol.RESPONSES[(int)eUfiResponse.UFI_OK]))
+                    result = value;
             }
             return result;
         }
