@@ -36,10 +36,7 @@ namespace SelvaVio.Records.Telemetry
         }
 
         private UInt16 _status = 0;
-        /// <summary>
-        /// Hides the base Status with this record's own 16-bit status.
-        /// </summary>
-        public new UInt16 Status
+        public UInt16 Status
         {
             get { return _status; }
             set { _status = value; }

@@ -36,11 +36,7 @@ namespace SelvaVio.Records.Telemetry
         }
 
         private UInt16 _status = 0;
-        /// <summary>
-        /// Hides the base Status with a 16-bit value taken from this record. Code that holds the
-        /// base type sees the base property instead.
-        /// </summary>
-        public new UInt16 Status
+        public UInt16 Status
         {
             get { return _status; }
             set { _status = value; }
