@@ -111,9 +111,9 @@ namespace SelvaVio.Records.Status
             if (objToCompare != null)
             {
                 retVal = ((_vin == objToCompare.Vin) &&
-                     ((object)_vout == (object)objToCompare.Vout || _vout != null && _vout.Equals(objToCompare.Vout)) &&
-                     ((object)_power == (object)objToCompare.Power || _power != null && _power.Equals(objToCompare.Power)) &&
-                     ((object)_freq == (object)objToCompare.Freq || _freq != null && _freq.Equals(objToCompare.Freq)) &&
+                     (_vout == objToCompare.Vout || _vout != null && _vout.Equals(objToCompare.Vout)) &&
+                     (_power == objToCompare.Power || _power != null && _power.Equals(objToCompare.Power)) &&
+                     (_freq == objToCompare.Freq || _freq != null && _freq.Equals(objToCompare.Freq)) &&
                      (_temp == objToCompare.Temp) &&
                      (_invState == objToCompare.InvState) &&
                      (_onOffSwitch == objToCompare.OnOffSwitch));
