@@ -29,14 +29,10 @@ namespace SelvaVio.Records.Jupiter
         /// </summary>
         public bool Equals(SEPhaseData objToCompare)
         {
-            bool result = false;
-
-            result = (objToCompare != null) &&
+            return (objToCompare != null) &&
                       _phase1 == objToCompare.Phase_1 &&
                       _phase2 == objToCompare.Phase_2 &&
                       _phase3 == objToCompare.Phase_3 ;
-
-            return result;
         }
     }
 }

@@ -70,8 +70,7 @@ namespace SelvaVio.Records.Parameter
                 {
                     result = _a * (result / _rate) + _b;
                     // 2 digits afte point.
-                    string tmpStr = String.Format("{0:0.00}", result);
-                    result = Double.Parse(tmpStr);
+                    result = Double.Parse(String.Format("{0:0.00}", result));
                 }
 
                 return result;

@@ -111,15 +111,13 @@ namespace SelvaVio.Records.Status
         /// </summary>
         public bool Equals(DalvoLinSystemStatus objToCompare)
         {
-            bool equals = false;
-            equals = (objToCompare == null) ? false : ((_vin == objToCompare.Vin) &&
+            return (objToCompare == null) ? false : ((_vin == objToCompare.Vin) &&
                 (_vout == objToCompare.Vout) && 
                 (_power == objToCompare.Power) &&
                 (_freq == objToCompare.Freq) && 
                 (_temp == objToCompare.Temp) &&
                 (_invState == objToCompare.InvState) &&
                 (_onOffSwitch == objToCompare.OnOffSwitch));
-                return equals;
         }
     }
 }
