@@ -102,7 +102,7 @@ namespace SelvaVio.Records.Parameter
             _value = value;
             _strValue = null;
 
-            _paramType = 0;
+            _paramType = (short)ParamType.UINT32;
         }
 
         public SEParam(ushort index, float value)
@@ -111,7 +111,7 @@ namespace SelvaVio.Records.Parameter
             _value = Utils.FloatAsUInt32(value);
             _strValue = null;
 
-            _paramType = 1;
+            _paramType = (short)ParamType.FLOAT;
         }
 
         public SEParam(ushort index, int value)
@@ -120,7 +120,7 @@ namespace SelvaVio.Records.Parameter
             _value = Utils.Int32AsUInt32(value);
             _strValue = null;
 
-            _paramType = 2;
+            _paramType = (short)ParamType.INT;
         }
 
         public SEParam(ushort index, string value)
@@ -129,7 +129,7 @@ namespace SelvaVio.Records.Parameter
             _value = 0;
             _strValue = value;
             
-            _paramType = 3;
+            _paramType = (short)ParamType.STRING;
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace SelvaVio.Records.Parameter
         {
             string result = null;
             // Strings are returned as they are, even when isConverted is true.
-            if (ParameterType == 3)
+            if ((ParamType)ParameterType == ParamType.STRING)
             {
                 return ValueString;
             }
