@@ -506,7 +506,7 @@ namespace SelvaVio.Upgrade
 
         /// <summary>
         /// The Jupiter main firmware upgrade pairs the module version with its power-stage version
-        /// (ale) during compliance and parameter saving.
+        /// (powerVersion) during compliance and parameter saving.
         /// </summary>
         private void UpgradeJupiterSoftware(UpgradeXmlData upgradeXmlData, SEPortia portia, SEJupiter jupiter)
         {
@@ -518,7 +518,7 @@ namespace SelvaVio.Upgrade
             // As with Venus, CheckSum.Value throws when the device reports no checksum.
             JupiterVersionInfo oldVersion = new JupiterVersionInfo() { MajorVersion = nfo.Major, MinorVersion = nfo.Minor, BuildVersion = nfo.Build, Checksum = nfo.CheckSum.Value };
             SWVersion nfoPower = jupiter.DeviceSWVersionPower;
-            JupiterPowerVersionInfo ale = new JupiterPowerVersionInfo() { MajorVersion = nfoPower.Major, MinorVersion = nfoPower.Minor };
+            JupiterPowerVersionInfo powerVersion = new JupiterPowerVersionInfo() { MajorVersion = nfoPower.Major, MinorVersion = nfoPower.Minor };
 
             Action_ReportStatus("Reading state from file", 5);
             _stateData = ReadJupiterUpgradeState(jupiter.Address, newVersion);
@@ -540,7 +540,7 @@ namespace SelvaVio.Upgrade
 
                             List<DeviceVersionInfo> deviceVersions = new List<DeviceVersionInfo>(0);
                             deviceVersions.Add(oldVersion);
-                            deviceVersions.Add(ale);
+                            deviceVersions.Add(powerVersion);
                             List<DeviceVersionInfo> sufVersions = new List<DeviceVersionInfo>(0);
                             sufVersions.Add(newVersion);
                             List<DeviceCompatbilityItem> compatability = new List<DeviceCompatbilityItem>(0);
@@ -559,7 +559,7 @@ namespace SelvaVio.Upgrade
 
                             List<DeviceVersionInfo> deviceVersions = new List<DeviceVersionInfo>(0);
                             deviceVersions.Add(oldVersion);
-                            deviceVersions.Add(ale);
+                            deviceVersions.Add(powerVersion);
                             jupiter.UpgradeState_SaveParameters(_stateData, deviceVersions, upgradeXmlData.SufVersion);
 
                             WriteJupiterUpgradeState(jupiter.Address, newVersion, _stateData);
@@ -627,7 +627,7 @@ namespace SelvaVio.Upgrade
             JupiterPowerVersionInfo oldVersion = new JupiterPowerVersionInfo() { MajorVersion = nfoPower.Major, MinorVersion = nfoPower.Minor };
             SWVersion nfo = jupiter.DeviceSWVersion;
             // Only major and minor are taken from the main firmware version here.
-            JupiterVersionInfo ale = new JupiterVersionInfo() { MajorVersion = nfo.Major, MinorVersion = nfo.Minor };
+            JupiterVersionInfo mainVersion = new JupiterVersionInfo() { MajorVersion = nfo.Major, MinorVersion = nfo.Minor };
 
             Action_ReportStatus("Reading state from file", 5);
             // The state file name uses the power version numbers and ends in "_power", so it
@@ -1328,14 +1328,14 @@ namespace SelvaVio.Upgrade
 
                     case SoftwareType.Gemini:
                         {
-                            List<SEGemini> gemnis = null;
+                            List<SEGemini> geminis = null;
                             SEPortia cpu;
                            
 
                             try
                             {
                                 cpu = (SEPortia)commDevices[0];
-                                 gemnis = new List<SEGemini>();
+                                 geminis = new List<SEGemini>();
                                 cpu.UpgradeNotifier = this.UpgradeNotifier;
                                 // Every device after the CPU must be an SEGemini. A single
                                 // non-Gemini entry aborts the whole batch before any module is
@@ -1344,7 +1344,7 @@ namespace SelvaVio.Upgrade
                                 {
                                     SEGemini gem = (SEGemini)commDevices[i];
                                     gem.UpgradeNotifier = this.UpgradeNotifier;
-                                    gemnis.Add(gem);
+                                    geminis.Add(gem);
                                 }
                             }
                             catch (Exception ex)
@@ -1354,7 +1354,7 @@ namespace SelvaVio.Upgrade
 
                             Action_ReportStatus("Starting Combi DSP Upgrade.", 0);
 
-                            UpgradeGeminiSoftware(upgradeXmlData, cpu, gemnis);
+                            UpgradeGeminiSoftware(upgradeXmlData, cpu, geminis);
                         }
                         break;
                     // ISE, Mercury and any unknown type end here and fail the run without touching
