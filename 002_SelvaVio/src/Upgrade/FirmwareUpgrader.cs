@@ -157,7 +157,7 @@ namespace SelvaVio.Upgrade
                     count++;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 sr.Close();
                 throw new Exception("Upgrade file checksum is incorrect");
@@ -179,7 +179,7 @@ namespace SelvaVio.Upgrade
                     upgradeRawData.Data[count++] = Convert.ToByte(linevalue, 16);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 sr.Close();
                 sr.Dispose();
@@ -1218,8 +1218,6 @@ namespace SelvaVio.Upgrade
         /// </summary>
         private void HandleUpgrade(ObneViaDevice[] commDevices)
         {
-            bool result = true;
-
             Action_ReportStatus("Starting Pre-Upgrade checks", 0);
             try
             {
@@ -1381,7 +1379,6 @@ namespace SelvaVio.Upgrade
                 // The message is logged here with -1, then rethrown so UpgradeThreadFunc reports
                 // it and pauses the thread.
                 Action_ReportStatus(ex.Message);
-                result = false;
 
                 // Rethrow all exceptions such that the thread's exception control will catch them and pass them to the notifier
                 throw ex;
