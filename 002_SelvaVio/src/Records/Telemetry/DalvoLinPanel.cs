@@ -76,8 +76,6 @@ namespace SelvaVio.Records.Telemetry
             // The payload is three 4-byte unsigned ints followed by five 4-byte floats, 32 bytes
             // in all. Read order is the wire order.
             ReceiverId = Reader.ReadUInt32();
-            // The DstId comment names it the sender even though the field is named dst; the value
-            // is simply the second uint in the record.
             DstId = Reader.ReadUInt32();
             Seconds = Reader.ReadUInt32();
             Vin = Reader.ReadSingle();
