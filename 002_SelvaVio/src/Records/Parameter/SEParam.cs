@@ -70,8 +70,7 @@ namespace SelvaVio.Records.Parameter
                 {
                     result = _a * (result / _rate) + _b;
                     // 2 digits afte point.
-                    string tmpStr = String.Format("{0:0.00}", result);
-                    result = Double.Parse(tmpStr);
+                    result = Double.Parse(String.Format("{0:0.00}", result));
                 }
 
                 return result;
@@ -103,7 +102,7 @@ namespace SelvaVio.Records.Parameter
             _value = value;
             _strValue = null;
 
-            _paramType = 0;
+            _paramType = (short)ParamType.UINT32;
         }
 
         public SEParam(ushort index, float value)
@@ -112,7 +111,7 @@ namespace SelvaVio.Records.Parameter
             _value = Utils.FloatAsUInt32(value);
             _strValue = null;
 
-            _paramType = 1;
+            _paramType = (short)ParamType.FLOAT;
         }
 
         public SEParam(ushort index, int value)
@@ -121,7 +120,7 @@ namespace SelvaVio.Records.Parameter
             _value = Utils.Int32AsUInt32(value);
             _strValue = null;
 
-            _paramType = 2;
+            _paramType = (short)ParamType.INT;
         }
 
         public SEParam(ushort index, string value)
@@ -130,7 +129,7 @@ namespace SelvaVio.Records.Parameter
             _value = 0;
             _strValue = value;
             
-            _paramType = 3;
+            _paramType = (short)ParamType.STRING;
         }
 
         /// <summary>
@@ -273,7 +272,7 @@ namespace SelvaVio.Records.Parameter
         {
             string result = null;
             // Strings are returned as they are, even when isConverted is true.
-            if (ParameterType == 3)
+            if ((ParamType)ParameterType == ParamType.STRING)
             {
                 return ValueString;
             }
