@@ -645,8 +645,8 @@ namespace SelvaVio.Devices {
             // The checksum is the sum of 16-bit little-endian words, wrapping at 32 bits. When the
             // payload length is odd the last step reads the first checksum byte as the high byte
             // of the final word.
-            for (int temp = 0; temp < raw.Length - 4; temp += 2) {
-                checksum += (UInt32)(raw[temp] | ((UInt32)raw[temp + 1] << 8));
+            for (int i = 0; i < raw.Length - 4; i += 2) {
+                checksum += (UInt32)(raw[i] | ((UInt32)raw[i + 1] << 8));
             }
 
             // get checksum
