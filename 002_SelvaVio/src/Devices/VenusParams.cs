@@ -214,12 +214,11 @@ namespace SelvaVio.Devices
 	    // FG cal
 	    FG_DEV_STEP_10_MHZ_1,
 
-	    // Restored
 	    POWER_FACTOR_COS_PHI,
 	    MIN_ACTIVE_POWER,
 	    MIN_TMP_ADC,
 
-	    // Input voltage and islanding (restored)
+	    // Input voltage and islanding
 	    INVGRID_VIN_MAX,
 	    INVGRID_VIN_MAX_HOLD_OFF_TIME,
 	    INVGRID_VIN_MIN,
